@@ -1,0 +1,2 @@
+public class Baidu_PayFunc {
+}

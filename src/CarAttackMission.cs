@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[AddComponentMenu("Missions/CarAttack")]
+public class CarAttackMission : Mission
+{
+    public void OnCarAttack()
+    {
+        AddAmount(1);
+    }
+
+}

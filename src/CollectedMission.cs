@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[AddComponentMenu("Missions/Collection")]
+public class CollectedMission : Mission
+{
+    public void OnCollected(int coins)
+    {
+        AddAmount(coins);
+    }
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// No members; a component placeholder.
+/// </summary>
+public class FBLeaderboardListItem : MonoBehaviour
+{
+}

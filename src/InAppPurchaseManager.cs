@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// No members; a component placeholder.
+/// </summary>
+public class InAppPurchaseManager : MonoBehaviour
+{	
+	
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// No members beyond ItemButtonWithNonBuyable.
+/// </summary>
+public class ItemButtonNonExpandable : ItemButtonWithNonBuyable
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// No members beyond ItemButton.
+/// </summary>
+public class ItemButtonWithNonBuyable : ItemButton
+{
+}

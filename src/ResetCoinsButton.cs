@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class ResetCoinsButton : MonoBehaviour {
+    private const string RESET_COINS_PRODUCT_KEY = "ResetCoinsDEBUG";
+
+    void OnClick() {
+        Dialog.Instance.ShowYesNo("Reset Coins?", "Do you wish to reset your coins and inventory?", "Yes", "No", ResetCoins, delegate(){}, true);
+
+    }
+
+    void ResetCoins() {
+        // The coin balance is read by casting CurrencyType.Coins to ComsumableType, which assumes
+        // the two enums share a value.
+        int towerCoins = InventoryManager.instance.GetItemCount((InventoryManager.ComsumableType)InventoryManager.CurrencyType.Coins);
+
+        StoreItem towerCoin = GetProduct();
+
+        int origPrice = towerCoin.regularPrice;
+        // The debug product's price is set to the whole balance, so buying it costs every coin.
+        // The original price is put back afterwards.
+        towerCoin.regularPrice = towerCoins;
+        StoreManager.instance.purchaseItem(towerCoin, InventoryManager.PurchaseType.InGameCurrency);
+        towerCoin.regularPrice = origPrice;
+
+        //clear out all consumables
+        System.Array values = System.Enum.GetValues(typeof(InventoryManager.ComsumableType));
+        // After the coins are spent, every consumable type, None included, has its inventory
+        // reset.
+        foreach (InventoryManager.ComsumableType cType in values) {
+            InventoryManager.instance.ResetInventory(cType);
+            Debug.Log("Resetting consumable: " + cType);
+        }
+    }
+
+    private StoreItem GetProduct() {
+        //get item kit
+        System.Collections.Generic.List<StoreItem> items = StoreManager.instance.GetStoreItems();
+        foreach (StoreItem item in items) {
+            if (item.productKey == RESET_COINS_PRODUCT_KEY)
+            {
+                return item;
+            }
+        }
+        return null;
+
+    }
+}
