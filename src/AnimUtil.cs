@@ -18,7 +18,7 @@ public class AnimUtil
         PlayAnimation(anim, animToPlay2, true);
     }
 
-    public static IEnumerator Anim1ThenAnim2(Animation anim, string[] animToPlay1, string[] animToPlay2, float waitBeforeIdle)
+    public static IEnumerator Anim1ThenAnim2(Animation anim, string[] animToPlay1, string[] animToPlay2, float waitBeforeIdle = 0f)
     {
         yield return new WaitForSeconds(PlayAnimation(anim, animToPlay1, true) + waitBeforeIdle);
         PlayAnimation(anim, animToPlay2, true);

@@ -23,7 +23,7 @@ public class DataEyeIns : MonoBehaviour {
     public void LogFuncForSDK(InventoryManager.ComsumableType inventoryItemType,
         InventoryManager.TransactionType Trtype, int count, int TotalCount, int vituralCurrency,string AnotherStr="")
     {
-        if (Trtype != InventoryManager.TransactionType.Undefined)
+        if (Trtype != InventoryManager.TransactionType.None)
         {
             string proNameForLog = inventoryItemType.ToString();// 物品类型名称
 

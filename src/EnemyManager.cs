@@ -1337,7 +1337,7 @@ public class EnemyManager : MonoBehaviour
         if (wavesUntilForceNewOutfit-- <= 0)
         {
             wavesUntilForceNewOutfit = UnityEngine.Random.Range(4, 7);
-            if (newlyUnlockedOutfit.name != BearOutfits.OutfitName.None)
+            if (newlyUnlockedOutfit.name != BearOutfits.OutfitName.Default)
             {
                 bool allowed = false;
                 foreach (BearOutfits.OutfitName allowedOutfit in RoadTileManager.instance.GetCurrentSceneInfo().allowedOutfits)

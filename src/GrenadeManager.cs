@@ -37,6 +37,7 @@ public class GrenadeManager : MonoBehaviour {
 		Plunger = 21,
 		NinjaStar = 22,
 		BossNuke = 23,
+		DefaultBaseball = 24, Napalm = 25, OilNapalm = 26, NapalmCrate = 27, FlameBaleCrate = 28, NapalmRocket = 29, GooCap = 30,
 		Skin_1 = 401,
 		Skin_2 = 402,
 		Skin_3 = 403,

@@ -87,7 +87,7 @@ public class PowerSelectDialog : MonoBehaviour {
                 else if (btn.grenadeType == GrenadeManager.GrenadeType.Basketball) {
                     weaponBuyPanel.gameObject.SetActiveRecursively(false);
                 } else {
-                    weaponBuyPanel.UpdateWeapon(btn.grenadeType, btn.consumableType);
+                    weaponBuyPanel.UpdateWeapon(btn.grenadeType, btn.consumableType, PlayBuySound);
                     weaponBuyPanel.gameObject.SetActiveRecursively(true);
                 }
             }

@@ -65,7 +65,7 @@ public class PowerupActive : InventoryListener {
         // key.
         if (currentConsumableType == InventoryManager.ComsumableType.Mallets) {
             MalletManagerFix.Reset();
-            KeychainPrefs.SetInt(GrenadeManager.instance.EQUIPPED_MALLET_KEY, (int) Mallet.MalletType.Regular);
+            KeychainPrefs.SetInt(GrenadeManager.instance.EQUIPPED_MALLET_KEY, (int) Mallet.MalletType.Default);
             SoundManager.instance.PlaySoundFromResources("Sounds/Game/SndGame_thor_on_off", false, 1f, true);
         } else if (currentConsumableType == InventoryManager.ComsumableType.ElecFence) {
             ElectricFence.Reset();

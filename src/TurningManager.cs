@@ -17,7 +17,7 @@ public class TurningManager : MonoBehaviour {
 	private List<Material> OfferList;
 	public static event GenericDelegate OnStartCurve;
 	public static event GenericDelegate OnEndCurve;
-	public enum CurrentAction { Turn, Hill, TurnAndHill };
+	public enum CurrentAction { Straight, Turn, Hill, TurnAndHill };
 
 	// Timer
 	private bool canBend;

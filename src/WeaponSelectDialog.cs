@@ -92,7 +92,7 @@ public class WeaponSelectDialog : MonoBehaviour
 			}
 			else 
 			{
-				weaponBuyPanel.UpdateWeapon(centerChildScript.grenadeType, centerChildScript.consumableType);
+				weaponBuyPanel.UpdateWeapon(centerChildScript.grenadeType, centerChildScript.consumableType, PlayBuySound);
 				weaponBuyPanel.gameObject.SetActiveRecursively(true);
 			}
         }

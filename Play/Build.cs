@@ -1,0 +1,62 @@
+// Small helpers the scene builders use to lay out objects and set their inspector fields.
+using System;
+using UnityEngine;
+
+public static class Build
+{
+    public static GameObject Obj(string name, GameObject parent = null, bool active = true)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        if (!active) go.SetActive(false);
+        return go;
+    }
+
+    public static T Add<T>(GameObject go, Action<T> init = null) where T : Component
+    {
+        T c = go.AddComponent<T>();
+        if (init != null) init(c);
+        return c;
+    }
+
+    public static T Add<T>(string name, GameObject parent = null, Action<T> init = null) where T : Component
+    {
+        return Add(Obj(name, parent), init);
+    }
+
+    public static UILabel Label(string name, GameObject parent, string text = "")
+    {
+        return Add<UILabel>(name, parent, l => l.text = text);
+    }
+
+    public static UISprite Sprite(string name, GameObject parent)
+    {
+        return Add<UISprite>(name, parent);
+    }
+
+    /// <summary>A button: an object with a collider that NGUI's camera sends clicks to.</summary>
+    public static GameObject Button(string name, GameObject parent, bool active = true)
+    {
+        GameObject go = Obj(name, parent, active);
+        Add<BoxCollider>(go);
+        return go;
+    }
+
+    /// <summary>A button whose click sends a message to a target, as UIButtonMessage does.</summary>
+    public static GameObject Message(string name, GameObject parent, GameObject target, string function)
+    {
+        GameObject go = Button(name, parent);
+        Add<UIButtonMessage>(go, m => { m.target = target; m.functionName = function; });
+        return go;
+    }
+
+    /// <summary>The UI root: an orthographic camera with NGUI's UICamera.</summary>
+    public static GameObject UIRoot()
+    {
+        GameObject root = Obj("UI Root");
+        GameObject cam = Obj("Camera", root);
+        Add<Camera>(cam, c => c.orthographic = true);
+        Add<UICamera>(cam);
+        return root;
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// An achievement as the store sees it: items unlock when their unlockWithAchievement code matches.
+/// </summary>
+[System.Serializable]
+public class Achievement
+{
+	public string code;
+}

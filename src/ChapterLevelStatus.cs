@@ -1,0 +1,10 @@
+/// <summary>
+/// Level-progress events reported to the analytics SDK through DataLogSDK.ChapterLevelLogFuncForSDK.
+/// </summary>
+public enum ChapterLevelStatus
+{
+	Start,
+	Begin,
+	Complete,
+	Fail
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Weapon slot button of the old HUD layout.
+/// </summary>
+public class WeaponButton : MonoBehaviour
+{
+}

@@ -1,0 +1,77 @@
+// Stand-in for the MiniJSON parser (MiniJSON.Json and its shared copy SharedMiniJSON.Json): parsing is handed on to System.Text.Json.
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace MiniJSON
+{
+    public static class Json
+    {
+        // Objects become Dictionary<string,object>, arrays List<object>, integers long, other numbers double; invalid text gives null.
+        public static object Deserialize(string json)
+        {
+            if (json == null)
+            {
+                return null;
+            }
+            try
+            {
+                using (JsonDocument doc = JsonDocument.Parse(json.TrimStart('\uFEFF')))
+                {
+                    return Convert(doc.RootElement);
+                }
+            }
+            catch (JsonException)
+            {
+                return null;
+            }
+        }
+
+        private static object Convert(JsonElement e)
+        {
+            switch (e.ValueKind)
+            {
+                case JsonValueKind.Object:
+                    Dictionary<string, object> dict = new Dictionary<string, object>();
+                    foreach (JsonProperty p in e.EnumerateObject())
+                    {
+                        dict[p.Name] = Convert(p.Value);
+                    }
+                    return dict;
+                case JsonValueKind.Array:
+                    List<object> list = new List<object>();
+                    foreach (JsonElement item in e.EnumerateArray())
+                    {
+                        list.Add(Convert(item));
+                    }
+                    return list;
+                case JsonValueKind.String:
+                    return e.GetString();
+                case JsonValueKind.Number:
+                    long l;
+                    if (e.TryGetInt64(out l))
+                    {
+                        return l;
+                    }
+                    return e.GetDouble();
+                case JsonValueKind.True:
+                    return true;
+                case JsonValueKind.False:
+                    return false;
+                default:
+                    return null;
+            }
+        }
+    }
+}
+
+namespace SharedMiniJSON
+{
+    public static class Json
+    {
+        public static object Deserialize(string json)
+        {
+            return MiniJSON.Json.Deserialize(json);
+        }
+    }
+}
