@@ -59,4 +59,16 @@ public static class Build
         Add<UICamera>(cam);
         return root;
     }
+
+    /// <summary>The short message box that CommonMessage.ShowMessage fills.</summary>
+    public static void CommonMessageBox(GameObject root)
+    {
+        GameObject box = Obj("Message", root);
+        Add<UIPlayTween>(box, t => t.tweenTarget = box);
+        Add<CommonMessage>(box, m =>
+        {
+            m.lblMessage = Label("MessageText", box);
+            m.spriMessageBg = Sprite("MessageBg", box);
+        });
+    }
 }
