@@ -97,7 +97,7 @@ namespace UnityEngine
                 return Engine.sceneObjects.Where(g => g.activeInHierarchy && !g.destroyed).ToArray();
             return Engine.sceneObjects.Where(g => g.activeInHierarchy && !g.destroyed)
                 .SelectMany(g => g.components)
-                .Where(c => type.IsInstanceOfType(c) && !c.destroyed && (!(c is Behaviour b) || b.enabled))
+                .Where(c => type.IsInstanceOfType(c) && !c.destroyed)
                 .Cast<Object>().ToArray();
         }
 
