@@ -9,5 +9,6 @@ public static class Scenes
     {
         Engine.RegisterScene(Title, TitleScene.Build);
         Engine.RegisterScene(SceneManager.LevelSelectScene, LevelSelectScene.Build);
+        Engine.RegisterScene(SceneManager.ChaseScene, ChaseScene.Build);
     }
 }

@@ -3,7 +3,6 @@
 /// </summary>
 public enum ChapterLevelStatus
 {
-	Start,
 	Begin,
 	Complete,
 	Fail

@@ -125,7 +125,7 @@ public class DataEyeIns : MonoBehaviour {
     /// </summary>
     public void ChapterLevelLogFuncForSDK(string LevelId,ChapterLevelStatus status,string failPoint="")
     {
-        if (status == ChapterLevelStatus.Start)
+        if (status == ChapterLevelStatus.Begin)
         {
             DCLevels.begin(LevelId);// 开始关卡
         }

@@ -1504,6 +1504,10 @@ public class Enemy : MonoBehaviour {
 		foreach(EnemyPart part in GetComponentsInChildren<EnemyPart>()) {
 			part.OnReset(myTransform);
 		}
+		// A rider thrown off the bike is no longer among its children.
+		if(!myEnemyCharacter.myTransform.IsChildOf(myTransform)) {
+			myEnemyCharacter.OnReset(myTransform);
+		}
 	}
 	
 	public void EnableBearRenderer( bool enbld )

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using SharedMiniJSON;
 
@@ -30,13 +29,10 @@ public class FetchSettings
 		string contents = FetchService.ReadContents("settings.txt", "JSON/settings");
 		if (contents != null)
 		{
-			try
+			settings = Json.Deserialize(contents) as Dictionary<string, object>;
+			if (settings == null)
 			{
-				settings = Json.Deserialize(contents) as Dictionary<string, object>;
-			}
-			catch (Exception e)
-			{
-				UtilScript.LogError("Error parsing settings file: " + e.Message);
+				UtilScript.LogError("Error parsing settings file; keeping the built-in settings");
 			}
 		}
 		if (settings == null)

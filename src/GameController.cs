@@ -281,6 +281,7 @@ public class GameController : MonoBehaviour
 			CoinManager.instance.AddCoins((int)(comboLevel * ComboMultiplier));
 			CoinManager.instance.DropCoinHelper(lastCombo.transform.position, (int)(comboLevel * ComboMultiplier), CoinManager.DropStyle.Phys, 1.0f, null, 0.4f);
 			Hud.instance.ShowComboPopup(lastCombo.transform.position, comboLevel);
+			MYComboShowManager.GetInstance().ShowCombo(comboLevel);
 		}
 		// Runs whether or not coins were paid, so the next hit starts a new combo at level 1.
 		comboLevel = 0;

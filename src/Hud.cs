@@ -167,6 +167,7 @@ public class Hud : MonoBehaviour
 		NGUITools.SetActive( gameOverTween.gameObject, false );
 		
 		StartCoroutine( CheckForSwipeTutorial() );
+		StartCoroutine( TutorialSet() );
 
 		StartCoroutine( ActivatePowerupsDelayed() );
 		NGUITools.SetActive( lieSprite, false );

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A level button on the level-select map; a click opens the level's task panel once the level is
-/// reached.
+/// A level button on the level-select map. Its UIButtonMessage sends the click to
+/// LevelSelectPanel.LevelSelect(GameObject), which reads these fields; a level not yet reached
+/// sends nothing.
 /// </summary>
 public class LevelItem : MonoBehaviour
 {
@@ -10,11 +11,12 @@ public class LevelItem : MonoBehaviour
 	public int levelIndex;
 	public LevelSceneType sceneType;
 
-	void OnClick()
+	void Start()
 	{
-		if (Singleton<LevelTaskHolder>.GetInstance.GetLevelState(gateIndex, levelIndex) != LevelState.Lock)
+		UIButtonMessage message = GetComponent<UIButtonMessage>();
+		if (message != null)
 		{
-			LevelSelectPanel.Instance.LevelSelect(gateIndex, levelIndex, sceneType);
+			message.enabled = Singleton<LevelTaskHolder>.GetInstance.GetLevelState(gateIndex, levelIndex) != LevelState.Lock;
 		}
 	}
 }

@@ -373,6 +373,7 @@ public class LevelSelectPanel : MonoBehaviour
                         InventoryManager.TransactionType.None, 0, string.Empty);
                     lblTili.text = Num.ToString() + "/" + SYNONIAGameParameters.MaxTiLi;
 
+                    lastTime = ConvertDateTimeInt(System.DateTime.Now);
                     KeychainPrefs.SetInt(strLastTime, lastTime);
                     KeychainPrefs.SetInt(strNextTime, remainTime);
                     ResetReaminTimme();
@@ -401,12 +402,7 @@ public class LevelSelectPanel : MonoBehaviour
         LevelItem item = go.GetComponent<LevelItem>();
         if (item != null)
         {
-            int gateIndex = item.gateIndex;
-            int levelIndex = item.levelIndex;
-            LevelTask task = Singleton<LevelTaskHolder>.GetInstance.GetTaskByGateAndLevel(gateIndex, levelIndex);
-            lblTaskContent.text = task.levelTaskDes;
-            Singleton<SceneManager>.GetInstance.CurrentBattleInfo = new BattleSceneInfo(item.sceneType, item.gateIndex, item.levelIndex);
-            objNormalTask.SetActive(true);
+            LevelSelect(item.gateIndex, item.levelIndex, item.sceneType);
         }
     }
 

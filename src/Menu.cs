@@ -44,6 +44,10 @@ public class Menu : MonoBehaviour
 
     public GamePauseInfo newPausePanel;
     public GameOverPanel gaveOverPanel;
+    public PlayerLevelDialog playerLevelDialog;
+    public MainMenuMission mission1;
+    public MainMenuMission mission2;
+    public MainMenuMission mission3;
 
     public static Action OnPauseListener = delegate()
     {
@@ -349,6 +353,7 @@ public class Menu : MonoBehaviour
     {
         mainMenuRoot.GetComponent<MainMenuTween>().PlayeTween();
         mainMenuActive = true;
+        MissionManager.Singleton.RefreshMissions(mission1, mission2, mission3);
     }
 
     void OnEnable()
@@ -627,6 +632,7 @@ public class Menu : MonoBehaviour
         yield return new WaitForSeconds(1f);
 
         PlayLevelMenuOpen();
+        playerLevelDialog.ShowLevelUpDialog(lvl, cointAmt, okDelegate);
 
         yield return new WaitForSeconds(.5f);
 
@@ -646,6 +652,7 @@ public class Menu : MonoBehaviour
 
     public void PlayerLevelDialogHidden()
     {
+        MissionManager.Singleton.UpdateLevelAndXP = true;
     }
 
     private void Update()

@@ -128,7 +128,6 @@ public abstract class Mission : MonoBehaviour
             if(Singleton<SceneManager>.GetInstance.GetCurrentScene() != SceneType.SceneType_Boss && !LevelTaskManager.GetInstance().FinishedTask(this))
                 MissionManager.Singleton.FinishedMission(this);
         }
-        UpdateProgress();
     }
 
     virtual public GrenadeManager.GrenadeType GetWeaponRequired()

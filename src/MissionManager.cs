@@ -57,6 +57,7 @@ public class MissionManager : MonoBehaviour
             {
                 _MissionLevel = value;
             }
+            KeychainPrefs.SetInt("Mission_Level", _MissionLevel);
         }
     }
     public int DisplayLevel
@@ -92,6 +93,7 @@ public class MissionManager : MonoBehaviour
             {
                 _XP = value;
             }
+            KeychainPrefs.SetInt("Mission_XP", _XP);
         }
     }
     public bool RunningXPAnimation;
@@ -308,7 +310,7 @@ public class MissionManager : MonoBehaviour
 
             if (ActiveMissions[i])
             {
-                ActiveMissions[i].gameObject.active = false;
+                ActiveMissions[i].gameObject.active = true;
             }
         }
     }
@@ -353,7 +355,7 @@ public class MissionManager : MonoBehaviour
         }
         if (ActiveMissions[index])
         {
-            ActiveMissions[index].gameObject.active = false;
+            ActiveMissions[index].gameObject.active = true;
             ActiveMissions[index].Reset();
             KeychainPrefs.SetString(MissionSlotKeys[index], ActiveMissions[index].Key);
         }
@@ -397,7 +399,13 @@ public class MissionManager : MonoBehaviour
     }
     public void SaveActiveMissionsProgress()
     {
-
+        foreach (Mission m in ActiveMissions)
+        {
+            if (m != null)
+            {
+                m.Save();
+            }
+        }
     }
     public void ResetPerGameMissions()
     {
@@ -723,6 +731,11 @@ public class MissionManager : MonoBehaviour
             ActiveMissions[i].Reset();
             ActiveMissions[i].Save();
         }
+        Object[] objects = FindObjectsOfType(typeof(MainMenuMission));
+        for (int i = 0; i < 3; i++)
+        {
+            ((MainMenuMission)objects[i]).Init(false);
+        }
     }
     public void ResetAllMissionsOnClick()
     {
@@ -794,6 +807,7 @@ public class MissionManager : MonoBehaviour
         }
         MissionLevel = 0;
         XP = 0;
+        UpdateLevelAndXP = true;
         Object[] objects = FindObjectsOfType(typeof(MainMenuMission));
         for (int i = 0; i < 3; i++)
         {

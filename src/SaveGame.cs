@@ -136,7 +136,7 @@ public class SaveGame : MonoBehaviour
 	}
 	/// <summary>
 	/// Saves when the app is paused, but not on first start or game over, where the save is cleared
-	/// instead.
+	/// instead; the save is written out at once, since the app may not come back.
 	/// </summary>
 	void OnApplicationPause(bool isPaused)
 	{
@@ -150,6 +150,7 @@ public class SaveGame : MonoBehaviour
 			if (!Menu.instance.isPausedOnStart)
 			{
 				Save(!(Menu.instance.IsFirstStart() || GameController.instance.isGameOverState));
+				KeychainPrefs.Save();
 			}
 		}
 	}

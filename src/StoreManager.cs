@@ -95,6 +95,7 @@ public abstract class StoreManager : MonoBehaviour {
 			if(string.IsNullOrEmpty(storeItem.productName)){
 				UtilScript.LogError("Product is missing a Product Name: " + storeItem.name);
 			}
+			UpdateCloudPrices(storeItem);
 			storeItemList.Add(storeItem);
 			// Dictionary.Add throws on a duplicate productKey, stopping the load for all later
 			// items.

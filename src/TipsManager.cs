@@ -24,9 +24,33 @@ public static class TipsManager
 	private const int NUM_TUTORIAL_TIPS = 9;
 	private const string CURRENT_INDEX_KEY = "TipsCurrentIndex";
 	
+    /// <summary>
+    /// The tips go in order, saved under CURRENT_INDEX_KEY; once the first NUM_TUTORIAL_TIPS have
+    /// been given TUTORIAL_DONE is set, and later rounds start after them. The double coin tip is
+    /// passed over once that upgrade is bought.
+    /// </summary>
     public static string GetNextTip()
     {
-		return null;
+		List<String> tips = GetTips();
+		if (tips.Count == 0)
+		{
+			return null;
+		}
+		int index = KeychainPrefs.GetInt(CURRENT_INDEX_KEY, 0);
+		if (index >= tips.Count)
+		{
+			index = tips.Count > NUM_TUTORIAL_TIPS ? NUM_TUTORIAL_TIPS : 0;
+		}
+		if (tips[index] == DBL_COIN_TIP && InventoryManager.instance.IsDoubleEarnedCoinsBought())
+		{
+			index = (index + 1) % tips.Count;
+		}
+		KeychainPrefs.SetInt(CURRENT_INDEX_KEY, index + 1);
+		if (index + 1 >= NUM_TUTORIAL_TIPS)
+		{
+			KeychainPrefs.SetInt("TUTORIAL_DONE", 1);
+		}
+		return tips[index];
     }
 	
 	static List<String> GetTips()

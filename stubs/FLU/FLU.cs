@@ -28,7 +28,7 @@ namespace FLU
 namespace FLU.Service
 {
     // Copies url's path (after the host) from the mirror folder or loopback address to the destination,
-    // over several frames, then calls Downloaded(destinationPath) or Failed(error). A local fetch waits
+    // over several frames with progress rising from 0 to 1, then calls Downloaded(destinationPath) or Failed(error). A local fetch waits
     // inside its frame, so a download always takes the same number of frames.
     public class DownloadService : MonoBehaviour
     {
@@ -38,7 +38,7 @@ namespace FLU.Service
         public bool destroyWhenFinished = true;
         public Action<string> Downloaded;
         public Action<string> Failed;
-        public int progress;
+        public float progress;
 
         private bool running;
         private int generation;
@@ -161,7 +161,7 @@ namespace FLU.Service
                             error = e.Message;
                         }
                         written = end;
-                        progress = 100 * chunk / Chunks;
+                        progress = (float)chunk / Chunks;
                         if (chunk < Chunks)
                         {
                             yield return null;

@@ -386,6 +386,7 @@ public class UIPlayTween : MonoBehaviour
     public void Play(bool forward)
     {
         GameObject go = tweenTarget != null ? tweenTarget : gameObject;
+        if (!go.activeInHierarchy) return;
         UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>() : go.GetComponents<UITweener>();
         bool dir = playDirection == Direction.Reverse ? !forward : forward;
         foreach (UITweener tw in tweens)

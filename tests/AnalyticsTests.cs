@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Xunit;
+
+public class AnalyticsTests
+{
+    static readonly string[] LostRound = { "wait 1.1", "click TapToStart", "wait 0.5", "click Level1-1", "click TaskStart", "wait 1", "click Play", "wait 30" };
+
+    static int Saved(GameRun game, string key)
+    {
+        return JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json"))).RootElement.GetProperty(key).GetInt32();
+    }
+
+    [Fact]
+    public void GainsSpendsLevelsAndRoundStatsReachTheAnalytics()
+    {
+        using (var game = new GameRun())
+        {
+            File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), "{\"tntAllOut\":1}");
+            string first = game.Play(LostRound.Concat(new[] { "click Retry", "wait 0.1" }).ToArray());
+            Assert.Contains("DCAgent.initWithAppIdAndChannelId", first);
+            Assert.Contains("DCItem.get item=获得TNT炸弹 type=金币 count=100 reason=第一次登录", first);
+            Assert.Contains("DCItem.get item=获得体力 type=钻石 count=20 reason=第一次登录", first);
+            Assert.Contains("DCItem.consume item=消耗体力 type=钻石 count=1 reason=普通关卡", first);
+            Assert.Contains("DCLevels.begin level=1-1", first);
+            Assert.Contains("Event: CoinsCollected Coins=0", first);
+            Assert.Contains("DCLevels.fail level=1-1 point=失败\n", first.Replace("\r", ""));
+            Assert.Equal(1, Saved(game, "LifetimeGamesPlayed"));
+            int meters = Saved(game, "LifetimeMetersPlayed");
+            Assert.True(meters > 0);
+
+            string second = game.Play(LostRound);
+            Assert.DoesNotContain("第一次登录", second);
+            Assert.Equal(2, Saved(game, "LifetimeGamesPlayed"));
+            Assert.True(Saved(game, "LifetimeMetersPlayed") > meters);
+        }
+    }
+}
+
+/// <summary>The bucket and once-only rules the analytics events rest on, in-process.</summary>
+[Collection("Engine")]
+public class StatsRulesTests
+{
+    [Fact]
+    public void NumbersAreSentAsBucketsAndARunsCoinsOnce()
+    {
+        Assert.Equal("<0", StatsTracking.ToRange(-1, StatsTracking.gamesPlayedBuckets));
+        Assert.Equal("0", StatsTracking.ToRange(0.5, StatsTracking.ratioBuckets));
+        Assert.Equal("3-4", StatsTracking.ToRange(4, StatsTracking.gamesPlayedBuckets));
+        Assert.Equal("5-9", StatsTracking.ToRange(5, StatsTracking.gamesPlayedBuckets));
+        Assert.Equal("1000-4999", StatsTracking.ToRange(4999, StatsTracking.metersPlayedBuckets));
+        Assert.Equal("1000+", StatsTracking.ToRange(1000, StatsTracking.gamesPlayedBuckets));
+
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            var tracker = new CoinsStatTracker();
+            tracker.AddCoins(500);
+            tracker.EndTracking();
+            tracker.StartTracking();
+            tracker.AddCoins(20);
+            tracker.AddCoins(30);
+            tracker.EndTracking();
+            tracker.EndTracking();
+            StatsTracking.logEvent("Test", new[] { "a", "b" }, new[] { "1", "2" });
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Equal("Event: CoinsCollected Coins=50-99\nEvent: Test a=1, b=2\n", log.ToString().Replace("\r", ""));
+    }
+}

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class LevelSelectTests
+{
+    static int Now { get { return (int)(DateTime.Now - new DateTime(1970, 1, 1).ToLocalTime()).TotalSeconds; } }
+
+    /// <summary>Saved data before a start: the given keys, with stamina and its timer at rest unless given.</summary>
+    static GameRun Seeded(params (string key, int value)[] values)
+    {
+        var game = new GameRun();
+        var prefs = new Dictionary<string, int> { ["Tili"] = 20, ["LastTime"] = Now, ["NextTime"] = 600 };
+        foreach (var v in values) prefs[v.key] = v.value;
+        File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), JsonSerializer.Serialize(prefs));
+        return game;
+    }
+
+    static int Saved(GameRun game, string key)
+    {
+        return JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json"))).RootElement.GetProperty(key).GetInt32();
+    }
+
+    /// <summary>Starts the game into level select, runs the commands and returns what each show printed.</summary>
+    static string[] Shows(GameRun game, params string[] commands)
+    {
+        string output = game.Play(new[] { "wait 1.1", "click TapToStart", "wait 0.5" }.Concat(commands).ToArray());
+        return Regex.Split(output, "(?m)^scene ").Skip(1).ToArray();
+    }
+
+    [Fact]
+    public void LevelButtonOpensTaskAndStartSpendsStamina()
+    {
+        using (var game = new GameRun())
+        {
+            string[] shows = Shows(game, "click Level1-2", "show", "click Level1-1", "show", "click TaskStart", "wait 0.5", "show");
+            Assert.DoesNotContain("TaskText", shows[0]);
+            Assert.Contains("TaskText: 消灭10只骑车熊", shows[1]);
+            Assert.Contains("DropCount: 100", shows[1]);
+            Assert.Contains("DCLevels.begin level=1-1", shows[1]);
+            Assert.StartsWith("ChaseScene", shows[2]);
+            Assert.Contains("TaskInfo: 0/10", shows[2]);
+            Assert.Equal(19, Saved(game, "Tili"));
+        }
+    }
+
+    [Fact]
+    public void LevelTaskProgressShowsOnHud()
+    {
+        using (var game = Seeded(("LevelState_0_1", 1), ("tntAllOut", 1)))
+        {
+            string show = Shows(game, "click Level1-2", "click TaskStart", "wait 0.5", "click Play", "wait 3", "show")[0];
+            Assert.Contains("TaskWord: 坚持秒数", show);
+            Assert.Matches("TaskInfo: [1-9]/45", show);
+        }
+    }
+
+    [Fact]
+    public void DropShowsOnlyUntilClearedAndNoStaminaStays()
+    {
+        using (var game = Seeded(("Tili", 0), ("LevelState_0_0", 2), ("LevelState_0_1", 1)))
+        {
+            string[] shows = Shows(game, "click Level1-1", "show", "click Level1-2", "show", "click TaskStart", "show");
+            Assert.Contains("TaskText: 消灭10只骑车熊", shows[0]);
+            Assert.DoesNotContain("DropCount", shows[0]);
+            Assert.Contains("TaskText: 坚持45秒", shows[1]);
+            Assert.Contains("DropCount: 2", shows[1]);
+            Assert.Contains("MessageText: 体力不足", shows[2]);
+            Assert.Contains("Tili: 0/20", shows[2]);
+            Assert.DoesNotContain("DCLevels.begin", string.Join("", shows));
+            Assert.Equal(0, Saved(game, "Tili"));
+        }
+        using (var game = Seeded(("LevelState_3_9", 1)))
+        {
+            string[] shows = Shows(game, "click Level4-10", "show", "click TaskStart", "show");
+            Assert.Contains("TaskText: 击败", shows[0]);
+            Assert.Contains("DCLevels.begin level=4-10", string.Join("", shows));
+        }
+    }
+
+    [Fact]
+    public void StaminaComesBackOfflineUpToMaxAndWhileOpen()
+    {
+        using (var game = Seeded(("Tili", 5), ("LastTime", Now - 1300)))
+        {
+            Assert.Contains("Tili: 7/20", Shows(game, "show")[0]);
+            Assert.InRange(Saved(game, "NextTime"), 497, 500);
+        }
+        using (var game = Seeded(("Tili", 19), ("LastTime", Now - 100000)))
+        {
+            string show = Shows(game, "show")[0];
+            Assert.Contains("Tili: 20/20", show);
+            Assert.DoesNotContain("TiliTime", show);
+        }
+        using (var game = Seeded(("Tili", 5), ("LastTime", Now - 1), ("NextTime", 1)))
+        {
+            string show = Shows(game, "show")[0];
+            Assert.Contains("Tili: 6/20", show);
+            Assert.Matches("TiliTime: (10:00|09:5)", show);
+            Assert.Equal(600, Saved(game, "NextTime"));
+        }
+    }
+
+    [Fact]
+    public void EndlessShowsBestScoreAndStartSpendsStamina()
+    {
+        using (var game = Seeded(("bestScore", 1234)))
+        {
+            string[] shows = Shows(game, "click BtnEndless", "show", "click EndlessStart", "wait 0.5", "show");
+            Assert.Contains("BestScore: 1234", shows[0]);
+            Assert.StartsWith("ChaseScene", shows[1]);
+            Assert.DoesNotContain("TaskInfo", shows[1]);
+            Assert.DoesNotContain("DCLevels.begin", shows[0]);
+            Assert.Equal(19, Saved(game, "Tili"));
+        }
+    }
+
+    [Fact]
+    public void StaminaShopSellsForDiamondsAndDiamondPackStaysUnpaid()
+    {
+        using (var game = Seeded(("Tili", 10), ("Bucks", 25)))
+        {
+            string output = string.Join("", Shows(game, "click BtnTili", "click BuyTili", "show", "click BuyTili", "click BuyTili", "click BuyDiamonds", "wait 0.1", "show"));
+            Assert.Contains("Tili: 30/20", output);
+            Assert.Contains("Diamonds: 5", output);
+            Assert.Contains("nothing active named BuyTili", output);
+            Assert.Contains("MessageText: 购买失败!", output);
+            Assert.Equal(5, Saved(game, "Bucks"));
+            Assert.Equal(30, Saved(game, "Tili"));
+        }
+    }
+}

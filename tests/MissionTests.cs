@@ -1,0 +1,123 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Xunit;
+
+public class MissionTests
+{
+    static readonly string[] Enter = { "wait 1.1", "click TapToStart", "wait 0.5", "click Level1-1", "wait 0.2", "click TaskStart" };
+
+    static string[] Run(params string[] then) { return Enter.Concat(then).ToArray(); }
+
+    /// <summary>Saved data as a previous session left it; the TNT tutorial counts as seen.</summary>
+    static void Seed(GameRun game, string json)
+    {
+        File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), "{\"tntAllOut\":1" + json + "}");
+    }
+
+    static Dictionary<string, JsonElement> Saved(GameRun game)
+    {
+        return JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json")));
+    }
+
+    [Fact]
+    public void StarterSlotsProgressFromBroadcastsAndAFinishedOneIsReplaced()
+    {
+        using (var game = new GameRun())
+        {
+            Seed(game, "");
+            string first = game.Play(Run("wait 2", "show", "click Play", "wait 30", "show", "click BackToLevels", "wait 1",
+                "click Level1-1", "wait 0.2", "click TaskStart", "wait 5", "show"));
+            string[] shows = first.Split("scene ChaseScene");
+            Assert.Contains("Mission1Text: Score 25 points in one game", shows[1]);
+            Assert.Contains("Mission2Text: Knock out 10 bears in one game", shows[1]);
+            Assert.Contains("Mission3Text: Finish a game", shows[1]);
+            Assert.Contains("BannerText: Finish a game", shows[2]);
+            Assert.Contains("Mission3Text: Wreck an enemy truck in one game", shows[3]);
+            Assert.Contains("Mission1Text: Score 25 points in one game", shows[3]);
+            var saved = Saved(game);
+            Assert.Equal(1, saved["Mission_XP"].GetInt32());
+            Assert.Equal("DestroyTruck1EasySingle", saved["Mission_Slot3"].GetString());
+
+            string second = game.Play(Run("wait 1", "show"));
+            Assert.Contains("Mission2Text: Knock out 10 bears in one game", second);
+            Assert.Contains("Mission3Text: Wreck an enemy truck in one game", second);
+        }
+    }
+
+    [Fact]
+    public void LevelUpShowsRewardAndOutfitAndTheNextMissionIsCreditedAfterOk()
+    {
+        using (var game = new GameRun())
+        {
+            Seed(game, ",\"Mission_Level\":1,\"Mission_XP\":14,\"Mission_Slot1\":\"Score25SingleEasy\",\"Mission_Score25SingleEasy_CurAmt\":25," +
+                "\"Mission_Slot2\":\"Travel500EasySingle\",\"Mission_Travel500EasySingle_CurAmt\":500,\"Mission_Slot3\":\"HitBear10EasySingle\"," +
+                "\"Hardcoded_Complete_Score25SingleEasy\":1,\"Hardcoded_Complete_HitBear10EasySingle\":1,\"Hardcoded_Complete_FinishedGames1EasySingle\":1");
+            string[] shows = game.Play(Run("wait 4", "show", "click LevelUpOk", "wait 3", "show")).Split("scene ChaseScene");
+            Assert.Contains("LevelUpText: You have reached level 3!", shows[1]);
+            Assert.Contains("LevelUpCoins: 100", shows[1]);
+            Assert.Contains("LevelUpUnlocked: +", shows[1]);
+            Assert.DoesNotContain("LevelUpText", shows[2]);
+            Assert.Contains("PlayerLevel: Level 3", shows[2]);
+            Assert.Contains("Mission2Text: Fire a missile", shows[2]);
+            var saved = Saved(game);
+            Assert.Equal(2, saved["Mission_Level"].GetInt32());
+            Assert.Equal(1, saved["Mission_XP"].GetInt32());
+            Assert.Equal(1, saved["PirateBought"].GetInt32());
+
+            Assert.Contains("PlayerLevel: Level 3", game.Play(Run("wait 1", "show")));
+        }
+    }
+
+    [Fact]
+    public void PerGameMissionsRestartAtPlayLifetimeOnesKeepTheirAmount()
+    {
+        using (var game = new GameRun())
+        {
+            Seed(game, ",\"Mission_Slot1\":\"Travel500EasySingle\",\"Mission_Travel500EasySingle_CurAmt\":300," +
+                "\"Mission_Slot2\":\"CollectCoins500MediumLifetime\",\"Mission_CollectCoins500MediumLifetime_CurAmt\":200," +
+                "\"Mission_Slot3\":\"Score300MediumSingle\",\"Mission_Score300MediumSingle_CurAmt\":100");
+            string first = game.Play(Run("wait 1", "click Play", "wait 2", "show", "click PauseButton", "wait 0.3", "click Exit", "wait 1"));
+            Assert.Contains("TaskInfo: 0/10", first);
+            var saved = Saved(game);
+            int travelled = saved["Mission_Travel500EasySingle_CurAmt"].GetInt32();
+            Assert.InRange(travelled, 25, 100);
+            Assert.Equal(200, saved["Mission_CollectCoins500MediumLifetime_CurAmt"].GetInt32());
+            Assert.Equal(0, saved["Mission_Score300MediumSingle_CurAmt"].GetInt32());
+
+            string second = game.Play(Run("wait 1", "show"));
+            Assert.Contains("Mission1Progress: " + travelled + "/500", second);
+            Assert.Contains("Mission2Progress: 200/500", second);
+            Assert.Contains("Mission3Progress: 0/300", second);
+        }
+    }
+
+    [Fact]
+    public void ResetAndNewMissionButtons()
+    {
+        using (var game = new GameRun())
+        {
+            Seed(game, ",\"Mission_Level\":1,\"Mission_XP\":4,\"Mission_Slot1\":\"Travel500EasySingle\",\"Mission_Travel500EasySingle_CurAmt\":300," +
+                "\"Mission_Slot2\":\"CollectCoins500MediumLifetime\",\"Mission_CollectCoins500MediumLifetime_CurAmt\":200," +
+                "\"Mission_Slot3\":\"HitBear10EasySingle\",\"Hardcoded_Complete_Score25SingleEasy\":1,\"Hardcoded_Complete_HitBear10EasySingle\":1");
+            string[] shows = game.Play(Run("wait 3", "click ResetCurrentMissions", "wait 0.1", "show",
+                "click NewMissions", "wait 0.1", "show", "click ResetAllMissions", "wait 0.1", "show", "click DialogNo", "wait 0.1", "show",
+                "click ResetAllMissions", "click DialogYes", "wait 0.1", "show")).Split("scene ChaseScene");
+            Assert.Contains("Mission1Progress: 0/500", shows[1]);
+            Assert.Contains("Mission2Progress: 0/500", shows[1]);
+            string[] medium = { "Score 300 points in one game", "Knock out 50 bears", "Get 2 kill streaks of 3 in one game", "Buy 5 bombs",
+                "Repair the truck", "Knock out 5 bears with the mallet in one game", "Collect 500 coins", "Fire a missile" };
+            Assert.Contains(shows[2].Split('\n').First(l => l.StartsWith("Mission3Text: ")).Substring(14), medium);
+            Assert.Contains("DialogTitle: Reset everything?", shows[3]);
+            Assert.Contains("PlayerLevel: Level 2", shows[4]);
+            Assert.DoesNotContain("DialogTitle", shows[4]);
+            Assert.Contains("Mission1Text: Score 25 points in one game", shows[5]);
+            Assert.Contains("Mission3Text: Finish a game", shows[5]);
+            Assert.Contains("PlayerLevel: Level 1", shows[5]);
+            var saved = Saved(game);
+            Assert.Equal(0, saved["Mission_Level"].GetInt32());
+            Assert.Equal(0, saved["Mission_XP"].GetInt32());
+        }
+    }
+}
