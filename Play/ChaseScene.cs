@@ -75,8 +75,9 @@ public static class ChaseScene
         {
             f.elecFenceModel = Obj("FenceModel", fence);
             f.leftRenderers = new Renderer[0]; f.rightRenderers = new Renderer[0]; f.centerRenderers = new Renderer[0];
+            f.electricParticles = Add<ParticleHelper>("FenceSparks", fence); f.electricLoopSource = Add<AudioSource>(fence);
         });
-        Add<BoxCollider>(fence, c => c.isTrigger = true);
+        Add<BoxCollider>(fence, c => { c.isTrigger = true; c.center = new Vector3(0f, 1f, 0f); c.size = new Vector3(7f, 3f, 4f); });
         Add<MissionManager>("MissionManager", null, m =>
         {
             m.PlayerLevels = new[] { Level(10, 0), Level(15, 100), Level(20, 150), Level(25, 200), Level(30, 250) };
@@ -85,6 +86,7 @@ public static class ChaseScene
         });
 
         Hud(truck);
+        WeaponsScene.Build();
     }
 
     /// <summary>A button's own text, on a label under it.</summary>
@@ -207,6 +209,8 @@ public static class ChaseScene
         Add<UIPlayTween>(spree.GetComponent<UISpreeKillManager>().spreeObj);
 
         Dialogs(root);
+        BossScene.Build(root, hud);
+        Pickers.Build(root, hud);
         MissionsPart.Build(root);
         Extras.Chase(root, mainMenu);
         CommonMessageBox(root);

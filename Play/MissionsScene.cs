@@ -56,7 +56,7 @@ public static class MissionsPart
     static ParticleSystem Effect(string name, GameObject parent)
     {
         GameObject go = Obj(name, parent);
-        Add<MeshRenderer>(go);
+        Add<MeshRenderer>(go, r => r.material = new Material(Shader.Find("Particles/Additive")));
         return Add<ParticleSystem>(go);
     }
 

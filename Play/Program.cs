@@ -97,7 +97,7 @@ public static class Program
         return g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name;
     }
 
-    /// <summary>What the screen shows: the scene's name and the text of every active label.</summary>
+    /// <summary>What the screen shows: the scene's name, the text of every active label and the fill of every active bar.</summary>
     static void Show()
     {
         Console.WriteLine("scene " + Engine.currentScene);
@@ -106,6 +106,9 @@ public static class Program
             UILabel label = g.GetComponent<UILabel>();
             if (label != null && label.enabled && g.activeInHierarchy && !string.IsNullOrEmpty(label.text))
                 Console.WriteLine(g.name + ": " + label.text);
+            UISlider bar = g.GetComponent<UISlider>();
+            if (bar != null && g.activeInHierarchy)
+                Console.WriteLine(g.name + ": " + bar.sliderValue.ToString("0.00", CultureInfo.InvariantCulture));
         }
     }
 

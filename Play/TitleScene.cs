@@ -13,8 +13,7 @@ public static class TitleScene
         Add<FetchPrices>("FetchPrices");
         Add<SceneManager>("SceneManager");
         Add<LevelTaskHolder>("LevelTaskHolder");
-        Add<VersusStoreManager>("StoreManager");
-        Add<InventoryManager>("InventoryManager");
+        Add<InventoryManager>(Add<VersusStoreManager>("StoreManager").gameObject);
         Add<SoundManager>("SoundManager", null, s =>
         {
             s.musicSource = Add<AudioSource>(s.gameObject);

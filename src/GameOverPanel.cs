@@ -44,8 +44,7 @@ public class GameOverPanel : MonoBehaviour {
 	public void Show(bool beWin)
 	{
 		this.gameObject.SetActive (true);
-        // Stops game time while the results screen is up; the screen never restores it, and
-        // leaving goes straight to level select.
+        // Stops game time while the results screen is up; its buttons restore it on leaving.
         GameController.PauseTimeScale();  //8.12添加，时间停住
 
 		//小BOSS面板隐藏

@@ -326,6 +326,7 @@ public class LevelSelectPanel : MonoBehaviour
     void OnClickBoss(GameObject go)
     {
         Singleton<SceneManager>.GetInstance.CurrentBattleInfo = new BattleSceneInfo(LevelSceneType.LevelScene_Boss, 0, 0);
+        Singleton<SceneManager>.GetInstance.LoadToScene(SceneType.SceneType_Boss);
     }
 
 

@@ -164,6 +164,7 @@ public class UIGameTaskRewardPanel : MonoBehaviour {
 	void LoadScenes () {
         if (Singleton<SceneManager>.GetInstance.XiaoHaoTili())
         {//消耗体力
+			GameController.ResetTimeScale();
 			Singleton<LevelTaskHolder>.GetInstance.CurrChoseMapChapterIndex = Singleton<SceneManager>.GetInstance.CurrentBattleInfo.gateId;
             MissionManager.Singleton.SaveActiveMissionsProgress();
 			KeychainPrefs.ExitBatchMode();

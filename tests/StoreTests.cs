@@ -29,10 +29,11 @@ public class StoreTests
 
             string file = Path.Combine(game.DataDir, "playerprefs.json");
             File.WriteAllText(file, File.ReadAllText(file).Replace("\"TNTs\":100", "\"TNTs\":7").Replace("\"Tili\":20", "\"Tili\":3"));
-            Assert.DoesNotContain("第一次登录", game.Play("wait 0.3"));
-            prefs = Prefs(game);
-            Assert.Equal(7, prefs["TNTs"]);
-            Assert.Equal(3, prefs["Tili"]);
+            string second = game.Play("wait 1.1", "click TapToStart", "wait 0.5", "show", "click Level1-1", "wait 0.2", "click TaskStart", "wait 0.5", "show");
+            Assert.DoesNotContain("第一次登录", second);
+            Assert.DoesNotContain("StoreManager", second);
+            Assert.Contains("Tili: 3/20", second);
+            Assert.Contains("WeaponCount: 7", second);
         }
     }
 

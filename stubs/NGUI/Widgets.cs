@@ -1,4 +1,4 @@
-// Stand-in for NGUI's widgets and layout (UIWidget, UILabel, UISprite, UITexture, UIPanel, UISlider, UIGrid, UIAnchor, UICenterOnChild): they keep their state; nothing is drawn.
+// Stand-in for NGUI's widgets and layout (UIWidget, UILabel, UISprite, UITexture, UIPanel, UISlider, UIGrid, UIAnchor, UICenterOnChild, UICenterOnClick): they keep their state; nothing is drawn.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -273,6 +273,18 @@ public class UICenterOnChild : MonoBehaviour
         if (onCenter != null)
         {
             onCenter(mCentered);
+        }
+    }
+}
+
+public class UICenterOnClick : MonoBehaviour
+{
+    void OnClick()
+    {
+        UICenterOnChild center = NGUITools.FindInParents<UICenterOnChild>(gameObject);
+        if (center != null && center.enabled)
+        {
+            center.CenterOn(transform);
         }
     }
 }

@@ -1,0 +1,31 @@
+// The round's weapons, as ChaseScene's parts: the grenade pools under GrenadeManager and the explosion pools under
+// ExplosionManager, made from their prefabs, the scorch decals, the combo badge and the buy-more button's text.
+using UnityEngine;
+using static Build;
+
+public static class WeaponsScene
+{
+    public static void Build()
+    {
+        Pool(Object.FindObjectOfType<GrenadeManager>().gameObject, "Grenades", 3, "Cluster", 8);
+        Pool(Object.FindObjectOfType<ExplosionManager>().gameObject, "Explosions", 3, "Cluster", 8);
+        GameObject decals = Object.FindObjectOfType<DecalPool>().gameObject;
+        for (int i = 0; i < 4; i++) Add<MeshRenderer>("Decal", decals);
+        Hud hud = Object.FindObjectOfType<Hud>();
+        Label("BuyMoreText", hud.buyMoreButton.gameObject, "购买");
+        GameObject combo = Obj("ComboPopup", hud.gameObject);
+        Add<ComboPopup>(combo, c => { c.mUICam = hud.hudCamera; c.myTexture = Add<UITexture>("ComboBadge", combo); });
+        Add<TweenPosition>(combo, t => t.enabled = false);
+        Add<TweenScale>(combo, t => { t.from = Vector3.zero; t.to = Vector3.one; t.enabled = false; });
+        Add<TweenRotation>(combo, t => t.enabled = false);
+        Add<TweenAlpha>(combo, t => { t.from = 1f; t.to = 0f; t.enabled = false; });
+    }
+
+    /// <summary>Copies of every prefab in a Resources folder, as children of the pool's owner.</summary>
+    static void Pool(GameObject owner, string folder, int copies, string big, int bigCopies)
+    {
+        foreach (GameObject prefab in Resources.LoadAll<GameObject>(folder))
+            for (int i = 0; i < (prefab.name == big ? bigCopies : copies); i++)
+                ((GameObject)Object.Instantiate(prefab)).transform.parent = owner.transform;
+    }
+}
