@@ -5,7 +5,7 @@ using static Build;
 public static class BossScene
 {
     /// <summary>The round's boss parts: the skill name banner, the two boss mini-games, the thrown barrel and the
-    /// touch spark that follows a swipe through it, and the background character the barrel's hit shows.</summary>
+    /// touch spark that follows a swipe through it, the background character the barrel's hit shows, and the crate the boss's reward hides.</summary>
     public static void Build(GameObject root, Hud hud)
     {
         GameObject name = Obj("BossSkillName", root);
@@ -36,5 +36,8 @@ public static class BossScene
         hud.touchParSpark = Obj("TouchSpark", hud.gameObject, false);
         Object.FindObjectOfType<GrenadeManager>().jiutong = Resources.Load<GameObject>("BossPrefabs/Jiutong");
         Add<BeiKenShowManager>("BeiKen");
+        GameObject crate = Obj("PopupCrate", root);
+        Add<AudioSource>(crate);
+        Add<PopupCrate>(crate, c => { c.nonExplodeRenderer = Add<MeshRenderer>(crate); c.exploder = Add<ModelExploder>("CratePieces", crate); });
     }
 }

@@ -50,7 +50,9 @@ public static class ChaseScene
         GameObject enemies = Obj("EnemyManager");
         Add<EnemyManager>(enemies);
         Add<CollabDiffusion>(enemies);
-        Add<HatPool>("HatPool");
+        GameObject hats = Obj("HatPool");
+        foreach (HatPool.HatType hat in System.Enum.GetValues(typeof(HatPool.HatType))) if (hat != HatPool.HatType.None) Add<BoxCollider>(hat.ToString(), hats);
+        Add<HatPool>(hats);
         Add<RhinoManager>("RhinoManager");
         Add<BossManager>("BossManager", null, b =>
         {
@@ -211,6 +213,7 @@ public static class ChaseScene
         Dialogs(root);
         BossScene.Build(root, hud);
         Pickers.Build(root, hud);
+        root.GetComponentInChildren<UINoMoneyPanel>().zuanShiShop = root.GetComponentInChildren<TopLayer>().shopZuanshi;
         MissionsPart.Build(root);
         Extras.Chase(root, mainMenu);
         CommonMessageBox(root);

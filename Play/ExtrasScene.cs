@@ -81,7 +81,7 @@ public static class Extras
             n.headLocator = Obj("HeadLocator", n.head.gameObject).transform;
             n.unlockSpecific = Obj("UnlockSpecific", unlock);
             n.unlockButton = Button("UnlockNow", unlock);
-            n.inputDialog = Add<InputDialog>("InputDialog", root, d => { Box(d, false); d.inputLabel = Label("InputLevel", d.gameObject); });
+            n.inputDialog = Add<InputDialog>("InputDialog", root, d => { Box(d, false); d.inputLabel = Label("InputLevel", d.gameObject); Add<BoxCollider>(d.inputLabel.gameObject); Add<UIInput>(d.inputLabel.gameObject, i => i.label = d.inputLabel); });
         });
     }
 

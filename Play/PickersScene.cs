@@ -44,10 +44,10 @@ public static class Pickers
             u.levelStars = new UISprite[4];
             for (int i = 0; i < 4; i++) u.levelStars[i] = Sprite("Star" + (i + 1), upgrade);
             u.progressBar = Sprite("UpgradeProgress", upgrade);
-            u.upgradeButton = Caption(Message("UpgradeButton", upgrade, go, "UpgradeClicked"), "升级");
+            u.upgradeButton = Obj("UpgradeOffer", upgrade);
             u.priceLabel = Label("UpgradePrice", u.upgradeButton);
         });
-        weapons.UpgradeButtonButton = Add<UIButton>(weapons.upgradeDisplay.upgradeButton);
+        weapons.UpgradeButtonButton = Add<UIButton>(Caption(Message("UpgradeButton", weapons.upgradeDisplay.upgradeButton, go, "UpgradeClicked"), "升级"));
 
         PowerSelectDialog powers = Dialog<PowerSelectDialog>("PowerSelectDialog", root, Powers, (d, name, desc, list, buy, select) =>
         {

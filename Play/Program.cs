@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static class Program
 {
-    const string Help = "commands: wait SECONDS | click NAME | tap X Y | swipe X1 Y1 X2 Y2 | key NAME | show | quit";
+    const string Help = "commands: wait SECONDS | click NAME | tap X Y | swipe X1 Y1 X2 Y2 | key NAME | type TEXT | show | quit";
 
     public static void Main()
     {
@@ -65,6 +65,15 @@ public static class Program
                 if (!Enum.TryParse(w[1], true, out key)) return false;
                 Input.QueueKey(key);
                 Engine.Step();
+                return true;
+            case "type":
+                if (w.Length < 2) return false;
+                if (UIInput.selection == null) Console.WriteLine("no input field selected");
+                else
+                {
+                    UIInput.selection.value += string.Join(" ", w.Skip(1));
+                    Engine.Step();
+                }
                 return true;
             case "show":
                 Show();

@@ -108,6 +108,7 @@ public class EnemyCharacter : EnemyPart
     {
         if( hatPool == null ) hatPool = HatPool.instance;
         ReturnHatToPool();
+        myHat = hatPool.GetSpecificHat( EnemyManager.instance.currentBearOutfit.headAccessory );
 		
         if( myHat != null )
         {

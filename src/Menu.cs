@@ -106,6 +106,7 @@ public class Menu : MonoBehaviour
         // The best score is remembered so a later game-over can compare against it.
         prevHighScore = GameController.instance.scoreBestEver;
         StartCoroutine(DelayMainMenu());
+        StartCoroutine(DelayRetroactiveCheck());
 
         newPausePanel.Show(false);
         gaveOverPanel.gameObject.SetActive(false);
@@ -354,6 +355,7 @@ public class Menu : MonoBehaviour
         mainMenuRoot.GetComponent<MainMenuTween>().PlayeTween();
         mainMenuActive = true;
         MissionManager.Singleton.RefreshMissions(mission1, mission2, mission3);
+        NextUnlockManager.instance.UpdateValues();
     }
 
     void OnEnable()

@@ -22,7 +22,7 @@ public class PowerupTests
         return JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json"))).RootElement.TryGetProperty(key, out v) ? (int)v.GetDouble() : 0;
     }
 
-    static string[] Screens(string output) { return output.Split("scene ").Skip(1).ToArray(); }
+    static string[] Screens(string output) { return output.Split("\nscene ").Skip(1).ToArray(); }
 
     static int Score(string screen) { return int.Parse(screen.Split('\n').First(l => l.StartsWith("Score: ")).Substring(7)); }
 
@@ -37,7 +37,7 @@ public class PowerupTests
             Assert.Contains("NukeCount: 1", s[0]);
             Assert.Equal(0, Score(s[0]));
             Assert.True(Score(s[1]) > 0);
-            Assert.DoesNotContain("NukeCount", s[1]);
+            Assert.DoesNotContain("\nNukeCount", s[1]);
             Assert.Contains("Heart3: 0.", s[1]);
             Assert.Contains("Heart3: 1.00", s[2]);
             Assert.Contains("RepairKitCount: 1", s[3]);
@@ -106,10 +106,36 @@ public class PowerupTests
         using (var game = Player("\"Coins\":500"))
         {
             string[] s = Screens(game.Play(Round.Concat(new[] { "wait 10", "show", "click RepairTruck", "wait 0.1", "show", "wait 3", "click RepairTruck", "wait 0.1", "show" }).ToArray()));
-            Assert.Contains("Heart1: 0.", s[0]);
-            Assert.Contains("Heart1: 1.00", s[1]);
+            Assert.Contains("Heart3: 0.", s[0]);
+            Assert.Contains("Heart3: 1.00", s[1]);
             Assert.Contains("HudCoins: 200", s[1]);
             Assert.Contains("HudCoins: 200", s[2]);
+        }
+    }
+
+    [Fact]
+    public void TopLevelLockedAndEmptyWeaponsOneShopAtATimeAndIndicatorsSwitchOff()
+    {
+        using (var game = Player("\"Bucks\":60,\"UpgradeKillsTNTs\":600,\"ElecFence\":3"))
+        {
+            string[] s = Screens(game.Play(Round.Concat(new[] { "click LeftToolbox", "wait 1", "show", "click UpgradeButton", "wait 2", "show",
+                "click Weapon_Darts", "show", "click Weapon_Wrench", "click WeaponBuy1", "show", "click TopDiamonds", "show", "click DiamondClose", "click WeaponClose", "wait 1",
+                "click RightToolbox", "wait 1", "click Power_ElectFence", "click PowerSelect", "wait 1", "show", "click Indicator1Powerup", "wait 0.1", "show" }).ToArray()));
+            Assert.Contains("UpgradePrice: 50", s[0]);
+            Assert.DoesNotContain("Upgrade", s[1]);
+            Assert.Contains("TopDiamondCount: 10", s[1]);
+            Assert.Equal(650, Saved(game, "UpgradeKillsTNTs"));
+            Assert.Contains("WeaponName: 美梦针头", s[2]);
+            Assert.DoesNotContain("WeaponBuy1Cost", s[2]);
+            Assert.Contains("WeaponBuy1Cost: 100", s[3]);
+            Assert.DoesNotContain("WeaponSelectText", s[3]);
+            Assert.Contains("CoinCloseText", s[3]);
+            Assert.Contains("DiamondCloseText", s[4]);
+            Assert.DoesNotContain("CoinCloseText", s[4]);
+            Assert.Contains("Indicator1Count: 3", s[5]);
+            Assert.DoesNotContain("Indicator1Count", s[6]);
+            Assert.Equal(0, Saved(game, "malFen"));
+            Assert.Equal(3, Saved(game, "ElecFence"));
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's input side (UICamera, EventDelegate, UIEventListener, UIButton, UIButtonColor, UIButtonMessage, UIButtonKeys): a click is OnPress(true), OnPress(false), OnClick sent to the object.
+// Stand-in for NGUI's input side (UICamera, EventDelegate, UIEventListener, UIButton, UIButtonColor, UIButtonMessage, UIButtonKeys, UIInput): a click is OnPress(true), OnPress(false), OnClick sent to the object.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -189,4 +189,21 @@ public class UIButtonMessage : MonoBehaviour
 
 public class UIButtonKeys : MonoBehaviour
 {
+}
+
+// A text field: the one last clicked takes what the player types into its label.
+public class UIInput : MonoBehaviour
+{
+    public UILabel label;
+
+    public static UIInput selection
+    {
+        get { return UICamera.selectedObject != null ? UICamera.selectedObject.GetComponent<UIInput>() : null; }
+    }
+
+    public string value
+    {
+        get { return label != null ? label.text : string.Empty; }
+        set { if (label != null) label.text = value; }
+    }
 }

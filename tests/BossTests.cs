@@ -1,0 +1,89 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Xunit;
+
+public class BossTests
+{
+    static readonly string[] Start = { "wait 1.1", "click TapToStart", "wait 0.5" };
+    static readonly string[] Nums = Enumerable.Range(1, 9).Select(i => "click Num" + i).ToArray();
+    const string Throw = "swipe 320 100 320 500";
+
+    /// <summary>A player past the TNT tutorial with the given levels open, and a boss of the given health.</summary>
+    static GameRun Player(string prefs = "", int bossHealth = 30)
+    {
+        var game = new GameRun();
+        File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), "{\"tntAllOut\":1" + prefs + "}");
+        File.WriteAllText(Path.Combine(game.DataDir, "settings.txt"), "{\"bossBearHealth\":" + bossHealth + "}");
+        return game;
+    }
+
+    static int Saved(GameRun game, string key)
+    {
+        JsonElement v;
+        return JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json"))).RootElement.TryGetProperty(key, out v) ? v.GetInt32() : 0;
+    }
+
+    /// <summary>Mallets the bears on both sides until the boss comes on, each round doing the extra commands too.</summary>
+    static string[] Fight(string[] start, int rounds, params string[] each)
+    {
+        var round = new[] { "click LeftBear", "click RightBear", "wait 0.3" }.Concat(each).Concat(new[] { "click LeftBear", "click RightBear", "wait 0.3", "show" });
+        return start.Concat(Enumerable.Repeat(round, rounds).SelectMany(c => c)).ToArray();
+    }
+
+    static string[] BossRound = Start.Concat(new[] { "click BtnBoss", "wait 1", "click Play" }).ToArray();
+
+    static string Last(string output, string what) { return output.Split('\n').Last(l => l.StartsWith(what)).Trim(); }
+
+    [Fact]
+    public void TheBossComesOnWithItsBarAndGrenadesBringItDownToWinTheRound()
+    {
+        using (var game = Player())
+        {
+            string output = game.Play(Fight(BossRound, 75).Concat(new[] { Throw, "wait 2", "show", Throw, "wait 1", Throw, "wait 1", Throw, "wait 6", "show" }).ToArray());
+            Assert.Contains("BossHealth: 1.00", output);
+            Assert.Contains("BossHealth: 0.63", output);
+            Assert.Equal("BossResult: BOSS掉落奖励：", Last(output, "BossResult"));
+            Assert.Equal(1, Saved(game, "numBossBearsKilled"));
+        }
+    }
+
+    [Fact]
+    public void TheNumberGameWonInOrderEndsTheSkillAndLostItDamagesTheTruck()
+    {
+        using (var game = Player(",\"LevelState_3_9\":1,\"LevelState_4_9\":1"))
+        {
+            string[] skeleton = Start.Concat(new[] { "click Level4-10", "click TaskStart", "wait 1", "click Play" }).ToArray();
+            string won = game.Play(Fight(skeleton, 72, Nums));
+            Assert.Contains("Target4: ", won);
+            Assert.DoesNotContain("NumTime: 失败", won);
+            Assert.Equal("Heart3: 1.00", Last(won, "Heart3"));
+
+            string lost = game.Play(Fight(skeleton, 72));
+            Assert.Contains("NumTime: 失败", lost);
+            Assert.Equal("Heart3: 0.00", Last(lost, "Heart3"));
+
+            string[] zombie = Start.Concat(new[] { "click Level5-10", "click TaskStart", "wait 1", "click Play" }).ToArray();
+            string swipes = game.Play(Fight(zombie, 75));
+            Assert.Contains("ArrowTime: 0秒", swipes);
+            Assert.Equal("Heart3: 0.00", Last(swipes, "Heart3"));
+        }
+    }
+
+    [Fact]
+    public void AKilledBossDropsItsItemsIntoTheInventoryAndThePausePanelPreviewsThem()
+    {
+        using (var game = Player())
+        {
+            string paused = game.Play(BossRound.Concat(new[] { "click PauseButton", "wait 1", "show" }).ToArray());
+            Assert.Contains("BossSkill: 在飞弹击中你之前使用手指快速划掉", paused);
+            Assert.Equal(3, paused.Split('\n').Count(l => l.StartsWith("Text: ")));
+            Assert.Contains("Text: 300", paused);
+
+            string won = game.Play(Fight(BossRound, 75).Concat(new[] { Throw, "wait 1", Throw, "wait 1", Throw, "wait 1", Throw, "wait 6", "show" }).ToArray());
+            Assert.Contains("Text: 300", won.Substring(won.LastIndexOf("BossResult")));
+            Assert.Equal(1, Saved(game, "Skin_2"));
+            Assert.True(Saved(game, "Coins") >= 300);
+        }
+    }
+}

@@ -1,0 +1,93 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Xunit;
+
+public class WeaponTests
+{
+    static readonly string[] Round = { "wait 1.1", "click TapToStart", "wait 0.5", "click Level1-1", "click TaskStart", "wait 1", "click Play", "wait 3" };
+    const string Throw = "swipe 320 100 320 500";
+
+    static GameRun Player(string prefs = "")
+    {
+        var game = new GameRun();
+        File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), "{\"tntAllOut\":1" + prefs + "}");
+        return game;
+    }
+
+    static JsonElement Saved(GameRun game, string key)
+    {
+        JsonElement v;
+        return JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json"))).RootElement.TryGetProperty(key, out v) ? v : default;
+    }
+
+    static string Play(GameRun game, params string[] more) { return game.Play(Round.Concat(more).ToArray()); }
+
+    static string Last(string output) { return output.Substring(output.LastIndexOf("scene ")); }
+
+    [Fact]
+    public void SwipingUpThrowsTheWeaponAndTheLastOneOffersMoreAndBringsBackTheBall()
+    {
+        using (var game = Player(",\"pRfInitiOS\":1,\"TNTs\":1"))
+        {
+            string output = Play(game, "show", Throw, "wait 0.3", "show", "wait 2", Throw, "wait 2", "show");
+            Assert.Contains("WeaponCount: 1", output);
+            Assert.Contains("BuyMoreText: 购买", Last(output));
+            Assert.DoesNotContain("WeaponCount", Last(output));
+            Assert.Contains("TaskInfo: 2/10", Last(output));
+            Assert.Equal(0, Saved(game, "TNTs").GetInt32());
+            Assert.Equal(17, Saved(game, "lastWeapKey").GetInt32());
+        }
+    }
+
+    [Fact]
+    public void SwipesOutsideTheThrowAreaDownwardOrShortThrowNothing()
+    {
+        using (var game = Player())
+        {
+            string output = Play(game, "swipe 150 100 150 500", "swipe 320 450 320 900", "swipe 320 500 320 100", "swipe 320 100 320 180", "wait 2", "show");
+            Assert.Contains("WeaponCount: 100", Last(output));
+            Assert.Contains("Score: 0", Last(output));
+            Assert.Equal(100, Saved(game, "TNTs").GetInt32());
+        }
+    }
+
+    [Fact]
+    public void BearsKilledByTheBlastPayPointsAndCoins()
+    {
+        using (var game = Player())
+        {
+            string output = Play(game, Throw, "wait 1.2", "show", "wait 2", "show");
+            Assert.Contains("CoinPopupText: ", output);
+            Assert.Contains("Score: 2", Last(output));
+            int coins = Saved(game, "Coins").GetInt32();
+            Assert.True(coins > 0);
+            Assert.Contains("HudCoins: " + coins, Last(output));
+            Assert.Equal(coins, Saved(game, "LifetimeCoinsEarned").GetInt32());
+        }
+    }
+
+    [Fact]
+    public void AMolotovSetsTheBearsOnFireUntilTheyDie()
+    {
+        using (var game = Player(",\"lastWeapKey\":1"))
+        {
+            string output = Play(game, Throw, "wait 0.5", "show", "wait 2", "show");
+            Assert.Contains("TaskInfo: 0/10", output.Substring(0, output.LastIndexOf("scene ")));
+            Assert.Contains("TaskInfo: 2/10", Last(output));
+            Assert.Equal(2, Saved(game, "Molotovs").GetInt32());
+        }
+    }
+
+    [Fact]
+    public void MalletSwingsAtTheBearsOnTheTruckAddUpToKills()
+    {
+        using (var game = Player())
+        {
+            string[] taps = Enumerable.Repeat(new[] { "click LeftBear", "click RightBear", "wait 0.3" }, 8).SelectMany(c => c).ToArray();
+            string output = Play(game, new[] { "wait 5" }.Concat(taps).Concat(new[] { "wait 1", "show" }).ToArray());
+            Assert.Contains("TaskInfo: 2/10", Last(output));
+            Assert.Contains("Score: 2", Last(output));
+        }
+    }
+}
