@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// One weapon's upgrade: its store name and description, and a level that rises as kills are added
-/// (Increment). The kills are kept in KeychainPrefs; each multiplier table is read at the current
+/// One weapon's upgrade: its store name and description, and a level bought with rubies. The weapon
+/// picker takes the price and then counts the kills of that level in (Increment) until the next level
+/// is reached. The kills are kept in KeychainPrefs; each multiplier table is read at the current
 /// level, and a table left null leaves that stat alone.
 /// </summary>
 public class GrenadeUpgrade
