@@ -11,8 +11,8 @@ public static class ChaseScene
         GameObject truckGo = Obj("Truck");
         Truck truck = Add<Truck>(truckGo);
         truck.truckCamera = Add<Camera>(Obj("Main Camera", truckGo), c => c.gameObject.tag = "MainCamera");
-        truck.truckCamera.transform.localPosition = new Vector3(-9f, 6f, 0f);
-        truck.truckCamera.transform.localRotation = Quaternion.Euler(20f, 90f, 0f);
+        truck.truckCamera.transform.localPosition = new Vector3(3f, 6f, 0f);
+        truck.truckCamera.transform.localRotation = Quaternion.Euler(20f, -90f, 0f);
         truck.grenadeSpawnPoint = Obj("GrenadeSpawn", truckGo).transform;
         truck.grenadeSpawnPoint.localPosition = new Vector3(0f, 2f, 0f);
         truck.tailGate = Obj("TailGate", truckGo).transform;

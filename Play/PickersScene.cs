@@ -9,7 +9,7 @@ public static class Pickers
     static readonly Type[] Weapons = { Type.Basketball, Type.TNTs, Type.Molotov, Type.Wrench, Type.Bombs, Type.Grenades, Type.Haybale, Type.FlameBale, Type.NinjaStar, Type.Darts, Type.Plunger };
     static readonly Type[] Powers = { Type.RepairKit, Type.Nuke, Type.BossNuke, Type.ElectFence, Type.Mallet };
 
-    /// <summary>The round's power-ups and pickers: the nukes that drop from the sky, the fence's parts, the HUD's
+    /// <summary>The round's power-ups and pickers: the nukes that drop from the sky, the HUD's
     /// power-up slots and indicators, the repair button, the weapon and power pickers and the coin and diamond shops.</summary>
     public static void Build(GameObject root, Hud hud)
     {

@@ -1,5 +1,6 @@
 // The round's weapons, as ChaseScene's parts: the grenade pools under GrenadeManager and the explosion pools under
-// ExplosionManager, made from their prefabs, the scorch decals, the combo badge and the buy-more button's text.
+// ExplosionManager, made from their prefabs, the scorch decals, the combo badge, the buy-more button's text and the
+// HUD crate that bursts open before a crate's reward flies to its toolbox.
 using UnityEngine;
 using static Build;
 
@@ -19,6 +20,11 @@ public static class WeaponsScene
         Add<TweenScale>(combo, t => { t.from = Vector3.zero; t.to = Vector3.one; t.enabled = false; });
         Add<TweenRotation>(combo, t => t.enabled = false);
         Add<TweenAlpha>(combo, t => { t.from = 1f; t.to = 0f; t.enabled = false; });
+        GameObject crate = Obj("PopupCrate", hud.gameObject, false), planks = Obj("CratePlanks", crate);
+        for (int i = 0; i < 4; i++) Add<MeshRenderer>(Add<Rigidbody>("Plank", planks, r => r.isKinematic = true).gameObject);
+        Add<AudioSource>(crate);
+        Add<PopupCrate>(crate, p => { p.nonExplodeRenderer = Add<MeshRenderer>(crate); p.exploder = Add<ModelExploder>(planks); });
+        crate.SetActive(true);
     }
 
     /// <summary>Copies of every prefab in a Resources folder, as children of the pool's owner.</summary>

@@ -22,7 +22,7 @@ public class CoinGoblinBouncer : MonoBehaviour
             var enemyCollider = col.gameObject.GetComponent<EnemyCollider>();
             if (enemyCollider != null)
             {
-                var enemy = enemyCollider.enemyObject;
+                CheckCollisions(enemyCollider.enemyObject);
             }
         }
     }

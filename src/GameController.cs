@@ -274,11 +274,10 @@ public class GameController : MonoBehaviour
 	IEnumerator ComboTimer(GameObject lastCombo)
 	{
 		yield return new WaitForSeconds((float)GameParameters.comboTimeLimit);
-		// Combos of three hits or fewer pay nothing. For a level of 4 with a multiplier of 2.5, 10
-		// coins are added and dropped.
+		// Combos of two hits or fewer pay nothing. For a level of 4 with a multiplier of 2.5, 10
+		// coins are dropped, and the drop credits them.
 		if(comboLevel > 2 && Hud.instance != null)
 		{
-			CoinManager.instance.AddCoins((int)(comboLevel * ComboMultiplier));
 			CoinManager.instance.DropCoinHelper(lastCombo.transform.position, (int)(comboLevel * ComboMultiplier), CoinManager.DropStyle.Phys, 1.0f, null, 0.4f);
 			Hud.instance.ShowComboPopup(lastCombo.transform.position, comboLevel);
 			MYComboShowManager.GetInstance().ShowCombo(comboLevel);

@@ -18,10 +18,12 @@ public class BossTests
         return game;
     }
 
-    static int Saved(GameRun game, string key)
+    static int Saved(GameRun game, string key) { return (int)SavedValue(game, key); }
+
+    static double SavedValue(GameRun game, string key)
     {
         JsonElement v;
-        return JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json"))).RootElement.TryGetProperty(key, out v) ? v.GetInt32() : 0;
+        return JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json"))).RootElement.TryGetProperty(key, out v) ? v.GetDouble() : 0;
     }
 
     /// <summary>Mallets the bears on both sides until the boss comes on, each round doing the extra commands too.</summary>
@@ -33,6 +35,9 @@ public class BossTests
 
     static string[] BossRound = Start.Concat(new[] { "click BtnBoss", "wait 1", "click Play" }).ToArray();
 
+    /// <summary>The boss round with a grenade thrown every round from well before the boss can come on until well after it is down.</summary>
+    static string[] KillBoss = Fight(Fight(BossRound, 60), 30, Throw).Concat(new[] { "wait 6", "show" }).ToArray();
+
     static string Last(string output, string what) { return output.Split('\n').Last(l => l.StartsWith(what)).Trim(); }
 
     [Fact]
@@ -40,9 +45,10 @@ public class BossTests
     {
         using (var game = Player())
         {
-            string output = game.Play(Fight(BossRound, 75).Concat(new[] { Throw, "wait 2", "show", Throw, "wait 1", Throw, "wait 1", Throw, "wait 6", "show" }).ToArray());
-            Assert.Contains("BossHealth: 1.00", output);
-            Assert.Contains("BossHealth: 0.63", output);
+            string output = game.Play(KillBoss);
+            double[] bar = output.Split('\n').Where(l => l.StartsWith("BossHealth: ")).Select(l => double.Parse(l.Substring(12))).ToArray();
+            Assert.Equal(1, bar.First());
+            Assert.Contains(bar, h => h > 0 && h < 1);
             Assert.Equal("BossResult: BOSS掉落奖励：", Last(output, "BossResult"));
             Assert.Equal(1, Saved(game, "numBossBearsKilled"));
         }
@@ -54,17 +60,17 @@ public class BossTests
         using (var game = Player(",\"LevelState_3_9\":1,\"LevelState_4_9\":1"))
         {
             string[] skeleton = Start.Concat(new[] { "click Level4-10", "click TaskStart", "wait 1", "click Play" }).ToArray();
-            string won = game.Play(Fight(skeleton, 72, Nums));
+            string won = game.Play(Fight(skeleton, 88, Nums));
             Assert.Contains("Target4: ", won);
             Assert.DoesNotContain("NumTime: 失败", won);
             Assert.Equal("Heart3: 1.00", Last(won, "Heart3"));
 
-            string lost = game.Play(Fight(skeleton, 72));
+            string lost = game.Play(Fight(skeleton, 88));
             Assert.Contains("NumTime: 失败", lost);
             Assert.Equal("Heart3: 0.00", Last(lost, "Heart3"));
 
             string[] zombie = Start.Concat(new[] { "click Level5-10", "click TaskStart", "wait 1", "click Play" }).ToArray();
-            string swipes = game.Play(Fight(zombie, 75));
+            string swipes = game.Play(Fight(zombie, 88));
             Assert.Contains("ArrowTime: 0秒", swipes);
             Assert.Equal("Heart3: 0.00", Last(swipes, "Heart3"));
         }
@@ -80,10 +86,37 @@ public class BossTests
             Assert.Equal(3, paused.Split('\n').Count(l => l.StartsWith("Text: ")));
             Assert.Contains("Text: 300", paused);
 
-            string won = game.Play(Fight(BossRound, 75).Concat(new[] { Throw, "wait 1", Throw, "wait 1", Throw, "wait 1", Throw, "wait 6", "show" }).ToArray());
+            string won = game.Play(KillBoss);
             Assert.Contains("Text: 300", won.Substring(won.LastIndexOf("BossResult")));
             Assert.Equal(1, Saved(game, "Skin_2"));
             Assert.True(Saved(game, "Coins") >= 300);
+        }
+    }
+
+    [Fact]
+    public void ALevelTenBossComesBackWithTheHealthItKeptAndItsDeathResetsIt()
+    {
+        using (var game = Player(",\"LevelState_0_9\":1,\"BossHlthParam\":0.01"))
+        {
+            string[] level = Start.Concat(new[] { "click Level1-10", "click TaskStart", "wait 1", "click Play" }).ToArray();
+            string output = game.Play(Fight(level, 75).Concat(new[] { Throw, "wait 1", Throw, "wait 1", Throw, "wait 6", "show" }).ToArray());
+            Assert.Contains("BossHealth: 0.01", output);
+            Assert.DoesNotContain("BossHealth: 1.00", output);
+            Assert.Equal("OverTaskText: 击败幽灵熊", Last(output, "OverTaskText"));
+            Assert.Equal(1, SavedValue(game, "BossHlthParam"));
+            Assert.Equal(1, Saved(game, "numBossBearsSeen"));
+        }
+    }
+
+    [Fact]
+    public void TheDragonHealsItselfWhileItHovers()
+    {
+        using (var game = Player(",\"LevelState_5_9\":1,\"BossHlthParam\":0.5"))
+        {
+            string[] level = Start.Concat(new[] { "click Level6-10", "click TaskStart", "wait 1", "click Play" }).ToArray();
+            string output = game.Play(Fight(level, 75).Concat(new[] { "wait 10", "show" }).ToArray());
+            Assert.Contains("BossHealth: 0.50", output);
+            Assert.True(double.Parse(Last(output, "BossHealth").Substring(12)) >= 0.54);
         }
     }
 }

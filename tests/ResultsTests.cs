@@ -26,7 +26,8 @@ public class ResultsTests
 
     static string[] Run(params object[] parts) { return parts.SelectMany(p => p as string[] ?? new[] { (string)p }).ToArray(); }
 
-    static string[] WinRound() { return Run(Level1, Enumerable.Repeat(new[] { "click LeftBear", "click RightBear", "wait 0.3" }, 280).SelectMany(c => c).ToArray()); }
+    /// <summary>Mallets the bears on both sides for well past the time the tenth of them takes to go down.</summary>
+    static string[] WinRound() { return Run(Level1, Enumerable.Repeat(new[] { "click LeftBear", "click RightBear", "wait 0.3" }, 160).SelectMany(c => c).ToArray()); }
 
     static string[] Screens(string output) { return output.Split("\nscene ").Skip(1).ToArray(); }
 
@@ -35,6 +36,7 @@ public class ResultsTests
     {
         using (var game = Set(new GameRun(), "{}"))
         {
+            File.WriteAllText(Path.Combine(game.DataDir, "settings.txt"), "{\"numBearsPerWaveScript\":[10],\"maxVisibleBearsList\":[10]}");
             string[] s = Screens(game.Play(Run(WinRound(), "show", "click NextInfo", "show", "click NextLevel", "wait 1", "show")));
             Assert.Contains("NextInfoText: 下一关", s[0]);
             Assert.Contains("OverRewardCount: 100", s[0]);

@@ -25,6 +25,18 @@ public class WeaponTests
 
     static string Last(string output) { return output.Substring(output.LastIndexOf("scene ")); }
 
+    /// <summary>Rounds of a throw and mallet swings at both sides, each ending with a look at the screen.</summary>
+    static string[] Fight(int rounds) { return Enumerable.Repeat(new[] { Throw, "wait 0.5", "click LeftBear", "click RightBear", "wait 1", "show" }, rounds).SelectMany(c => c).ToArray(); }
+
+    static int Number(string screen, string label) { return int.Parse(screen.Substring(screen.IndexOf(label + ": ") + label.Length + 2).Split('\n')[0]); }
+
+    static GameRun Tuned(string settings)
+    {
+        var game = Player();
+        File.WriteAllText(Path.Combine(game.DataDir, "settings.txt"), settings);
+        return game;
+    }
+
     [Fact]
     public void SwipingUpThrowsTheWeaponAndTheLastOneOffersMoreAndBringsBackTheBall()
     {
@@ -88,6 +100,62 @@ public class WeaponTests
             string output = Play(game, new[] { "wait 5" }.Concat(taps).Concat(new[] { "wait 1", "show" }).ToArray());
             Assert.Contains("TaskInfo: 2/10", Last(output));
             Assert.Contains("Score: 2", Last(output));
+        }
+    }
+
+    [Fact]
+    public void AHayBaleRunsOverABear()
+    {
+        using (var game = Player(",\"lastWeapKey\":15,\"Haybale\":5"))
+        {
+            string output = Play(game, Throw, "wait 2", Throw, "wait 2", "show");
+            Assert.Contains("TaskInfo: 1/10", Last(output));
+            Assert.Equal(3, Saved(game, "Haybale").GetInt32());
+        }
+    }
+
+    [Fact]
+    public void DeadBearsLeaveSoTheNextWaveComesAndAComboPaysItsCoinsOnce()
+    {
+        using (var game = Player())
+        {
+            File.WriteAllText(Path.Combine(game.DataDir, "settings.txt"), "{\"comboTimeLimit\": 20}");
+            string[] taps = Enumerable.Repeat(new[] { "click LeftBear", "click RightBear", "wait 0.5" }, 16).SelectMany(c => c).ToArray();
+            string output = Play(game, new[] { Throw, "wait 10" }.Concat(taps).Concat(new[] { "wait 1", "show", "wait 20", "show" }).ToArray());
+            string before = output.Substring(0, output.LastIndexOf("scene "));
+            Assert.Contains("TaskInfo: 4/10", before);
+            int coins = Saved(game, "Coins").GetInt32(), earlier = int.Parse(before.Substring(before.LastIndexOf("HudCoins: ") + 10).Split('\n')[0]);
+            Assert.True(coins >= earlier + 4);
+            Assert.Contains("HudCoins: " + coins, Last(output));
+            Assert.Equal(coins, Saved(game, "LifetimeCoinsEarned").GetInt32());
+        }
+    }
+
+    [Fact]
+    public void KillingTheCrateBearFliesItsWeaponToTheHudIntoTheInventory()
+    {
+        using (var game = Tuned("{\"crateSpawnProbabilitiesPerWave\":[1],\"maxBearsPerWave\":1}"))
+        {
+            string output = Play(game, Fight(14).Concat(new[] { "wait 3" }).ToArray());
+            Assert.Contains("CrateCount: +10", output);
+            Assert.Equal(10, Saved(game, "Grenades").GetInt32());
+            Assert.Equal(1, Saved(game, "ScriptCrateSeq").GetInt32());
+        }
+    }
+
+    [Fact]
+    public void TheCoinGoblinTruckTakesGrenadesUntilItExplodesIntoCoinsAndPoints()
+    {
+        using (var game = Tuned("{\"maxBearsPerWave\":1,\"truckBearStartHealth\":30}"))
+        {
+            string[] screens = Play(game, Fight(27)).Split("scene ");
+            int boom = System.Array.FindIndex(screens, s => s.Contains("BigCoinPopupText: "));
+            Assert.True(boom > 1);
+            int coins = Number(screens[boom], "BigCoinPopupText");
+            Assert.True(coins >= 25);
+            Assert.True(Number(screens[boom], "Score") >= Number(screens[boom - 1], "Score") + 10);
+            Assert.True(Saved(game, "Coins").GetInt32() >= coins);
+            Assert.Equal(Saved(game, "Coins").GetInt32(), Number(screens[screens.Length - 1], "HudCoins"));
         }
     }
 }
