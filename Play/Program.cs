@@ -106,7 +106,7 @@ public static class Program
         return g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name;
     }
 
-    /// <summary>What the screen shows: the scene's name, the text of every active label and the fill of every active bar.</summary>
+    /// <summary>What the screen shows: the scene's name, the text of every active label, the fill of every active bar and the picture of every active sprite.</summary>
     static void Show()
     {
         Console.WriteLine("scene " + Engine.currentScene);
@@ -118,6 +118,9 @@ public static class Program
             UISlider bar = g.GetComponent<UISlider>();
             if (bar != null && g.activeInHierarchy)
                 Console.WriteLine(g.name + ": " + bar.sliderValue.ToString("0.00", CultureInfo.InvariantCulture));
+            UISprite sprite = g.GetComponent<UISprite>();
+            if (sprite != null && sprite.enabled && g.activeInHierarchy && !string.IsNullOrEmpty(sprite.spriteName))
+                Console.WriteLine("sprite " + g.name + ": " + sprite.spriteName);
         }
     }
 

@@ -1,24 +1,18 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.Json;
 using Xunit;
 
 public class AnalyticsTests
 {
     static readonly string[] LostRound = { "wait 1.1", "click TapToStart", "wait 0.5", "click Level1-1", "click TaskStart", "wait 1", "click Play", "wait 30" };
 
-    static int Saved(GameRun game, string key)
-    {
-        return JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json"))).RootElement.GetProperty(key).GetInt32();
-    }
-
     [Fact]
     public void GainsSpendsLevelsAndRoundStatsReachTheAnalytics()
     {
         using (var game = new GameRun())
         {
-            File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), "{\"tntAllOut\":1}");
+            game.Seed("{\"tntAllOut\":1}");
             string first = game.Play(LostRound.Concat(new[] { "click Retry", "wait 0.1" }).ToArray());
             Assert.Contains("DCAgent.initWithAppIdAndChannelId", first);
             Assert.Contains("DCItem.get item=获得TNT炸弹 type=金币 count=100 reason=第一次登录", first);
@@ -27,14 +21,14 @@ public class AnalyticsTests
             Assert.Contains("DCLevels.begin level=1-1", first);
             Assert.Contains("Event: CoinsCollected Coins=0", first);
             Assert.Contains("DCLevels.fail level=1-1 point=失败\n", first.Replace("\r", ""));
-            Assert.Equal(1, Saved(game, "LifetimeGamesPlayed"));
-            int meters = Saved(game, "LifetimeMetersPlayed");
+            Assert.Equal(1, game.Saved("LifetimeGamesPlayed").GetInt32());
+            int meters = game.Saved("LifetimeMetersPlayed").GetInt32();
             Assert.True(meters > 0);
 
             string second = game.Play(LostRound);
             Assert.DoesNotContain("第一次登录", second);
-            Assert.Equal(2, Saved(game, "LifetimeGamesPlayed"));
-            Assert.True(Saved(game, "LifetimeMetersPlayed") > meters);
+            Assert.Equal(2, game.Saved("LifetimeGamesPlayed").GetInt32());
+            Assert.True(game.Saved("LifetimeMetersPlayed").GetInt32() > meters);
         }
     }
 }

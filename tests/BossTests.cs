@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using Xunit;
 
 public class BossTests
@@ -12,25 +10,14 @@ public class BossTests
     /// <summary>A player past the TNT tutorial with the given levels open, and a boss of the given health.</summary>
     static GameRun Player(string prefs = "", int bossHealth = 30)
     {
-        var game = new GameRun();
-        File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), "{\"tntAllOut\":1" + prefs + "}");
-        File.WriteAllText(Path.Combine(game.DataDir, "settings.txt"), "{\"bossBearHealth\":" + bossHealth + "}");
-        return game;
-    }
-
-    static int Saved(GameRun game, string key) { return (int)SavedValue(game, key); }
-
-    static double SavedValue(GameRun game, string key)
-    {
-        JsonElement v;
-        return JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json"))).RootElement.TryGetProperty(key, out v) ? v.GetDouble() : 0;
+        return new GameRun().Seed("\"tntAllOut\":1" + prefs).Tune("{\"bossBearHealth\":" + bossHealth + "}");
     }
 
     /// <summary>Mallets the bears on both sides until the boss comes on, each round doing the extra commands too.</summary>
     static string[] Fight(string[] start, int rounds, params string[] each)
     {
         var round = new[] { "click LeftBear", "click RightBear", "wait 0.3" }.Concat(each).Concat(new[] { "click LeftBear", "click RightBear", "wait 0.3", "show" });
-        return start.Concat(Enumerable.Repeat(round, rounds).SelectMany(c => c)).ToArray();
+        return start.Concat(GameRun.Repeat(rounds, round.ToArray())).ToArray();
     }
 
     static string[] BossRound = Start.Concat(new[] { "click BtnBoss", "wait 1", "click Play" }).ToArray();
@@ -50,7 +37,7 @@ public class BossTests
             Assert.Equal(1, bar.First());
             Assert.Contains(bar, h => h > 0 && h < 1);
             Assert.Equal("BossResult: BOSS掉落奖励：", Last(output, "BossResult"));
-            Assert.Equal(1, Saved(game, "numBossBearsKilled"));
+            Assert.Equal(1, (int)game.Number("numBossBearsKilled"));
         }
     }
 
@@ -88,8 +75,8 @@ public class BossTests
 
             string won = game.Play(KillBoss);
             Assert.Contains("Text: 300", won.Substring(won.LastIndexOf("BossResult")));
-            Assert.Equal(1, Saved(game, "Skin_2"));
-            Assert.True(Saved(game, "Coins") >= 300);
+            Assert.Equal(1, (int)game.Number("Skin_2"));
+            Assert.True((int)game.Number("Coins") >= 300);
         }
     }
 
@@ -103,8 +90,8 @@ public class BossTests
             Assert.Contains("BossHealth: 0.01", output);
             Assert.DoesNotContain("BossHealth: 1.00", output);
             Assert.Equal("OverTaskText: 击败幽灵熊", Last(output, "OverTaskText"));
-            Assert.Equal(1, SavedValue(game, "BossHlthParam"));
-            Assert.Equal(1, Saved(game, "numBossBearsSeen"));
+            Assert.Equal(1, game.Number("BossHlthParam"));
+            Assert.Equal(1, (int)game.Number("numBossBearsSeen"));
         }
     }
 

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Text.Json.Nodes;
 using Xunit;
 
@@ -13,16 +12,6 @@ public class ExtrasTests
         ToLevelSelect.CopyTo(all, 0);
         more.CopyTo(all, ToLevelSelect.Length);
         return all;
-    }
-
-    static JsonObject Prefs(GameRun game)
-    {
-        return JsonNode.Parse(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json"))).AsObject();
-    }
-
-    static void SavePrefs(GameRun game, JsonObject prefs)
-    {
-        File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), prefs.ToJsonString());
     }
 
     [Fact]
@@ -41,18 +30,18 @@ public class ExtrasTests
             string again = game.Play(Then("wait 8.5", "show"));
             Assert.DoesNotContain("Day1Count", again);
 
-            JsonObject prefs = Prefs(game);
+            JsonObject prefs = game.Prefs();
             Assert.Equal(3, (int)prefs["Molotovs"]);
             Assert.Equal(2, (int)prefs["lastGetLoginRewardDay"]);
             prefs["lastGetLoginRewardTime"] = DateTime.Now.AddDays(-1).Ticks.ToString();
             prefs["lastGetLoginRewardDay"] = 7;
-            SavePrefs(game, prefs);
+            game.Seed(prefs.ToJsonString());
             string seventh = game.Play(Then("wait 8.5", "show", "click LoginTaskClose", "show"));
             Assert.Contains("Diamonds: 20", seventh);
             Assert.Contains("Day6Tick: ✓", seventh);
             Assert.Contains("Day7Tick: ✓", seventh);
             Assert.DoesNotContain("Day1Count", seventh.Substring(seventh.LastIndexOf("\nscene ")));
-            prefs = Prefs(game);
+            prefs = game.Prefs();
             Assert.Equal(1, (int)prefs["lastGetLoginRewardDay"]);
             Assert.Equal(2, (int)prefs["lastGetLoginRewardDayLoop"]);
         }
@@ -77,12 +66,12 @@ public class ExtrasTests
             string first = game.Play(toSettings);
             Assert.Contains("Turn music off!", first);
             Assert.Contains("Turn sound off!", first);
-            Assert.Equal(0, (int)Prefs(game)["MusicOnPref"]);
-            Assert.Equal(0, (int)Prefs(game)["SoundOnPref"]);
+            Assert.Equal(0, (int)game.Prefs()["MusicOnPref"]);
+            Assert.Equal(0, (int)game.Prefs()["SoundOnPref"]);
             string second = game.Play(toSettings);
             Assert.Contains("Turn music back on!", second);
             Assert.Contains("Turn sound back on!", second);
-            Assert.Equal(1, (int)Prefs(game)["MusicOnPref"]);
+            Assert.Equal(1, (int)game.Prefs()["MusicOnPref"]);
         }
     }
 
@@ -94,17 +83,17 @@ public class ExtrasTests
             string poor = game.Play(Chase("click WorldEgypt", "show", "click DialogYes", "show"));
             Assert.Contains("DialogText: Unlock Egypt Scene now for 99 rubies?", poor);
             Assert.Contains("EgyptPrice: 99", poor.Substring(poor.LastIndexOf("\nscene ")));
-            Assert.False(Prefs(game).ContainsKey("BGHT_EGYPT"));
+            Assert.False(game.Prefs().ContainsKey("BGHT_EGYPT"));
 
-            JsonObject prefs = Prefs(game);
+            JsonObject prefs = game.Prefs();
             prefs["Bucks"] = 120;
-            SavePrefs(game, prefs);
+            game.Seed(prefs.ToJsonString());
             string rich = game.Play(Chase("click WorldEgypt", "click DialogNo", "click WorldEgypt", "click DialogYes", "show", "click WorldEgypt", "wait 1", "show"));
             string[] shows = rich.Split("\nscene ");
             Assert.DoesNotContain("EgyptPrice", shows[1]);
             Assert.StartsWith("LevelSelect", shows[2]);
             Assert.Contains("Diamonds: 21", shows[2]);
-            Assert.Equal(1, (int)Prefs(game)["BGHT_EGYPT"]);
+            Assert.Equal(1, (int)game.Prefs()["BGHT_EGYPT"]);
         }
     }
 
@@ -119,7 +108,7 @@ public class ExtrasTests
             Assert.Contains("TutorialStep0Text", shows[2]);
             Assert.Contains("TutorialStep1Text", shows[3]);
             Assert.DoesNotContain("TutorialStep0Text", shows[3]);
-            Assert.Equal(1, (int)Prefs(game)["tntAllOut"]);
+            Assert.Equal(1, (int)game.Prefs()["tntAllOut"]);
 
             string second = game.Play(Chase("click Play", "wait 8", "show"));
             Assert.DoesNotContain("TutorialStep", second);
@@ -132,11 +121,11 @@ public class ExtrasTests
         using (var game = new GameRun())
         {
             game.Play(ToLevelSelect);
-            JsonObject prefs = Prefs(game);
+            JsonObject prefs = game.Prefs();
             prefs["Bucks"] = 30;
             prefs["Coins"] = 700;
             prefs["UpgradeKillsWrench"] = 12;
-            SavePrefs(game, prefs);
+            game.Seed(prefs.ToJsonString());
             string run = game.Play(Chase("click Options", "show", "click ResetCoins", "click DialogNo", "click ResetUpgrades", "click DialogNo", "show",
                 "click ResetCoins", "click DialogYes", "click ResetUpgrades", "click DialogYes", "click OptionsPanelOk", "show"));
             string[] shows = run.Split("\nscene ");
@@ -144,7 +133,7 @@ public class ExtrasTests
             Assert.Contains("HudCoins: 700", shows[2]);
             Assert.Contains("HudCoins: 0", shows[3]);
             Assert.DoesNotContain("OptionsPanelTitle", shows[3]);
-            prefs = Prefs(game);
+            prefs = game.Prefs();
             Assert.Equal(0, (int)prefs["Coins"]);
             Assert.Equal(0, (int)prefs["Bucks"]);
             Assert.Equal(0, (int)prefs["TNTs"]);

@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 
 /// <summary>Starts the game (the Play program) with its own data folder and feeds it typed commands.</summary>
 public sealed class GameRun : IDisposable
@@ -38,6 +41,46 @@ public sealed class GameRun : IDisposable
             return output.Result;
         }
     }
+
+    /// <summary>Where the game keeps its saved data.</summary>
+    public string PrefsFile { get { return Path.Combine(DataDir, "playerprefs.json"); } }
+
+    /// <summary>Writes the saved data for the next start: a whole json object, or the body of one.</summary>
+    public GameRun Seed(string json)
+    {
+        File.WriteAllText(PrefsFile, json.StartsWith("{") ? json : "{" + json + "}");
+        return this;
+    }
+
+    /// <summary>Writes the cached settings (the remote overrides of the tunables) for the next start.</summary>
+    public GameRun Tune(string settingsJson)
+    {
+        File.WriteAllText(Path.Combine(DataDir, "settings.txt"), settingsJson);
+        return this;
+    }
+
+    /// <summary>The saved data as the last start left it.</summary>
+    public JsonObject Prefs() { return JsonNode.Parse(File.ReadAllText(PrefsFile)).AsObject(); }
+
+    /// <summary>The saved value under the key, undefined when there is none.</summary>
+    public JsonElement Saved(string key)
+    {
+        JsonElement v;
+        return JsonDocument.Parse(File.ReadAllText(PrefsFile)).RootElement.TryGetProperty(key, out v) ? v : default;
+    }
+
+    /// <summary>The saved number under the key, 0 when there is none.</summary>
+    public double Number(string key)
+    {
+        JsonElement v = Saved(key);
+        return v.ValueKind == JsonValueKind.Undefined ? 0 : v.GetDouble();
+    }
+
+    /// <summary>What each show printed, from the scene's name on.</summary>
+    public static string[] Screens(string output) { return output.Split("\nscene ").Skip(1).ToArray(); }
+
+    /// <summary>The batch of commands the given number of times over.</summary>
+    public static string[] Repeat(int times, params string[] batch) { return Enumerable.Repeat(batch, times).SelectMany(c => c).ToArray(); }
 
     public void Dispose() { Directory.Delete(DataDir, true); }
 }

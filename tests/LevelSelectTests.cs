@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Text.RegularExpressions;
@@ -13,16 +12,9 @@ public class LevelSelectTests
     /// <summary>Saved data before a start: the given keys, with stamina and its timer at rest unless given.</summary>
     static GameRun Seeded(params (string key, int value)[] values)
     {
-        var game = new GameRun();
         var prefs = new Dictionary<string, int> { ["Tili"] = 20, ["LastTime"] = Now, ["NextTime"] = 600 };
         foreach (var v in values) prefs[v.key] = v.value;
-        File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), JsonSerializer.Serialize(prefs));
-        return game;
-    }
-
-    static int Saved(GameRun game, string key)
-    {
-        return JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json"))).RootElement.GetProperty(key).GetInt32();
+        return new GameRun().Seed(JsonSerializer.Serialize(prefs));
     }
 
     /// <summary>Starts the game into level select, runs the commands and returns what each show printed.</summary>
@@ -44,7 +36,7 @@ public class LevelSelectTests
             Assert.Contains("DCLevels.begin level=1-1", shows[1]);
             Assert.StartsWith("ChaseScene", shows[2]);
             Assert.Contains("TaskInfo: 0/10", shows[2]);
-            Assert.Equal(19, Saved(game, "Tili"));
+            Assert.Equal(19, game.Saved("Tili").GetInt32());
         }
     }
 
@@ -72,7 +64,7 @@ public class LevelSelectTests
             Assert.Contains("MessageText: 体力不足", shows[2]);
             Assert.Contains("Tili: 0/20", shows[2]);
             Assert.DoesNotContain("DCLevels.begin", string.Join("", shows));
-            Assert.Equal(0, Saved(game, "Tili"));
+            Assert.Equal(0, game.Saved("Tili").GetInt32());
         }
         using (var game = Seeded(("LevelState_3_9", 1)))
         {
@@ -88,7 +80,7 @@ public class LevelSelectTests
         using (var game = Seeded(("Tili", 5), ("LastTime", Now - 1300)))
         {
             Assert.Contains("Tili: 7/20", Shows(game, "show")[0]);
-            Assert.InRange(Saved(game, "NextTime"), 497, 500);
+            Assert.InRange(game.Saved("NextTime").GetInt32(), 497, 500);
         }
         using (var game = Seeded(("Tili", 19), ("LastTime", Now - 100000)))
         {
@@ -101,7 +93,7 @@ public class LevelSelectTests
             string show = Shows(game, "show")[0];
             Assert.Contains("Tili: 6/20", show);
             Assert.Matches("TiliTime: (10:00|09:5)", show);
-            Assert.Equal(600, Saved(game, "NextTime"));
+            Assert.Equal(600, game.Saved("NextTime").GetInt32());
         }
     }
 
@@ -115,7 +107,7 @@ public class LevelSelectTests
             Assert.StartsWith("ChaseScene", shows[1]);
             Assert.DoesNotContain("TaskInfo", shows[1]);
             Assert.DoesNotContain("DCLevels.begin", shows[0]);
-            Assert.Equal(19, Saved(game, "Tili"));
+            Assert.Equal(19, game.Saved("Tili").GetInt32());
         }
     }
 
@@ -129,8 +121,8 @@ public class LevelSelectTests
             Assert.Contains("Diamonds: 5", output);
             Assert.Contains("nothing active named BuyTili", output);
             Assert.Contains("MessageText: 购买失败!", output);
-            Assert.Equal(5, Saved(game, "Bucks"));
-            Assert.Equal(30, Saved(game, "Tili"));
+            Assert.Equal(5, game.Saved("Bucks").GetInt32());
+            Assert.Equal(30, game.Saved("Tili").GetInt32());
         }
     }
 }

@@ -1,7 +1,4 @@
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using Xunit;
 
 public class MissionTests
@@ -10,23 +7,12 @@ public class MissionTests
 
     static string[] Run(params string[] then) { return Enter.Concat(then).ToArray(); }
 
-    /// <summary>Saved data as a previous session left it; the TNT tutorial counts as seen.</summary>
-    static void Seed(GameRun game, string json)
-    {
-        File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), "{\"tntAllOut\":1" + json + "}");
-    }
-
-    static Dictionary<string, JsonElement> Saved(GameRun game)
-    {
-        return JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json")));
-    }
-
     [Fact]
     public void StarterSlotsProgressFromBroadcastsAndAFinishedOneIsReplaced()
     {
         using (var game = new GameRun())
         {
-            Seed(game, "");
+            game.Seed("\"tntAllOut\":1");
             string first = game.Play(Run("wait 2", "show", "click Play", "wait 30", "show", "click BackToLevels", "wait 1",
                 "click Level1-1", "wait 0.2", "click TaskStart", "wait 5", "show"));
             string[] shows = first.Split("scene ChaseScene");
@@ -36,9 +22,8 @@ public class MissionTests
             Assert.Contains("BannerText: Finish a game", shows[2]);
             Assert.Contains("Mission3Text: Wreck an enemy truck in one game", shows[3]);
             Assert.Contains("Mission1Text: Score 25 points in one game", shows[3]);
-            var saved = Saved(game);
-            Assert.Equal(1, saved["Mission_XP"].GetInt32());
-            Assert.Equal("DestroyTruck1EasySingle", saved["Mission_Slot3"].GetString());
+            Assert.Equal(1, game.Saved("Mission_XP").GetInt32());
+            Assert.Equal("DestroyTruck1EasySingle", game.Saved("Mission_Slot3").GetString());
 
             string second = game.Play(Run("wait 1", "show"));
             Assert.Contains("Mission2Text: Knock out 10 bears in one game", second);
@@ -51,7 +36,7 @@ public class MissionTests
     {
         using (var game = new GameRun())
         {
-            Seed(game, ",\"Mission_Level\":1,\"Mission_XP\":14,\"Mission_Slot1\":\"Score25SingleEasy\",\"Mission_Score25SingleEasy_CurAmt\":25," +
+            game.Seed("\"tntAllOut\":1,\"Mission_Level\":1,\"Mission_XP\":14,\"Mission_Slot1\":\"Score25SingleEasy\",\"Mission_Score25SingleEasy_CurAmt\":25," +
                 "\"Mission_Slot2\":\"Travel500EasySingle\",\"Mission_Travel500EasySingle_CurAmt\":500,\"Mission_Slot3\":\"HitBear10EasySingle\"," +
                 "\"Hardcoded_Complete_Score25SingleEasy\":1,\"Hardcoded_Complete_HitBear10EasySingle\":1,\"Hardcoded_Complete_FinishedGames1EasySingle\":1");
             string[] shows = game.Play(Run("wait 4", "show", "click LevelUpOk", "wait 3", "show")).Split("scene ChaseScene");
@@ -61,10 +46,9 @@ public class MissionTests
             Assert.DoesNotContain("LevelUpText", shows[2]);
             Assert.Contains("PlayerLevel: Level 3", shows[2]);
             Assert.Contains("Mission2Text: Fire a missile", shows[2]);
-            var saved = Saved(game);
-            Assert.Equal(2, saved["Mission_Level"].GetInt32());
-            Assert.Equal(1, saved["Mission_XP"].GetInt32());
-            Assert.Equal(1, saved["PirateBought"].GetInt32());
+            Assert.Equal(2, game.Saved("Mission_Level").GetInt32());
+            Assert.Equal(1, game.Saved("Mission_XP").GetInt32());
+            Assert.Equal(1, game.Saved("PirateBought").GetInt32());
 
             Assert.Contains("PlayerLevel: Level 3", game.Play(Run("wait 1", "show")));
         }
@@ -75,16 +59,15 @@ public class MissionTests
     {
         using (var game = new GameRun())
         {
-            Seed(game, ",\"Mission_Slot1\":\"Travel500EasySingle\",\"Mission_Travel500EasySingle_CurAmt\":300," +
+            game.Seed("\"tntAllOut\":1,\"Mission_Slot1\":\"Travel500EasySingle\",\"Mission_Travel500EasySingle_CurAmt\":300," +
                 "\"Mission_Slot2\":\"CollectCoins500MediumLifetime\",\"Mission_CollectCoins500MediumLifetime_CurAmt\":200," +
                 "\"Mission_Slot3\":\"Score300MediumSingle\",\"Mission_Score300MediumSingle_CurAmt\":100");
             string first = game.Play(Run("wait 1", "click Play", "wait 2", "show", "click PauseButton", "wait 0.3", "click Exit", "wait 1"));
             Assert.Contains("TaskInfo: 0/10", first);
-            var saved = Saved(game);
-            int travelled = saved["Mission_Travel500EasySingle_CurAmt"].GetInt32();
+            int travelled = game.Saved("Mission_Travel500EasySingle_CurAmt").GetInt32();
             Assert.InRange(travelled, 25, 100);
-            Assert.Equal(200, saved["Mission_CollectCoins500MediumLifetime_CurAmt"].GetInt32());
-            Assert.Equal(0, saved["Mission_Score300MediumSingle_CurAmt"].GetInt32());
+            Assert.Equal(200, game.Saved("Mission_CollectCoins500MediumLifetime_CurAmt").GetInt32());
+            Assert.Equal(0, game.Saved("Mission_Score300MediumSingle_CurAmt").GetInt32());
 
             string second = game.Play(Run("wait 1", "show"));
             Assert.Contains("Mission1Progress: " + travelled + "/500", second);
@@ -98,7 +81,7 @@ public class MissionTests
     {
         using (var game = new GameRun())
         {
-            Seed(game, ",\"Mission_Level\":1,\"Mission_XP\":4,\"Mission_Slot1\":\"Travel500EasySingle\",\"Mission_Travel500EasySingle_CurAmt\":300," +
+            game.Seed("\"tntAllOut\":1,\"Mission_Level\":1,\"Mission_XP\":4,\"Mission_Slot1\":\"Travel500EasySingle\",\"Mission_Travel500EasySingle_CurAmt\":300," +
                 "\"Mission_Slot2\":\"CollectCoins500MediumLifetime\",\"Mission_CollectCoins500MediumLifetime_CurAmt\":200," +
                 "\"Mission_Slot3\":\"HitBear10EasySingle\",\"Hardcoded_Complete_Score25SingleEasy\":1,\"Hardcoded_Complete_HitBear10EasySingle\":1");
             string[] shows = game.Play(Run("wait 3", "click ResetCurrentMissions", "wait 0.1", "show",
@@ -115,9 +98,8 @@ public class MissionTests
             Assert.Contains("Mission1Text: Score 25 points in one game", shows[5]);
             Assert.Contains("Mission3Text: Finish a game", shows[5]);
             Assert.Contains("PlayerLevel: Level 1", shows[5]);
-            var saved = Saved(game);
-            Assert.Equal(0, saved["Mission_Level"].GetInt32());
-            Assert.Equal(0, saved["Mission_XP"].GetInt32());
+            Assert.Equal(0, game.Saved("Mission_Level").GetInt32());
+            Assert.Equal(0, game.Saved("Mission_XP").GetInt32());
         }
     }
 }

@@ -13,18 +13,12 @@ public class OutfitTests
 
     static string[] Run(params string[] then) { return Enter.Concat(then).ToArray(); }
 
-    static string PrefsFile(GameRun game) { return Path.Combine(game.DataDir, "playerprefs.json"); }
-
-    static JsonObject Prefs(GameRun game) { return JsonNode.Parse(File.ReadAllText(PrefsFile(game))).AsObject(); }
-
-    static void Seed(GameRun game, string json) { File.WriteAllText(PrefsFile(game), "{\"tntAllOut\":1" + json + "}"); }
-
     [Fact]
     public void TeaserShowsNextOutfitBoughtOutfitsWearTheirHatsAndTheLevelJumpSetsTheLevel()
     {
         using (var game = new GameRun())
         {
-            Seed(game, ",\"RoadWarriorBought\":1,\"lvlsChkEd\":1,\"LifetimeCoinsEarned\":12000");
+            game.Seed("\"tntAllOut\":1,\"RoadWarriorBought\":1,\"lvlsChkEd\":1,\"LifetimeCoinsEarned\":12000");
             string run = game.Play(Run("show", "click Mohawk", "click LumberJack", "click InputLevel", "type 7", "click InputDialogYes", "show"));
             string[] shows = run.Split("\nscene ");
             Assert.Contains("NextUnlockText: NEXT UNLOCK\nLEVEL 2", shows[1]);
@@ -32,7 +26,7 @@ public class OutfitTests
             Assert.DoesNotContain("nothing active named Mohawk", run);
             Assert.Contains("nothing active named LumberJack", run);
             Assert.DoesNotContain("InputDialogText", shows[2]);
-            JsonObject prefs = Prefs(game);
+            JsonObject prefs = game.Prefs();
             Assert.Equal(6, (int)prefs["Mission_Level"]);
             Assert.False(prefs.ContainsKey("lvlsChkEd"));
 
@@ -47,23 +41,23 @@ public class OutfitTests
     {
         using (var game = new GameRun())
         {
-            Seed(game, ",\"lvlsChkEd\":1,\"LifetimeCoinsEarned\":12000");
+            game.Seed("\"tntAllOut\":1,\"lvlsChkEd\":1,\"LifetimeCoinsEarned\":12000");
             game.Play(Run("click InputLevel", "type 400", "click InputDialogYes"));
-            Assert.True(Prefs(game).ContainsKey("lvlsChkEd"));
-            Assert.Equal(0, (int)Prefs(game)["Mission_Level"]);
+            Assert.True(game.Prefs().ContainsKey("lvlsChkEd"));
+            Assert.Equal(0, (int)game.Prefs()["Mission_Level"]);
             string again = game.Play(Run("show", "click InputDialogNo"));
             Assert.Contains("InputDialogText", again);
-            Assert.False(Prefs(game).ContainsKey("lvlsChkEd"));
+            Assert.False(game.Prefs().ContainsKey("lvlsChkEd"));
             Assert.DoesNotContain("InputDialogText", game.Play(Run("show")));
         }
         using (var game = new GameRun())
         {
             string owned = string.Concat(Enum.GetNames(typeof(BearOutfits.OutfitName)).Select(n => ",\"" + n + "Bought\":1"));
-            Seed(game, ",\"lvlsChkEd\":1,\"LifetimeCoinsEarned\":10000" + owned);
+            game.Seed("\"tntAllOut\":1,\"lvlsChkEd\":1,\"LifetimeCoinsEarned\":10000" + owned);
             string poor = game.Play(Run("show"));
             Assert.DoesNotContain("InputDialogText", poor);
             Assert.Contains("NextUnlockText: MORE COMING SOON", poor);
-            Seed(game, ",\"lvlsChkEd\":1,\"LifetimeCoinsEarned\":12000,\"Mission_Level\":25");
+            game.Seed("\"tntAllOut\":1,\"lvlsChkEd\":1,\"LifetimeCoinsEarned\":12000,\"Mission_Level\":25");
             Assert.DoesNotContain("InputDialogText", game.Play(Run("show")));
         }
     }

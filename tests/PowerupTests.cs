@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using Xunit;
 
 /// <summary>The power-up buttons, the power and weapon pickers, the repair button and the HUD's shops, in an endless round.</summary>
@@ -11,18 +9,8 @@ public class PowerupTests
     /// <summary>A player past the TNT tutorial with the given saved stock.</summary>
     static GameRun Player(string stock)
     {
-        var game = new GameRun();
-        File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), "{\"tntAllOut\":1," + stock + "}");
-        return game;
+        return new GameRun().Seed("\"tntAllOut\":1," + stock);
     }
-
-    static int Saved(GameRun game, string key)
-    {
-        JsonElement v;
-        return JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json"))).RootElement.TryGetProperty(key, out v) ? (int)v.GetDouble() : 0;
-    }
-
-    static string[] Screens(string output) { return output.Split("\nscene ").Skip(1).ToArray(); }
 
     static int Score(string screen) { return int.Parse(screen.Split('\n').First(l => l.StartsWith("Score: ")).Substring(7)); }
 
@@ -31,7 +19,7 @@ public class PowerupTests
     {
         using (var game = Player("\"Nukes\":1,\"RepairKits\":2"))
         {
-            string[] s = Screens(game.Play(Round.Concat(new[] { "click RepairKitPowerup", "wait 6", "show", "click NukePowerup", "wait 3", "show",
+            string[] s = GameRun.Screens(game.Play(Round.Concat(new[] { "click RepairKitPowerup", "wait 6", "show", "click NukePowerup", "wait 3", "show",
                 "click RepairKitPowerup", "wait 0.6", "show", "click RepairKitPowerup", "wait 0.1", "show" }).ToArray()));
             Assert.Contains("RepairKitCount: 2", s[0]);
             Assert.Contains("NukeCount: 1", s[0]);
@@ -41,8 +29,8 @@ public class PowerupTests
             Assert.Contains("Heart3: 0.", s[1]);
             Assert.Contains("Heart3: 1.00", s[2]);
             Assert.Contains("RepairKitCount: 1", s[3]);
-            Assert.Equal(0, Saved(game, "Nukes"));
-            Assert.Equal(1, Saved(game, "RepairKits"));
+            Assert.Equal(0, (int)game.Number("Nukes"));
+            Assert.Equal(1, (int)game.Number("RepairKits"));
         }
     }
 
@@ -51,7 +39,7 @@ public class PowerupTests
     {
         using (var game = Player("\"Bucks\":50,\"ElecFence\":1,\"Mallets\":2"))
         {
-            string[] s = Screens(game.Play(Round.Concat(new[] { "click RightToolbox", "wait 1", "show", "click PowerBuy1", "wait 0.1", "show",
+            string[] s = GameRun.Screens(game.Play(Round.Concat(new[] { "click RightToolbox", "wait 1", "show", "click PowerBuy1", "wait 0.1", "show",
                 "click Power_ElectFence", "click PowerSelect", "wait 1", "click RightToolbox", "wait 1", "click Power_Mallet", "click PowerSelect", "wait 1", "show",
                 "wait 10", "show", "click LeftBear", "click RightBear", "wait 1", "show" }).ToArray()));
             Assert.Contains("PowerName: 医疗箱", s[0]);
@@ -68,10 +56,10 @@ public class PowerupTests
             Assert.Contains("Indicator1Count: 2", s[3]);
             Assert.DoesNotContain("Indicator2Count", s[3]);
             Assert.Contains("Indicator1Count: 1", s[4]);
-            Assert.Equal(1, Saved(game, "malFen"));
-            Assert.Equal(1, Saved(game, "malEqu"));
-            Assert.Equal(0, Saved(game, "ElecFence"));
-            Assert.Equal(1, Saved(game, "Mallets"));
+            Assert.Equal(1, (int)game.Number("malFen"));
+            Assert.Equal(1, (int)game.Number("malEqu"));
+            Assert.Equal(0, (int)game.Number("ElecFence"));
+            Assert.Equal(1, (int)game.Number("Mallets"));
         }
     }
 
@@ -80,7 +68,7 @@ public class PowerupTests
     {
         using (var game = Player("\"Coins\":1000,\"Bucks\":15"))
         {
-            string[] s = Screens(game.Play(Round.Concat(new[] { "click LeftToolbox", "wait 1", "show", "click Weapon_Molotov", "click WeaponBuy1", "wait 0.1", "show",
+            string[] s = GameRun.Screens(game.Play(Round.Concat(new[] { "click LeftToolbox", "wait 1", "show", "click Weapon_Molotov", "click WeaponBuy1", "wait 0.1", "show",
                 "click UpgradeButton", "wait 2", "show", "click UpgradeButton", "wait 0.1", "show", "click DiamondClose", "click WeaponSelect", "wait 1", "show" }).ToArray()));
             Assert.Contains("WeaponName: TNT炸弹", s[0]);
             Assert.Contains("UpgradePrice: 10", s[0]);
@@ -92,7 +80,7 @@ public class PowerupTests
             Assert.Contains("DiamondCloseText", s[3]);
             Assert.Contains("WeaponCount: 13", s[4]);
             Assert.DoesNotContain("WeaponName", s[4]);
-            Assert.Equal(1, Saved(game, "lastWeapKey"));
+            Assert.Equal(1, (int)game.Number("lastWeapKey"));
 
             string again = game.Play(Round.Concat(new[] { "click LeftToolbox", "wait 1", "show" }).ToArray());
             Assert.Contains("WeaponName: BBQ燃烧瓶", again);
@@ -105,7 +93,7 @@ public class PowerupTests
     {
         using (var game = Player("\"Coins\":500"))
         {
-            string[] s = Screens(game.Play(Round.Concat(new[] { "wait 10", "show", "click RepairTruck", "wait 0.1", "show", "wait 3", "click RepairTruck", "wait 0.1", "show" }).ToArray()));
+            string[] s = GameRun.Screens(game.Play(Round.Concat(new[] { "wait 10", "show", "click RepairTruck", "wait 0.1", "show", "wait 3", "click RepairTruck", "wait 0.1", "show" }).ToArray()));
             Assert.Contains("Heart3: 0.", s[0]);
             Assert.Contains("Heart3: 1.00", s[1]);
             Assert.Contains("HudCoins: 200", s[1]);
@@ -118,13 +106,13 @@ public class PowerupTests
     {
         using (var game = Player("\"Bucks\":60,\"UpgradeKillsTNTs\":600,\"ElecFence\":3"))
         {
-            string[] s = Screens(game.Play(Round.Concat(new[] { "click LeftToolbox", "wait 1", "show", "click UpgradeButton", "wait 2", "show",
+            string[] s = GameRun.Screens(game.Play(Round.Concat(new[] { "click LeftToolbox", "wait 1", "show", "click UpgradeButton", "wait 2", "show",
                 "click Weapon_Darts", "show", "click Weapon_Wrench", "click WeaponBuy1", "show", "click TopDiamonds", "show", "click DiamondClose", "click WeaponClose", "wait 1",
                 "click RightToolbox", "wait 1", "click Power_ElectFence", "click PowerSelect", "wait 1", "show", "click Indicator1Powerup", "wait 0.1", "show" }).ToArray()));
             Assert.Contains("UpgradePrice: 50", s[0]);
             Assert.DoesNotContain("Upgrade", s[1]);
             Assert.Contains("TopDiamondCount: 10", s[1]);
-            Assert.Equal(650, Saved(game, "UpgradeKillsTNTs"));
+            Assert.Equal(650, (int)game.Number("UpgradeKillsTNTs"));
             Assert.Contains("WeaponName: 美梦针头", s[2]);
             Assert.DoesNotContain("WeaponBuy1Cost", s[2]);
             Assert.Contains("WeaponBuy1Cost: 100", s[3]);
@@ -134,8 +122,8 @@ public class PowerupTests
             Assert.DoesNotContain("CoinCloseText", s[4]);
             Assert.Contains("Indicator1Count: 3", s[5]);
             Assert.DoesNotContain("Indicator1Count", s[6]);
-            Assert.Equal(0, Saved(game, "malFen"));
-            Assert.Equal(3, Saved(game, "ElecFence"));
+            Assert.Equal(0, (int)game.Number("malFen"));
+            Assert.Equal(3, (int)game.Number("ElecFence"));
         }
     }
 }

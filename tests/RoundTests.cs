@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using Xunit;
 
 public class RoundTests
@@ -11,20 +9,10 @@ public class RoundTests
     /// <summary>A player who has had the TNT tutorial already, so it does not stop the round.</summary>
     static GameRun Player()
     {
-        var game = new GameRun();
-        File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), "{\"tntAllOut\":1}");
-        return game;
-    }
-
-    static JsonElement Saved(GameRun game, string key)
-    {
-        JsonElement v;
-        return JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json"))).RootElement.TryGetProperty(key, out v) ? v : default;
+        return new GameRun().Seed("{\"tntAllOut\":1}");
     }
 
     static string[] Run(string[] start, params string[] more) { return start.Concat(more).ToArray(); }
-
-    static string[] Taps(int times) { return Enumerable.Repeat(new[] { "click LeftBear", "click RightBear", "wait 0.3" }, times).SelectMany(c => c).ToArray(); }
 
     [Fact]
     public void BearsOnTheTruckWearItDownAndTheRoundIsLost()
@@ -36,7 +24,7 @@ public class RoundTests
             Assert.Contains("TaskInfo: 0/10", output);
             Assert.Contains("OverTaskText: 消灭10只骑车熊", output);
             Assert.Contains("RetryText: 重新挑战", output);
-            Assert.Equal(0, Saved(game, "svUse").GetInt32());
+            Assert.Equal(0, game.Saved("svUse").GetInt32());
         }
     }
 
@@ -45,11 +33,11 @@ public class RoundTests
     {
         using (var game = Player())
         {
-            string output = game.Play(Run(Level1, Run(new[] { "click Play" }, Taps(400)).Concat(new[] { "show" }).ToArray()));
+            string output = game.Play(Run(Level1, Run(new[] { "click Play" }, GameRun.Repeat(400, "click LeftBear", "click RightBear", "wait 0.3")).Concat(new[] { "show" }).ToArray()));
             Assert.Contains("TaskInfo: 10/10", output);
             Assert.Contains("NextInfoText: 下一关", output);
             Assert.DoesNotContain("RetryText", output);
-            Assert.True(Saved(game, "scoreBestEverPoints").GetInt32() >= 10);
+            Assert.True(game.Saved("scoreBestEverPoints").GetInt32() >= 10);
         }
     }
 
@@ -64,12 +52,12 @@ public class RoundTests
             Assert.Contains("PauseTitle: 暂停", paused);
             Assert.Contains("EndlessContinueText: 继续", paused);
             Assert.Contains("SettingCloseText: 关闭", paused);
-            int frozen = Saved(game, "svDist").GetInt32();
+            int frozen = game.Saved("svDist").GetInt32();
             Assert.InRange(frozen, 1, 100);
 
             string resumed = game.Play(Run(Endless, "click Play", "wait 1", "click PauseButton", "wait 1", "click EndlessContinue", "wait 5", "show"));
             Assert.DoesNotContain("PauseTitle", LastScreen(resumed));
-            Assert.True(Saved(game, "svDist").GetInt32() > frozen + 100);
+            Assert.True(game.Saved("svDist").GetInt32() > frozen + 100);
 
             string left = game.Play(Run(Endless, "click Play", "wait 1", "click PauseButton", "wait 1", "click Exit", "wait 1", "show"));
             Assert.StartsWith("scene LevelSelect", LastScreen(left));
@@ -82,17 +70,17 @@ public class RoundTests
         using (var game = Player())
         {
             game.Play(Run(Endless, "click Play", "wait 11"));
-            Assert.Equal(1, Saved(game, "svUse").GetInt32());
-            int dist = Saved(game, "svDist").GetInt32(), health = Saved(game, "svHlth").GetInt32(), wave = Saved(game, "svWave").GetInt32();
+            Assert.Equal(1, game.Saved("svUse").GetInt32());
+            int dist = game.Saved("svDist").GetInt32(), health = game.Saved("svHlth").GetInt32(), wave = game.Saved("svWave").GetInt32();
             Assert.InRange(health, 1, 8);
 
             game.Play(Run(Endless, "click Play", "wait 0.5"));
-            Assert.True(Saved(game, "svDist").GetInt32() > dist);
-            Assert.Equal(health, Saved(game, "svHlth").GetInt32());
-            Assert.True(Saved(game, "svWave").GetInt32() >= wave);
+            Assert.True(game.Saved("svDist").GetInt32() > dist);
+            Assert.Equal(health, game.Saved("svHlth").GetInt32());
+            Assert.True(game.Saved("svWave").GetInt32() >= wave);
 
             game.Play(Run(Endless, "wait 1"));
-            Assert.Equal(0, Saved(game, "svUse").GetInt32());
+            Assert.Equal(0, game.Saved("svUse").GetInt32());
         }
     }
 }

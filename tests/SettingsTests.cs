@@ -13,7 +13,7 @@ public class SettingsTests
     {
         using (var game = new GameRun())
         {
-            File.WriteAllText(Path.Combine(game.DataDir, "settings.txt"), "{\"egyptPrice\": 42, \"NeedSurfaceShader\": [\"Adreno\", \"STAND-IN\"]}");
+            game.Tune("{\"egyptPrice\": 42, \"NeedSurfaceShader\": [\"Adreno\", \"STAND-IN\"]}");
             string run = game.Play(ToBattle);
             Assert.Contains("EgyptPrice: 42", run);
             Assert.Contains(Detected, run);
@@ -25,19 +25,18 @@ public class SettingsTests
     {
         using (var game = new GameRun())
         {
-            string settings = Path.Combine(game.DataDir, "settings.txt");
-            File.WriteAllText(settings, "{\"egyptPrice\": \"7\", \"NeedSurfaceShader\": [\"Adreno\", {\"model\": \"stand-in\"}]}");
+            game.Tune("{\"egyptPrice\": \"7\", \"NeedSurfaceShader\": [\"Adreno\", {\"model\": \"stand-in\"}]}");
             string bad = game.Play(ToBattle);
             Assert.Contains("EgyptPrice: 7", bad);
             Assert.Contains("Setting NeedSurfaceShader holds a bad entry", bad);
             Assert.DoesNotContain(Detected, bad);
 
-            File.WriteAllText(settings, "{\"egyptPrice\": \"cheap\", \"NeedSurfaceShader\": \"stand-in\"}");
+            game.Tune("{\"egyptPrice\": \"cheap\", \"NeedSurfaceShader\": \"stand-in\"}");
             string wrong = game.Play(ToBattle);
             Assert.Contains("EgyptPrice: 99", wrong);
             Assert.DoesNotContain(Detected, wrong);
 
-            File.WriteAllText(settings, "{\"egyptPrice\": 42");
+            game.Tune("{\"egyptPrice\": 42");
             string broken = game.Play(ToBattle);
             Assert.Contains("Error parsing settings file", broken);
             Assert.Contains("EgyptPrice: 99", broken);

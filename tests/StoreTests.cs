@@ -2,19 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.Json;
 using UnityEngine;
 using Xunit;
 using Item = InventoryManager.ComsumableType;
 
 public class StoreTests
 {
-    static Dictionary<string, int> Prefs(GameRun game)
-    {
-        var all = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json")));
-        return all.Where(p => p.Value.ValueKind == JsonValueKind.Number).ToDictionary(p => p.Key, p => (int)p.Value.GetDouble());
-    }
-
     [Fact]
     public void FirstStartGrantsAreSavedUnderEnumNamesOnce()
     {
@@ -23,12 +16,10 @@ public class StoreTests
             string first = game.Play("wait 0.3");
             Assert.Contains("DCItem.get item=获得TNT炸弹 type=金币 count=100 reason=第一次登录", first);
             Assert.DoesNotContain("price", first);
-            Dictionary<string, int> prefs = Prefs(game);
-            Assert.Equal(100, prefs["TNTs"]);
-            Assert.Equal(20, prefs["Tili"]);
+            Assert.Equal(100, (int)game.Number("TNTs"));
+            Assert.Equal(20, (int)game.Number("Tili"));
 
-            string file = Path.Combine(game.DataDir, "playerprefs.json");
-            File.WriteAllText(file, File.ReadAllText(file).Replace("\"TNTs\":100", "\"TNTs\":7").Replace("\"Tili\":20", "\"Tili\":3"));
+            game.Seed(File.ReadAllText(game.PrefsFile).Replace("\"TNTs\":100", "\"TNTs\":7").Replace("\"Tili\":20", "\"Tili\":3"));
             string second = game.Play("wait 1.1", "click TapToStart", "wait 0.5", "show", "click Level1-1", "wait 0.2", "click TaskStart", "wait 0.5", "show");
             Assert.DoesNotContain("第一次登录", second);
             Assert.DoesNotContain("StoreManager", second);

@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using Xunit;
 
 public class WeaponTests
@@ -10,15 +8,7 @@ public class WeaponTests
 
     static GameRun Player(string prefs = "")
     {
-        var game = new GameRun();
-        File.WriteAllText(Path.Combine(game.DataDir, "playerprefs.json"), "{\"tntAllOut\":1" + prefs + "}");
-        return game;
-    }
-
-    static JsonElement Saved(GameRun game, string key)
-    {
-        JsonElement v;
-        return JsonDocument.Parse(File.ReadAllText(Path.Combine(game.DataDir, "playerprefs.json"))).RootElement.TryGetProperty(key, out v) ? v : default;
+        return new GameRun().Seed("\"tntAllOut\":1" + prefs);
     }
 
     static string Play(GameRun game, params string[] more) { return game.Play(Round.Concat(more).ToArray()); }
@@ -26,16 +16,9 @@ public class WeaponTests
     static string Last(string output) { return output.Substring(output.LastIndexOf("scene ")); }
 
     /// <summary>Rounds of a throw and mallet swings at both sides, each ending with a look at the screen.</summary>
-    static string[] Fight(int rounds) { return Enumerable.Repeat(new[] { Throw, "wait 0.5", "click LeftBear", "click RightBear", "wait 1", "show" }, rounds).SelectMany(c => c).ToArray(); }
+    static string[] Fight(int rounds) { return GameRun.Repeat(rounds, Throw, "wait 0.5", "click LeftBear", "click RightBear", "wait 1", "show"); }
 
     static int Number(string screen, string label) { return int.Parse(screen.Substring(screen.IndexOf(label + ": ") + label.Length + 2).Split('\n')[0]); }
-
-    static GameRun Tuned(string settings)
-    {
-        var game = Player();
-        File.WriteAllText(Path.Combine(game.DataDir, "settings.txt"), settings);
-        return game;
-    }
 
     [Fact]
     public void SwipingUpThrowsTheWeaponAndTheLastOneOffersMoreAndBringsBackTheBall()
@@ -47,8 +30,8 @@ public class WeaponTests
             Assert.Contains("BuyMoreText: 购买", Last(output));
             Assert.DoesNotContain("WeaponCount", Last(output));
             Assert.Contains("TaskInfo: 2/10", Last(output));
-            Assert.Equal(0, Saved(game, "TNTs").GetInt32());
-            Assert.Equal(17, Saved(game, "lastWeapKey").GetInt32());
+            Assert.Equal(0, game.Saved("TNTs").GetInt32());
+            Assert.Equal(17, game.Saved("lastWeapKey").GetInt32());
         }
     }
 
@@ -60,7 +43,7 @@ public class WeaponTests
             string output = Play(game, "swipe 150 100 150 500", "swipe 320 450 320 900", "swipe 320 500 320 100", "swipe 320 100 320 180", "wait 2", "show");
             Assert.Contains("WeaponCount: 100", Last(output));
             Assert.Contains("Score: 0", Last(output));
-            Assert.Equal(100, Saved(game, "TNTs").GetInt32());
+            Assert.Equal(100, game.Saved("TNTs").GetInt32());
         }
     }
 
@@ -72,10 +55,10 @@ public class WeaponTests
             string output = Play(game, Throw, "wait 1.2", "show", "wait 2", "show");
             Assert.Contains("CoinPopupText: ", output);
             Assert.Contains("Score: 2", Last(output));
-            int coins = Saved(game, "Coins").GetInt32();
+            int coins = game.Saved("Coins").GetInt32();
             Assert.True(coins > 0);
             Assert.Contains("HudCoins: " + coins, Last(output));
-            Assert.Equal(coins, Saved(game, "LifetimeCoinsEarned").GetInt32());
+            Assert.Equal(coins, game.Saved("LifetimeCoinsEarned").GetInt32());
         }
     }
 
@@ -87,7 +70,7 @@ public class WeaponTests
             string output = Play(game, Throw, "wait 0.5", "show", "wait 2", "show");
             Assert.Contains("TaskInfo: 0/10", output.Substring(0, output.LastIndexOf("scene ")));
             Assert.Contains("TaskInfo: 2/10", Last(output));
-            Assert.Equal(2, Saved(game, "Molotovs").GetInt32());
+            Assert.Equal(2, game.Saved("Molotovs").GetInt32());
         }
     }
 
@@ -96,7 +79,7 @@ public class WeaponTests
     {
         using (var game = Player())
         {
-            string[] taps = Enumerable.Repeat(new[] { "click LeftBear", "click RightBear", "wait 0.3" }, 8).SelectMany(c => c).ToArray();
+            string[] taps = GameRun.Repeat(8, "click LeftBear", "click RightBear", "wait 0.3");
             string output = Play(game, new[] { "wait 5" }.Concat(taps).Concat(new[] { "wait 1", "show" }).ToArray());
             Assert.Contains("TaskInfo: 2/10", Last(output));
             Assert.Contains("Score: 2", Last(output));
@@ -110,7 +93,7 @@ public class WeaponTests
         {
             string output = Play(game, Throw, "wait 2", Throw, "wait 2", "show");
             Assert.Contains("TaskInfo: 1/10", Last(output));
-            Assert.Equal(3, Saved(game, "Haybale").GetInt32());
+            Assert.Equal(3, game.Saved("Haybale").GetInt32());
         }
     }
 
@@ -119,34 +102,34 @@ public class WeaponTests
     {
         using (var game = Player())
         {
-            File.WriteAllText(Path.Combine(game.DataDir, "settings.txt"), "{\"comboTimeLimit\": 20}");
-            string[] taps = Enumerable.Repeat(new[] { "click LeftBear", "click RightBear", "wait 0.5" }, 16).SelectMany(c => c).ToArray();
+            game.Tune("{\"comboTimeLimit\": 20}");
+            string[] taps = GameRun.Repeat(16, "click LeftBear", "click RightBear", "wait 0.5");
             string output = Play(game, new[] { Throw, "wait 10" }.Concat(taps).Concat(new[] { "wait 1", "show", "wait 20", "show" }).ToArray());
             string before = output.Substring(0, output.LastIndexOf("scene "));
             Assert.Contains("TaskInfo: 4/10", before);
-            int coins = Saved(game, "Coins").GetInt32(), earlier = int.Parse(before.Substring(before.LastIndexOf("HudCoins: ") + 10).Split('\n')[0]);
+            int coins = game.Saved("Coins").GetInt32(), earlier = int.Parse(before.Substring(before.LastIndexOf("HudCoins: ") + 10).Split('\n')[0]);
             Assert.True(coins >= earlier + 4);
             Assert.Contains("HudCoins: " + coins, Last(output));
-            Assert.Equal(coins, Saved(game, "LifetimeCoinsEarned").GetInt32());
+            Assert.Equal(coins, game.Saved("LifetimeCoinsEarned").GetInt32());
         }
     }
 
     [Fact]
     public void KillingTheCrateBearFliesItsWeaponToTheHudIntoTheInventory()
     {
-        using (var game = Tuned("{\"crateSpawnProbabilitiesPerWave\":[1],\"maxBearsPerWave\":1}"))
+        using (var game = Player().Tune("{\"crateSpawnProbabilitiesPerWave\":[1],\"maxBearsPerWave\":1}"))
         {
             string output = Play(game, Fight(14).Concat(new[] { "wait 3" }).ToArray());
             Assert.Contains("CrateCount: +10", output);
-            Assert.Equal(10, Saved(game, "Grenades").GetInt32());
-            Assert.Equal(1, Saved(game, "ScriptCrateSeq").GetInt32());
+            Assert.Equal(10, game.Saved("Grenades").GetInt32());
+            Assert.Equal(1, game.Saved("ScriptCrateSeq").GetInt32());
         }
     }
 
     [Fact]
     public void TheCoinGoblinTruckTakesGrenadesUntilItExplodesIntoCoinsAndPoints()
     {
-        using (var game = Tuned("{\"maxBearsPerWave\":1,\"truckBearStartHealth\":30}"))
+        using (var game = Player().Tune("{\"maxBearsPerWave\":1,\"truckBearStartHealth\":30}"))
         {
             string[] screens = Play(game, Fight(27)).Split("scene ");
             int boom = System.Array.FindIndex(screens, s => s.Contains("BigCoinPopupText: "));
@@ -154,8 +137,8 @@ public class WeaponTests
             int coins = Number(screens[boom], "BigCoinPopupText");
             Assert.True(coins >= 25);
             Assert.True(Number(screens[boom], "Score") >= Number(screens[boom - 1], "Score") + 10);
-            Assert.True(Saved(game, "Coins").GetInt32() >= coins);
-            Assert.Equal(Saved(game, "Coins").GetInt32(), Number(screens[screens.Length - 1], "HudCoins"));
+            Assert.True(game.Saved("Coins").GetInt32() >= coins);
+            Assert.Equal(game.Saved("Coins").GetInt32(), Number(screens[screens.Length - 1], "HudCoins"));
         }
     }
 }
