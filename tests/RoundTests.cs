@@ -41,6 +41,19 @@ public class RoundTests
         }
     }
 
+    [Fact]
+    public void AnEndlessRoundKeepsItsBestScore()
+    {
+        using (var game = Player())
+        {
+            string output = game.Play(Run(Endless, "click Play", "wait 4", "swipe 320 100 320 500", "wait 40", "show"));
+            int best = game.Saved("bestScore").GetInt32();
+            Assert.True(best > 0);
+            Assert.Contains("BestScore: " + best, output);
+            Assert.Equal(best, game.Saved("scoreBestEverPoints").GetInt32());
+        }
+    }
+
     static string LastScreen(string output) { return output.Substring(output.LastIndexOf("scene ")); }
 
     [Fact]
