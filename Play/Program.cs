@@ -119,8 +119,9 @@ public static class Program
             if (bar != null && g.activeInHierarchy)
                 Console.WriteLine(g.name + ": " + bar.sliderValue.ToString("0.00", CultureInfo.InvariantCulture));
             UISprite sprite = g.GetComponent<UISprite>();
-            if (sprite != null && sprite.enabled && g.activeInHierarchy && !string.IsNullOrEmpty(sprite.spriteName))
-                Console.WriteLine("sprite " + g.name + ": " + sprite.spriteName);
+            int turn = (Mathf.RoundToInt(g.transform.localEulerAngles.z) % 360 + 360) % 360;
+            if (sprite != null && sprite.enabled && g.activeInHierarchy && (!string.IsNullOrEmpty(sprite.spriteName) || turn != 0))
+                Console.WriteLine(("sprite " + g.name + ": " + sprite.spriteName + (turn != 0 ? " " + turn : "")).Replace(":  ", ": "));
         }
     }
 

@@ -55,11 +55,35 @@ public class BossTests
             string lost = game.Play(Fight(skeleton, 88));
             Assert.Contains("NumTime: 失败", lost);
             Assert.Equal("Heart3: 0.00", Last(lost, "Heart3"));
+        }
+    }
 
-            string[] zombie = Start.Concat(new[] { "click Level5-10", "click TaskStart", "wait 1", "click Play" }).ToArray();
-            string swipes = game.Play(Fight(zombie, 88));
-            Assert.Contains("ArrowTime: 0秒", swipes);
-            Assert.Equal("Heart3: 0.00", Last(swipes, "Heart3"));
+    /// <summary>The swipe that matches an arrow turned by the index times 90 degrees: unturned it points down.</summary>
+    static readonly string[] SwipeFor = { "swipe 320 400 320 200", "swipe 220 300 420 300", "swipe 320 200 320 400", "swipe 420 300 220 300" };
+
+    static string[] Arrows(string screen) { return screen.Split('\n').Where(l => l.StartsWith("sprite Arrow")).ToArray(); }
+
+    [Fact]
+    public void TheSwipeGameLostDamagesTheTruckAndWonInTheArrowsDirectionsEndsTheSkill()
+    {
+        string[] zombie = Start.Concat(new[] { "click Level5-10", "click TaskStart", "wait 1", "click Play" }).ToArray();
+        using (var game = Player(",\"LevelState_4_9\":1"))
+        using (var again = Player(",\"LevelState_4_9\":1"))
+        {
+            string lost = game.Play(Fight(zombie, 88));
+            Assert.Contains("ArrowTime: 0秒", lost);
+            Assert.Equal("Heart3: 0.00", Last(lost, "Heart3"));
+
+            string[] screens = GameRun.Screens(lost);
+            int round = screens.TakeWhile(s => !s.Contains("ArrowTime: ")).Count() + 1;
+            string shown = screens[round - 1];
+            var swipes = Enumerable.Range(1, 4).Select(i => Arrows(shown).FirstOrDefault(l => l.StartsWith("sprite Arrow" + i + ": ")))
+                .Select(l => SwipeFor[l == null ? 0 : int.Parse(l.Split(' ').Last()) / 90]);
+            string won = again.Play(Fight(zombie, round).Concat(new[] { "wait 1" }).Concat(swipes).Concat(new[] { "wait 3", "show" }).ToArray());
+            Assert.Equal(Arrows(shown), Arrows(GameRun.Screens(won)[round - 1]));
+            Assert.DoesNotContain("ArrowTime: 0秒", won);
+            Assert.DoesNotContain("ArrowTime", GameRun.Screens(won).Last());
+            Assert.Equal("Heart3: 1.00", Last(won, "Heart3"));
         }
     }
 

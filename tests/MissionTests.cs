@@ -102,4 +102,18 @@ public class MissionTests
             Assert.Equal(0, game.Saved("Mission_XP").GetInt32());
         }
     }
+
+    [Fact]
+    public void AKillStreakOfThreeOrMoreCountsForTheSpreeMission()
+    {
+        using (var game = new GameRun())
+        {
+            game.Seed("\"tntAllOut\":1,\"Mission_Slot1\":\"Spree3MediumSingle\"").Tune("{\"comboTimeLimit\": 20}");
+            string[] taps = GameRun.Repeat(16, "click LeftBear", "click RightBear", "wait 0.5");
+            string output = game.Play(Run(new[] { "wait 1", "click Play", "wait 3", "swipe 320 100 320 500", "wait 10" }.Concat(taps)
+                .Concat(new[] { "wait 21", "click PauseButton", "wait 0.3", "click Exit", "wait 1", "click Level1-1", "wait 0.2", "click TaskStart", "wait 1", "show" }).ToArray()));
+            Assert.Equal(1, game.Saved("Mission_Spree3MediumSingle_CurAmt").GetInt32());
+            Assert.Contains("Mission1Progress: 1/2", GameRun.Screens(output).Last());
+        }
+    }
 }
