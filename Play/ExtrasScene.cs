@@ -66,10 +66,10 @@ public static class Extras
         {
             t.OtherTutorialPanel = Obj("TutorialOverlay", tutorial, false);
             t.Step0Obj = Step(tutorial, "TutorialStep0", "点这里挑选武器", "Step1Func");
-            t.Step1Obj = Step(t.OtherTutorialPanel, "TutorialStep1", "打开武器库", "Step2Func");
+            t.Step1Obj = Step(t.OtherTutorialPanel, "TutorialStep1", "打开武器库", "Step2Func", root.GetComponentInChildren<Hud>().gameObject, "LeftToolBoxTapped");
             Sprite("Sprite", t.Step1Obj);
             Sprite("Background", t.Step1Obj);
-            t.Step2Obj = Step(t.OtherTutorialPanel, "TutorialStep2", "选择TNT炸弹", "Step3Func");
+            t.Step2Obj = Step(t.OtherTutorialPanel, "TutorialStep2", "选择TNT炸弹", "Step3Func", WeaponSelectDialog.Instance.gameObject, "SelectClicked");
             t.Step3Obj = Step(t.OtherTutorialPanel, "TutorialStep3", "滑动屏幕扔出TNT", "StepOver");
         });
 
@@ -95,11 +95,14 @@ public static class Extras
         else { d.yesButton = Button(n + "Yes", d.gameObject); d.noButton = Button(n + "No", d.gameObject); }
     }
 
-    static GameObject Step(GameObject parent, string name, string hint, string next)
+    /// <summary>A tutorial step: its hint and a button that first does the game's own action (opening the picker, selecting), then moves the tutorial on.</summary>
+    static GameObject Step(GameObject parent, string name, string hint, string next, GameObject target = null, string action = null)
     {
         GameObject step = Obj(name, parent, false);
         Label(name + "Text", step, hint);
-        Message(name + "Next", step, parent.GetComponent<UITutorialPanel>() != null ? parent : parent.transform.parent.gameObject, next);
+        GameObject panel = parent.GetComponent<UITutorialPanel>() != null ? parent : parent.transform.parent.gameObject;
+        GameObject button = Message(name + "Next", step, target ?? panel, action ?? next);
+        if (target != null) Add<UIButtonMessage>(button, m => { m.target = panel; m.functionName = next; });
         return step;
     }
 }

@@ -102,12 +102,21 @@ public class ExtrasTests
     {
         using (var game = new GameRun())
         {
-            string first = game.Play(Chase("click Play", "wait 4", "show", "wait 4", "show", "click TutorialStep0Next", "show"));
+            string first = game.Play(Chase("click Play", "wait 4", "show", "wait 4", "show", "click TutorialStep0Next", "show", "click TutorialStep1Next", "wait 1", "show",
+                "click TutorialStep2Next", "wait 1", "show", "click TutorialStep3Next", "swipe 320 100 320 500", "wait 2", "show"));
             string[] shows = first.Split("\nscene ");
             Assert.DoesNotContain("TutorialStep0Text", shows[1]);
             Assert.Contains("TutorialStep0Text", shows[2]);
             Assert.Contains("TutorialStep1Text", shows[3]);
             Assert.DoesNotContain("TutorialStep0Text", shows[3]);
+            Assert.Contains("WeaponName: TNT炸弹", shows[4]);
+            Assert.Contains("TutorialStep2Text", shows[4]);
+            Assert.Contains("Heart3: 1.00", shows[4]);
+            Assert.Contains("TutorialStep3Text", shows[5]);
+            Assert.DoesNotContain("WeaponName", shows[5]);
+            Assert.DoesNotContain("TutorialStep", shows[6]);
+            Assert.Contains("WeaponCount: 99", shows[6]);
+            Assert.DoesNotContain("Heart3: 1.00", shows[6]);
             Assert.Equal(1, (int)game.Prefs()["tntAllOut"]);
 
             string second = game.Play(Chase("click Play", "wait 8", "show"));
