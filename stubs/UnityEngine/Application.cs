@@ -57,7 +57,6 @@ namespace UnityEngine
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-        public static void LogException(Exception e) { LogError(e); }
         public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message, Object context) { LogError(message); }

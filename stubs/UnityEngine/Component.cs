@@ -63,7 +63,5 @@ namespace UnityEngine
                 if (gameObject != null) Engine.RefreshComponent(this);
             }
         }
-
-        public bool isActiveAndEnabled { get { return enabledFlag && gameObject.activeInHierarchy; } }
     }
 }

@@ -72,10 +72,7 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) { return button == 0 && current.phase == TouchPhase.Began; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && current.phase == TouchPhase.Ended; }
-        public static bool GetMouseButton(int button) { return button == 0 && current.phase.HasValue && current.phase != TouchPhase.Ended; }
 
         public static bool GetKey(KeyCode key) { return key != KeyCode.None && current.key == key; }
-        public static bool GetKeyDown(KeyCode key) { return GetKey(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
     }
 }

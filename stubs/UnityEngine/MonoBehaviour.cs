@@ -47,8 +47,6 @@ namespace UnityEngine
             return Engine.StartRoutine(this, routine, methodName);
         }
 
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-
         public void StopCoroutine(string methodName)
         {
             foreach (Coroutine c in coroutines) if (c.methodName == methodName) c.done = true;
