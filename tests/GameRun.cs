@@ -79,6 +79,15 @@ public sealed class GameRun : IDisposable
     /// <summary>What each show printed, from the scene's name on.</summary>
     public static string[] Screens(string output) { return output.Split("\nscene ").Skip(1).ToArray(); }
 
+    /// <summary>From the title to level select.</summary>
+    public static readonly string[] ToLevelSelect = { "wait 1.1", "click TapToStart", "wait 0.5" };
+
+    /// <summary>From the title to level select, then the given commands.</summary>
+    public static string[] FromLevelSelect(params string[] then) { return ToLevelSelect.Concat(then).ToArray(); }
+
+    /// <summary>The last line the output starts with the given text, trimmed.</summary>
+    public static string Last(string output, string what) { return output.Split('\n').Last(l => l.StartsWith(what)).Trim(); }
+
     /// <summary>The batch of commands the given number of times over.</summary>
     public static string[] Repeat(int times, params string[] batch) { return Enumerable.Repeat(batch, times).SelectMany(c => c).ToArray(); }
 
