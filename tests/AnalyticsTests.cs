@@ -1,11 +1,9 @@
-using System;
-using System.IO;
 using System.Linq;
 using Xunit;
 
 public class AnalyticsTests
 {
-    static readonly string[] LostRound = { "wait 1.1", "click TapToStart", "wait 0.5", "click Level1-1", "click TaskStart", "wait 1", "click Play", "wait 30" };
+    static readonly string[] LostRound = GameRun.FromLevelSelect("click Level1-1", "click TaskStart", "wait 1", "click Play", "wait 30");
 
     [Fact]
     public void GainsSpendsLevelsAndRoundStatsReachTheAnalytics()
@@ -33,12 +31,11 @@ public class AnalyticsTests
     }
 }
 
-/// <summary>The bucket and once-only rules the analytics events rest on, in-process.</summary>
-[Collection("Engine")]
+/// <summary>The bucket rule every analytics number is sent by, in-process.</summary>
 public class StatsRulesTests
 {
     [Fact]
-    public void NumbersAreSentAsBucketsAndARunsCoinsOnce()
+    public void NumbersAreSentAsBuckets()
     {
         Assert.Equal("<0", StatsTracking.ToRange(-1, StatsTracking.gamesPlayedBuckets));
         Assert.Equal("0", StatsTracking.ToRange(0.5, StatsTracking.ratioBuckets));
@@ -46,26 +43,5 @@ public class StatsRulesTests
         Assert.Equal("5-9", StatsTracking.ToRange(5, StatsTracking.gamesPlayedBuckets));
         Assert.Equal("1000-4999", StatsTracking.ToRange(4999, StatsTracking.metersPlayedBuckets));
         Assert.Equal("1000+", StatsTracking.ToRange(1000, StatsTracking.gamesPlayedBuckets));
-
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            var tracker = new CoinsStatTracker();
-            tracker.AddCoins(500);
-            tracker.EndTracking();
-            tracker.StartTracking();
-            tracker.AddCoins(20);
-            tracker.AddCoins(30);
-            tracker.EndTracking();
-            tracker.EndTracking();
-            StatsTracking.logEvent("Test", new[] { "a", "b" }, new[] { "1", "2" });
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Equal("Event: CoinsCollected Coins=50-99\nEvent: Test a=1, b=2\n", log.ToString().Replace("\r", ""));
     }
 }

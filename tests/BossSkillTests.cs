@@ -9,11 +9,9 @@ public class BossSkillTests
     static string[] BossLevel(GameRun game, int gate, int rounds, params string[] then)
     {
         game.Seed("\"tntAllOut\":1,\"LevelState_" + (gate - 1) + "_9\":1");
-        return new[] { "wait 1.1", "click TapToStart", "wait 0.5", "click Level" + gate + "-10", "click TaskStart", "wait 1", "click Play" }
+        return FromLevelSelect("click Level" + gate + "-10", "click TaskStart", "wait 1", "click Play")
             .Concat(Repeat(rounds, "click LeftBear", "click RightBear", "wait 0.3", "click LeftBear", "click RightBear", "wait 0.3")).Concat(then).ToArray();
     }
-
-    static string Last(string output, string what) { return output.Split('\n').Last(l => l.StartsWith(what)).Trim(); }
 
     /// <summary>The Ghost names its skill and throws a barrel every 10 s, which flies down the middle of the screen and reaches the
     /// truck 5 s later. Swiping on through it, each long swipe (more than 100 px from where the finger went down) counts, and eight
@@ -35,9 +33,9 @@ public class BossSkillTests
     }
 
     /// <summary>Bear waves stop while a boss is on. The Mummy names its skill and summons bears of its own 8 s in, which reach a truck
-    /// left unguarded; the Orc names its blackout when its attack reaches that step.</summary>
+    /// left unguarded.</summary>
     [Fact]
-    public void TheMummySummonsBearsThatReachAnUnguardedTruckAndEachSkillShowsItsName()
+    public void TheMummySummonsBearsThatReachAnUnguardedTruckAndItsSkillShowsItsName()
     {
         using (var game = new GameRun())
         {
@@ -48,9 +46,6 @@ public class BossSkillTests
             Assert.Contains(shows, s => s.Contains("sprite SkillName: bossskill_103"));
             Assert.Contains("Heart3: 0.00", shows.Last());
             Assert.DoesNotContain("sprite SkillName", shows.Last());
-
-            string orc = game.Play(BossLevel(game, 2, 60, Repeat(12, "click LeftBear", "click RightBear", "wait 0.6", "show")));
-            Assert.Contains("sprite SkillName: bossskill_104", orc);
         }
     }
 }

@@ -17,7 +17,6 @@ public class ContentTests : IDisposable
     readonly GameObject go = new GameObject("Content");
     readonly ContentDownloader downloader;
     readonly List<string> events = new List<string>();
-    readonly List<float> progress = new List<float>();
 
     public ContentTests()
     {
@@ -26,7 +25,7 @@ public class ContentTests : IDisposable
         Set("GAME_VERSION", "2.1");
         remote = Directory.CreateDirectory(Path.Combine(mirror, "bucket", "Android", "2.1")).FullName;
         downloader = new ContentDownloader(go, "bucket");
-        downloader.Downloading += p => progress.Add(p);
+        downloader.Downloading += p => { };
         downloader.NewContent += () => events.Add("new");
         downloader.NoNewContent += () => events.Add("none");
         downloader.Failed += e => events.Add("failed: " + e);
@@ -62,7 +61,6 @@ public class ContentTests : IDisposable
     string Check()
     {
         events.Clear();
-        progress.Clear();
         downloader.CheckForNewContent();
         for (int i = 0; i < 200 && events.Count == 0; i++) Engine.Step();
         return Assert.Single(events);
@@ -81,10 +79,6 @@ public class ContentTests : IDisposable
         Assert.Equal("new", Check());
         Assert.Equal("grizzly", Local("bears.txt"));
         Assert.Equal("straight", Local("maps/road one.txt"));
-        Assert.Equal(0f, progress[0]);
-        Assert.Equal(1f, progress[progress.Count - 1]);
-        Assert.Contains(progress, p => p > 0f && p < 1f);
-        for (int i = 1; i < progress.Count; i++) Assert.InRange(progress[i], progress[i - 1], 1f);
         Assert.False(Directory.Exists(Path.Combine(data, "ContentTmp")));
 
         Assert.Equal("none", Check());

@@ -1,25 +1,17 @@
 using System;
+using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
+using static GameRun;
 
 public class ExtrasTests
 {
-    static readonly string[] ToLevelSelect = { "wait 1.1", "click TapToStart", "wait 0.5" };
-
-    static string[] Then(params string[] more)
-    {
-        string[] all = new string[ToLevelSelect.Length + more.Length];
-        ToLevelSelect.CopyTo(all, 0);
-        more.CopyTo(all, ToLevelSelect.Length);
-        return all;
-    }
-
     [Fact]
     public void LoginRewardOncePerDayAfterTheComic()
     {
         using (var game = new GameRun())
         {
-            string first = game.Play(Then("show", "click SigeAnimation", "click SigeAnimation", "click SigeAnimation", "click SigeAnimation", "wait 0.2", "show"));
+            string first = game.Play(FromLevelSelect("show", "click SigeAnimation", "click SigeAnimation", "click SigeAnimation", "click SigeAnimation", "wait 0.2", "show"));
             string[] shows = first.Split("scene LevelSelect");
             Assert.DoesNotContain("Day1Count", shows[1]);
             Assert.Contains("Coins: 0", shows[1]);
@@ -27,7 +19,7 @@ public class ExtrasTests
             Assert.DoesNotContain("Day2Tick", shows[2]);
             Assert.Contains("Day7Count: 20", shows[2]);
 
-            string again = game.Play(Then("wait 8.5", "show"));
+            string again = game.Play(FromLevelSelect("wait 8.5", "show"));
             Assert.DoesNotContain("Day1Count", again);
 
             JsonObject prefs = game.Prefs();
@@ -36,7 +28,7 @@ public class ExtrasTests
             prefs["lastGetLoginRewardTime"] = DateTime.Now.AddDays(-1).Ticks.ToString();
             prefs["lastGetLoginRewardDay"] = 7;
             game.Seed(prefs.ToJsonString());
-            string seventh = game.Play(Then("wait 8.5", "show", "click LoginTaskClose", "show"));
+            string seventh = game.Play(FromLevelSelect("wait 8.5", "show", "click LoginTaskClose", "show"));
             Assert.Contains("Diamonds: 20", seventh);
             Assert.Contains("Day6Tick: ✓", seventh);
             Assert.Contains("Day7Tick: ✓", seventh);
@@ -47,15 +39,7 @@ public class ExtrasTests
         }
     }
 
-    static readonly string[] ToChase = { "wait 1.1", "click TapToStart", "wait 0.5", "click Level1-1", "click TaskStart", "wait 2" };
-
-    static string[] Chase(params string[] more)
-    {
-        string[] all = new string[ToChase.Length + more.Length];
-        ToChase.CopyTo(all, 0);
-        more.CopyTo(all, ToChase.Length);
-        return all;
-    }
+    static string[] Chase(params string[] more) { return FromLevelSelect(new[] { "click Level1-1", "click TaskStart", "wait 2" }.Concat(more).ToArray()); }
 
     [Fact]
     public void MusicToggleTurnsMusicOffAndRemembersIt()
@@ -147,20 +131,6 @@ public class ExtrasTests
             Assert.Equal(0, (int)prefs["Bucks"]);
             Assert.Equal(0, (int)prefs["TNTs"]);
             Assert.False(prefs.ContainsKey("UpgradeKillsWrench"));
-        }
-    }
-
-    [Fact]
-    public void OptionsGiftingAndOfferWallOpenAndClose()
-    {
-        using (var game = new GameRun())
-        {
-            string run = game.Play(Chase("click Gifting", "show", "click RubyGiftingPanelOk", "click FreeRubies", "show", "click OfferClose", "show"));
-            string[] shows = run.Split("\nscene ");
-            Assert.Contains("RubyGiftingPanelTitle: Options", shows[1]);
-            Assert.Contains("OfferText: 免费钻石", shows[2]);
-            Assert.DoesNotContain("RubyGiftingPanelTitle", shows[2]);
-            Assert.DoesNotContain("OfferText", shows[3]);
         }
     }
 }

@@ -9,6 +9,8 @@ using System.Text.Json.Nodes;
 public sealed class GameRun : IDisposable
 {
     public readonly string DataDir = Directory.CreateTempSubdirectory("game").FullName;
+    string dataDirBefore;
+    bool inProcess;
 
     static string PlayDll
     {
@@ -40,6 +42,18 @@ public sealed class GameRun : IDisposable
             if (!p.WaitForExit(120000)) p.Kill();
             return output.Result;
         }
+    }
+
+    /// <summary>Starts the game in this process on the title scene, with this run's data folder until it is disposed.</summary>
+    public GameRun StartHere()
+    {
+        dataDirBefore = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+        inProcess = true;
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        Scenes.Register();
+        UnityEngine.Engine.LoadFirstScene(Scenes.Title);
+        UnityEngine.Engine.Step();
+        return this;
     }
 
     /// <summary>Where the game keeps its saved data.</summary>
@@ -91,5 +105,9 @@ public sealed class GameRun : IDisposable
     /// <summary>The batch of commands the given number of times over.</summary>
     public static string[] Repeat(int times, params string[] batch) { return Enumerable.Repeat(batch, times).SelectMany(c => c).ToArray(); }
 
-    public void Dispose() { Directory.Delete(DataDir, true); }
+    public void Dispose()
+    {
+        if (inProcess) Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDirBefore);
+        Directory.Delete(DataDir, true);
+    }
 }

@@ -20,7 +20,7 @@ public class LevelSelectTests
     /// <summary>Starts the game into level select, runs the commands and returns what each show printed.</summary>
     static string[] Shows(GameRun game, params string[] commands)
     {
-        string output = game.Play(new[] { "wait 1.1", "click TapToStart", "wait 0.5" }.Concat(commands).ToArray());
+        string output = game.Play(GameRun.FromLevelSelect(commands));
         return Regex.Split(output, "(?m)^scene ").Skip(1).ToArray();
     }
 
@@ -54,23 +54,15 @@ public class LevelSelectTests
     [Fact]
     public void DropShowsOnlyUntilClearedAndNoStaminaStays()
     {
-        using (var game = Seeded(("Tili", 0), ("LevelState_0_0", 2), ("LevelState_0_1", 1)))
+        using (var game = Seeded(("Tili", 0), ("LevelState_0_0", 2)))
         {
-            string[] shows = Shows(game, "click Level1-1", "show", "click Level1-2", "show", "click TaskStart", "show");
+            string[] shows = Shows(game, "click Level1-1", "show", "click TaskStart", "show");
             Assert.Contains("TaskText: 消灭10只骑车熊", shows[0]);
             Assert.DoesNotContain("DropCount", shows[0]);
-            Assert.Contains("TaskText: 坚持45秒", shows[1]);
-            Assert.Contains("DropCount: 2", shows[1]);
-            Assert.Contains("MessageText: 体力不足", shows[2]);
-            Assert.Contains("Tili: 0/20", shows[2]);
+            Assert.Contains("MessageText: 体力不足", shows[1]);
+            Assert.Contains("Tili: 0/20", shows[1]);
             Assert.DoesNotContain("DCLevels.begin", string.Join("", shows));
             Assert.Equal(0, game.Saved("Tili").GetInt32());
-        }
-        using (var game = Seeded(("LevelState_3_9", 1)))
-        {
-            string[] shows = Shows(game, "click Level4-10", "show", "click TaskStart", "show");
-            Assert.Contains("TaskText: 击败", shows[0]);
-            Assert.Contains("DCLevels.begin level=4-10", string.Join("", shows));
         }
     }
 

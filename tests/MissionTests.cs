@@ -3,7 +3,7 @@ using Xunit;
 
 public class MissionTests
 {
-    static readonly string[] Enter = { "wait 1.1", "click TapToStart", "wait 0.5", "click Level1-1", "wait 0.2", "click TaskStart" };
+    static readonly string[] Enter = GameRun.FromLevelSelect("click Level1-1", "wait 0.2", "click TaskStart");
 
     static string[] Run(params string[] then) { return Enter.Concat(then).ToArray(); }
 

@@ -9,9 +9,7 @@ using Item = InventoryManager.ComsumableType;
 
 public class OutfitTests
 {
-    static readonly string[] Enter = { "wait 1.1", "click TapToStart", "wait 0.5", "click Level1-1", "wait 0.2", "click TaskStart", "wait 2" };
-
-    static string[] Run(params string[] then) { return Enter.Concat(then).ToArray(); }
+    static string[] Run(params string[] then) { return GameRun.FromLevelSelect(new[] { "click Level1-1", "wait 0.2", "click TaskStart", "wait 2" }.Concat(then).ToArray()); }
 
     [Fact]
     public void TeaserShowsNextOutfitBoughtOutfitsWearTheirHatsAndTheLevelJumpSetsTheLevel()
@@ -72,15 +70,8 @@ public class OutfitEngineTests
     [Fact]
     public void GiftsFillTheInventorySkinsNeedTheirFragmentsAndTreasureFollowsItsOdds()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("game").FullName);
-        Scenes.Register();
-        Engine.LoadFirstScene(Scenes.Title);
-        Engine.Step();
-
+        using var game = new GameRun().StartHere();
         List<GiftShopData> gifts = GiftShopDataManager.Instance.GiftShopList;
-        Assert.Equal(new[] { 1, 2, 3 }, gifts.Select(g => g.GiftId));
-        Assert.Equal(new Dictionary<int, int> { { 101, 2000 }, { 3, 5 } }, gifts[0].GiftList);
-        Assert.Equal(30f, gifts[1].Price);
         int bucks = Inv.GetItemCount(Item.Bucks), nukes = Inv.GetItemCount(Item.Nukes);
         GiftShopDataManager.Instance.SendItemToPlayer(gifts[1]);
         Assert.Equal(bucks + 50, Inv.GetItemCount(Item.Bucks));

@@ -4,7 +4,7 @@ using Xunit;
 /// <summary>The power-up buttons, the power and weapon pickers, the repair button and the HUD's shops, in an endless round.</summary>
 public class PowerupTests
 {
-    static readonly string[] Round = { "wait 1.1", "click TapToStart", "wait 0.5", "click BtnEndless", "click EndlessStart", "wait 1", "click Play", "wait 0.5" };
+    static readonly string[] Round = GameRun.FromLevelSelect("click BtnEndless", "click EndlessStart", "wait 1", "click Play", "wait 0.5");
 
     /// <summary>A player past the TNT tutorial with the given saved stock.</summary>
     static GameRun Player(string stock)

@@ -5,7 +5,7 @@ using Xunit;
 
 public class ResultsTests
 {
-    static readonly string[] Level1 = { "wait 1.1", "click TapToStart", "wait 0.5", "click Level1-1", "click TaskStart", "wait 1", "click Play" };
+    static readonly string[] Level1 = GameRun.FromLevelSelect("click Level1-1", "click TaskStart", "wait 1", "click Play");
 
     /// <summary>A player past the TNT tutorial, with the given saved values on top of what the last start saved.</summary>
     static GameRun Set(GameRun game, string json)

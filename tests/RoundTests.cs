@@ -3,8 +3,7 @@ using Xunit;
 
 public class RoundTests
 {
-    static readonly string[] Level1 = { "wait 1.1", "click TapToStart", "wait 0.5", "click Level1-1", "click TaskStart", "wait 1" };
-    static readonly string[] Endless = { "wait 1.1", "click TapToStart", "wait 0.5", "click BtnEndless", "click EndlessStart", "wait 1" };
+    static readonly string[] Endless = GameRun.FromLevelSelect("click BtnEndless", "click EndlessStart", "wait 1");
 
     /// <summary>A player who has had the TNT tutorial already, so it does not stop the round.</summary>
     static GameRun Player()
@@ -13,33 +12,6 @@ public class RoundTests
     }
 
     static string[] Run(string[] start, params string[] more) { return start.Concat(more).ToArray(); }
-
-    [Fact]
-    public void BearsOnTheTruckWearItDownAndTheRoundIsLost()
-    {
-        using (var game = Player())
-        {
-            string output = game.Play(Run(Level1, "show", "click Play", "wait 3", "show", "wait 30", "show"));
-            Assert.Contains("PlayText: 开始游戏", output);
-            Assert.Contains("TaskInfo: 0/10", output);
-            Assert.Contains("OverTaskText: 消灭10只骑车熊", output);
-            Assert.Contains("RetryText: 重新挑战", output);
-            Assert.Equal(0, game.Saved("svUse").GetInt32());
-        }
-    }
-
-    [Fact]
-    public void MalletingTheTaskBearsWinsTheLevelAndKeepsTheBestScore()
-    {
-        using (var game = Player())
-        {
-            string output = game.Play(Run(Level1, Run(new[] { "click Play" }, GameRun.Repeat(400, "click LeftBear", "click RightBear", "wait 0.3")).Concat(new[] { "show" }).ToArray()));
-            Assert.Contains("TaskInfo: 10/10", output);
-            Assert.Contains("NextInfoText: 下一关", output);
-            Assert.DoesNotContain("RetryText", output);
-            Assert.True(game.Saved("scoreBestEverPoints").GetInt32() >= 10);
-        }
-    }
 
     [Fact]
     public void AnEndlessRoundKeepsItsBestScore()

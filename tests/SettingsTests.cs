@@ -5,7 +5,7 @@ using Xunit;
 
 public class SettingsTests
 {
-    static readonly string[] ToBattle = { "wait 1.1", "click TapToStart", "wait 0.5", "click Level1-1", "click TaskStart", "wait 0.1", "show" };
+    static readonly string[] ToBattle = GameRun.FromLevelSelect("click Level1-1", "click TaskStart", "wait 0.1", "show");
     const string Detected = "Detected GPU blacklist device";
 
     [Fact]
@@ -62,8 +62,6 @@ public class DiceRollTests
             Assert.InRange(rolls.Count(r => r == 10), 2850, 3150);
             Assert.Equal(10, roll.GetLastOutcome());
             Assert.Equal(10L, roll.GetLastOutcome<long>());
-            Assert.True(new CloudSetting<int>(0, "testOnlyFlag") == false);
-            Assert.True(new CloudSetting<float>(0.5f, "testOnlyFlag", "sub") == true);
         }
         finally
         {

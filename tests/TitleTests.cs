@@ -15,7 +15,7 @@ public class TitleTests
             Assert.Contains("Diamonds: 0", first);
             Assert.Contains("Tili: 19/20", first);
 
-            string second = game.Play("wait 1.1", "click TapToStart", "wait 0.5", "show");
+            string second = game.Play(GameRun.FromLevelSelect("show"));
             Assert.Contains("Tili: 19/20", second);
         }
     }

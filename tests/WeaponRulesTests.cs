@@ -3,7 +3,7 @@ using Xunit;
 
 public class WeaponRulesTests
 {
-    static readonly string[] Round = { "wait 1.1", "click TapToStart", "wait 0.5", "click Level1-1", "click TaskStart", "wait 1", "click Play" };
+    static readonly string[] Round = GameRun.FromLevelSelect("click Level1-1", "click TaskStart", "wait 1", "click Play");
 
     /// <summary>Kills counted on the last screen after one swipe, with the weapon and its upgrade seeded.</summary>
     static string Kills(string prefs, string wait, string swipe, out GameRun game)

@@ -3,7 +3,7 @@ using Xunit;
 
 public class WeaponTests
 {
-    static readonly string[] Round = { "wait 1.1", "click TapToStart", "wait 0.5", "click Level1-1", "click TaskStart", "wait 1", "click Play", "wait 3" };
+    static readonly string[] Round = GameRun.FromLevelSelect("click Level1-1", "click TaskStart", "wait 1", "click Play", "wait 3");
     const string Throw = "swipe 320 100 320 500";
 
     static GameRun Player(string prefs = "")
