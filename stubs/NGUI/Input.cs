@@ -1,4 +1,4 @@
-// Stand-in for NGUI's input side (UICamera, EventDelegate, UIEventListener, UIButton, UIButtonColor, UIButtonMessage, UIButtonKeys, UIInput): a click is OnPress(true), OnPress(false), OnClick sent to the object.
+// Stand-in for NGUI's input side (UICamera, EventDelegate, UIEventListener, UIButton, UIButtonMessage, UIButtonKeys, UIInput): a click is OnPress(true), OnPress(false), OnClick sent to the object.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,34 +8,23 @@ public class UICamera : MonoBehaviour
 {
     static GameObject mSelected;
 
-    // Layers this UI camera serves (all by default); stands in for its camera's culling mask.
-    public int eventReceiverMask = -1;
-
     public static GameObject selectedObject
     {
         get { return mSelected; }
         set { mSelected = value; }
     }
 
+    // Every UI camera serves every layer: the first active one.
     public static UICamera FindCameraForLayer(int layer)
     {
-        UICamera first = null;
         foreach (UICamera uc in Engine.All<UICamera>())
         {
-            if (!uc.gameObject.activeInHierarchy)
-            {
-                continue;
-            }
-            if ((uc.eventReceiverMask & (1 << layer)) != 0)
+            if (uc.gameObject.activeInHierarchy)
             {
                 return uc;
             }
-            if (first == null)
-            {
-                first = uc;
-            }
         }
-        return first;
+        return null;
     }
 
     // A tap on the object, as NGUI's touch handling delivers it: used by the start's click command.
@@ -125,12 +114,7 @@ public class UIEventListener : MonoBehaviour
     }
 }
 
-public class UIButtonColor : UIWidgetContainer
-{
-    public GameObject tweenTarget;
-}
-
-public class UIButton : UIButtonColor
+public class UIButton : UIWidgetContainer
 {
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
@@ -145,45 +129,20 @@ public class UIButton : UIButtonColor
 
 public class UIButtonMessage : MonoBehaviour
 {
-    public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
+    public enum Trigger { OnClick }
 
     public GameObject target;
     public string functionName;
     public Trigger trigger = Trigger.OnClick;
-    public bool includeChildren;
 
     void OnClick()
-    {
-        if (trigger == Trigger.OnClick)
-        {
-            Send();
-        }
-    }
-
-    void OnPress(bool isPressed)
-    {
-        if (trigger == (isPressed ? Trigger.OnPress : Trigger.OnRelease))
-        {
-            Send();
-        }
-    }
-
-    void Send()
     {
         if (!enabled || string.IsNullOrEmpty(functionName))
         {
             return;
         }
         GameObject go = target != null ? target : gameObject;
-        if (!includeChildren)
-        {
-            go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-            return;
-        }
-        foreach (Transform t in go.GetComponentsInChildren<Transform>())
-        {
-            t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-        }
+        go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
     }
 }
 

@@ -19,10 +19,8 @@ public class IgnoreTimeScale : MonoBehaviour
 public abstract class UITweener : IgnoreTimeScale
 {
     public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
-    public enum Style { Once, Loop, PingPong }
 
     public Method method = Method.Linear;
-    public Style style = Style.Once;
     public float duration = 1f;
     public bool ignoreTimeScale = true;
     public int tweenGroup;
@@ -33,30 +31,11 @@ public abstract class UITweener : IgnoreTimeScale
     float mFactor;
     float mDirection = 1f;
 
-    public float tweenFactor
-    {
-        get { return mFactor; }
-        set { mFactor = Mathf.Clamp01(value); }
-    }
-
     protected void Update()
     {
         float delta = ignoreTimeScale ? UpdateRealTimeDelta() : Time.deltaTime;
         mFactor += duration > 0f ? mDirection * delta / duration : mDirection;
-        if (style == Style.Loop && mFactor > 1f)
-        {
-            mFactor -= Mathf.Floor(mFactor);
-        }
-        else if (style == Style.Loop && mFactor < 0f)
-        {
-            mFactor += Mathf.Ceil(-mFactor);
-        }
-        else if (style == Style.PingPong && (mFactor > 1f || mFactor < 0f))
-        {
-            mFactor = mFactor > 1f ? 2f - mFactor : -mFactor;
-            mDirection = -mDirection;
-        }
-        if (style == Style.Once && (mDirection > 0f ? mFactor >= 1f : mFactor <= 0f))
+        if (mDirection > 0f ? mFactor >= 1f : mFactor <= 0f)
         {
             mFactor = Mathf.Clamp01(mFactor);
             Sample(mFactor);
@@ -142,11 +121,6 @@ public abstract class UITweener : IgnoreTimeScale
         Play(false);
     }
 
-    public void Toggle()
-    {
-        Play(mFactor <= 0f);
-    }
-
     public void ResetToBeginning()
     {
         mFactor = mDirection < 0f ? 1f : 0f;
@@ -163,7 +137,6 @@ public abstract class UITweener : IgnoreTimeScale
         comp.duration = duration;
         comp.mFactor = 0f;
         comp.mDirection = 1f;
-        comp.style = Style.Once;
         comp.enabled = true;
         return comp;
     }
@@ -180,66 +153,55 @@ public abstract class UITweener : IgnoreTimeScale
     }
 }
 
-public class TweenPosition : UITweener
+// TweenPosition and TweenScale: a Vector3 of the transform moves from one value to the other.
+public abstract class TweenVector3 : UITweener
 {
     public Vector3 from;
     public Vector3 to;
 
-    public Vector3 value
-    {
-        get { return transform.localPosition; }
-        set { transform.localPosition = value; }
-    }
+    public abstract Vector3 value { get; set; }
 
     protected override void OnUpdate(float f)
     {
         value = from * (1f - f) + to * f;
     }
 
-    public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
+    protected static T Begin<T>(GameObject go, float duration, Vector3 target) where T : TweenVector3
     {
-        TweenPosition comp = Begin<TweenPosition>(go, duration);
+        T comp = Begin<T>(go, duration);
         comp.from = comp.value;
-        comp.to = pos;
+        comp.to = target;
         return Finish(comp);
     }
 }
 
-public class TweenScale : UITweener
+public class TweenPosition : TweenVector3
 {
-    public Vector3 from = Vector3.one;
-    public Vector3 to = Vector3.one;
-    Transform mTrans;
+    public override Vector3 value { get { return transform.localPosition; } set { transform.localPosition = value; } }
+
+    public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
+    {
+        return Begin<TweenPosition>(go, duration, pos);
+    }
+}
+
+public class TweenScale : TweenVector3
+{
+    public TweenScale()
+    {
+        from = to = Vector3.one;
+    }
 
     public Transform cachedTransform
     {
-        get
-        {
-            if (mTrans == null)
-            {
-                mTrans = transform;
-            }
-            return mTrans;
-        }
+        get { return transform; }
     }
 
-    public Vector3 value
-    {
-        get { return cachedTransform.localScale; }
-        set { cachedTransform.localScale = value; }
-    }
-
-    protected override void OnUpdate(float f)
-    {
-        value = from * (1f - f) + to * f;
-    }
+    public override Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
 
     public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
     {
-        TweenScale comp = Begin<TweenScale>(go, duration);
-        comp.from = comp.value;
-        comp.to = scale;
-        return Finish(comp);
+        return Begin<TweenScale>(go, duration, scale);
     }
 }
 
@@ -248,23 +210,9 @@ public class TweenRotation : UITweener
     public Vector3 from;
     public Vector3 to;
 
-    public Quaternion value
-    {
-        get { return transform.localRotation; }
-        set { transform.localRotation = value; }
-    }
-
     protected override void OnUpdate(float f)
     {
-        value = Quaternion.Euler(from * (1f - f) + to * f);
-    }
-
-    public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
-    {
-        TweenRotation comp = Begin<TweenRotation>(go, duration);
-        comp.from = comp.value.eulerAngles;
-        comp.to = rot.eulerAngles;
-        return Finish(comp);
+        transform.localRotation = Quaternion.Euler(from * (1f - f) + to * f);
     }
 }
 
@@ -273,34 +221,13 @@ public class TweenColor : UITweener
     public Color from = Color.white;
     public Color to = Color.white;
 
-    public Color value
-    {
-        get
-        {
-            UIWidget w = GetComponent<UIWidget>();
-            return w != null ? w.color : Color.white;
-        }
-        set
-        {
-            UIWidget w = GetComponent<UIWidget>();
-            if (w != null)
-            {
-                w.color = value;
-            }
-        }
-    }
-
     protected override void OnUpdate(float f)
     {
-        value = Color.Lerp(from, to, f);
-    }
-
-    public static TweenColor Begin(GameObject go, float duration, Color color)
-    {
-        TweenColor comp = Begin<TweenColor>(go, duration);
-        comp.from = comp.value;
-        comp.to = color;
-        return Finish(comp);
+        UIWidget w = GetComponent<UIWidget>();
+        if (w != null)
+        {
+            w.color = Color.Lerp(from, to, f);
+        }
     }
 }
 
@@ -365,14 +292,11 @@ public class TweenAlpha : UITweener
 
 public class UIPlayTween : MonoBehaviour
 {
-    public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
     public enum Trigger { None, OnClick }
 
     public GameObject tweenTarget;
     public int tweenGroup;
-    public bool includeChildren;
     public bool resetOnPlay;
-    public Direction playDirection = Direction.Forward;
     public Trigger trigger = Trigger.OnClick;
 
     void OnClick()
@@ -387,22 +311,13 @@ public class UIPlayTween : MonoBehaviour
     {
         GameObject go = tweenTarget != null ? tweenTarget : gameObject;
         if (!go.activeInHierarchy) return;
-        UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>() : go.GetComponents<UITweener>();
-        bool dir = playDirection == Direction.Reverse ? !forward : forward;
-        foreach (UITweener tw in tweens)
+        foreach (UITweener tw in go.GetComponents<UITweener>())
         {
             if (tw.tweenGroup != tweenGroup)
             {
                 continue;
             }
-            if (playDirection == Direction.Toggle)
-            {
-                tw.Toggle();
-            }
-            else
-            {
-                tw.Play(dir);
-            }
+            tw.Play(forward);
             if (resetOnPlay)
             {
                 tw.ResetToBeginning();

@@ -48,7 +48,6 @@ public class UIWidget : MonoBehaviour
             }
             return mPanel;
         }
-        set { mPanel = value; }
     }
 
     public virtual void MakePixelPerfect()
@@ -114,8 +113,6 @@ public class UIPanel : MonoBehaviour
 public class UIProgressBar : UIWidgetContainer
 {
     float mValue = 1f;
-    public GameObject eventReceiver;
-    public string functionName = "OnSliderChange";
 
     public float value
     {
@@ -138,11 +135,7 @@ public class UIProgressBar : UIWidgetContainer
 
     void Notify()
     {
-        GameObject target = eventReceiver != null ? eventReceiver : gameObject;
-        if (!string.IsNullOrEmpty(functionName))
-        {
-            target.SendMessage(functionName, mValue, SendMessageOptions.DontRequireReceiver);
-        }
+        gameObject.SendMessage("OnSliderChange", mValue, SendMessageOptions.DontRequireReceiver);
     }
 }
 
@@ -157,47 +150,10 @@ public class UISlider : UIProgressBar
 
 public class UIGrid : UIWidgetContainer
 {
-    public enum Arrangement { Horizontal, Vertical }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine;
-    public float cellWidth = 200f;
-    public float cellHeight = 200f;
-    public bool hideInactive = true;
-
-    void Start()
-    {
-        Reposition();
-    }
-
-    public void Reposition()
-    {
-        Transform t = transform;
-        int index = 0;
-        for (int i = 0; i < t.childCount; i++)
-        {
-            Transform child = t.GetChild(i);
-            if (hideInactive && !child.gameObject.activeSelf)
-            {
-                continue;
-            }
-            int line = maxPerLine > 0 ? index / maxPerLine : 0;
-            int slot = maxPerLine > 0 ? index % maxPerLine : index;
-            float z = child.localPosition.z;
-            child.localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * slot, -cellHeight * line, z)
-                : new Vector3(cellWidth * line, -cellHeight * slot, z);
-            index++;
-        }
-    }
 }
 
 public class UIAnchor : MonoBehaviour
 {
-    public enum Side { BottomLeft, Left, TopLeft, Top, TopRight, Right, BottomRight, Bottom, Center }
-
-    public Side side = Side.Center;
-    public Vector2 relativeOffset = Vector2.zero;
 }
 
 public class UICenterOnChild : MonoBehaviour
