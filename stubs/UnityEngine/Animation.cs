@@ -9,15 +9,10 @@ namespace UnityEngine
 
     public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-
     public class AnimationEvent
     {
         public float time;
         public string functionName;
-        public string stringParameter;
-        public float floatParameter;
-        public int intParameter;
     }
 
     public class AnimationClip : Object
@@ -46,14 +41,12 @@ namespace UnityEngine
         public float time { get; set; }
         public float speed { get; set; } = 1f;
         public float weight { get; set; }
-        public int layer { get; set; }
         public WrapMode wrapMode { get; set; }
         public AnimationBlendMode blendMode { get; set; }
         public float length { get { return clip != null ? clip.length : 0f; } }
 
         public float normalizedTime
         {
-            get { return length > 0f ? time / length : 0f; }
             set { time = value * length; }
         }
 
@@ -66,8 +59,6 @@ namespace UnityEngine
         bool autoPlayDone;
 
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
-        public WrapMode wrapMode { get; set; }
 
         public AnimationState this[string name] { get { return Find(name); } }
 
@@ -107,34 +98,32 @@ namespace UnityEngine
             return s != null && s.enabled;
         }
 
-        public bool Play() { return Play(PlayMode.StopSameLayer); }
-
-        public bool Play(PlayMode mode)
+        public bool Play()
         {
             if (clip == null) return false;
-            foreach (AnimationState s in states) if (s.clip == clip) return Play(s.name, mode);
+            foreach (AnimationState s in states) if (s.clip == clip) return Play(s.name);
             return false;
         }
 
         /// <summary>Plays at once, stopping the others; a clip that is already playing goes on from where it is.</summary>
-        public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)
+        public bool Play(string animation)
         {
             AnimationState s = Find(animation);
             if (s == null) return false;
             foreach (AnimationState o in states)
-                if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) Halt(o);
+                if (o != s) Halt(o);
             Begin(s);
             s.weight = 1f;
             s.fadeRate = 0f;
             return true;
         }
 
-        public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer)
+        public void CrossFade(string animation, float fadeLength = 0.3f)
         {
             AnimationState s = Find(animation);
             if (s == null) return;
             foreach (AnimationState o in states)
-                if (o != s && o.enabled && (mode == PlayMode.StopAll || o.layer == s.layer)) FadeTo(o, 0f, fadeLength);
+                if (o != s && o.enabled) FadeTo(o, 0f, fadeLength);
             Begin(s);
             FadeTo(s, 1f, fadeLength);
         }
@@ -156,12 +145,6 @@ namespace UnityEngine
         }
 
         public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }
-
-        public void Rewind(string name)
-        {
-            AnimationState s = Find(name);
-            if (s != null) s.time = 0f;
-        }
 
         /// <summary>Would pose the model at the states' current times; there is no pose to compute here.</summary>
         public void Sample() { }
@@ -191,10 +174,9 @@ namespace UnityEngine
             if (target <= 0f) Halt(s);
         }
 
-        WrapMode Mode(AnimationState s)
+        static WrapMode Mode(AnimationState s)
         {
-            WrapMode m = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
-            return m == WrapMode.Default ? WrapMode.Once : m;
+            return s.wrapMode != WrapMode.Default ? s.wrapMode : WrapMode.Once;
         }
 
         void IEngineTick.EngineTick()
@@ -202,7 +184,7 @@ namespace UnityEngine
             if (!autoPlayDone)
             {
                 autoPlayDone = true;
-                if (playAutomatically && !isPlaying) Play();
+                if (!isPlaying) Play();
             }
             float dt = Time.deltaTime;
             foreach (AnimationState s in states.ToArray())
@@ -249,10 +231,7 @@ namespace UnityEngine
             foreach (AnimationEvent e in s.clip.events)
             {
                 if (e.time < from || e.time > to || (e.time == to && !throughEnd)) continue;
-                object arg = e.stringParameter != null ? e.stringParameter
-                    : e.floatParameter != 0f ? e.floatParameter
-                    : e.intParameter != 0 ? (object)e.intParameter : null;
-                gameObject.SendMessage(e.functionName, arg, SendMessageOptions.DontRequireReceiver);
+                gameObject.SendMessage(e.functionName, null, SendMessageOptions.DontRequireReceiver);
             }
         }
     }

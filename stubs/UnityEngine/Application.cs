@@ -26,7 +26,6 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
-        public static string loadedLevelName { get { return Engine.currentScene; } }
 
         public static void LoadLevel(string name) { Engine.RequestLoad(name); }
 
@@ -57,9 +56,7 @@ namespace UnityEngine
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogError(object message, Object context) { LogError(message); }
     }
 
     public struct LayerMask

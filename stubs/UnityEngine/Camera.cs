@@ -5,16 +5,11 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        float fixedAspect;
-
-        public float fieldOfView { get; set; } = 60f;
+        public float fieldOfView { get; } = 60f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
+        public float nearClipPlane { get; } = 0.3f;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
 
         /// <summary>The first enabled, active camera tagged MainCamera, else the first enabled, active camera.</summary>
         public static Camera main
@@ -41,11 +36,9 @@ namespace UnityEngine
         {
             get
             {
-                if (fixedAspect > 0f) return fixedAspect;
                 Rect p = pixelRect;
                 return p.height > 0f ? p.width / p.height : 1f;
             }
-            set { fixedAspect = value; }
         }
 
         float HalfHeight(float z) { return orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }

@@ -462,7 +462,6 @@ namespace UnityEngine
                 DestroyNow(pair.Key);
             }
             if (pendingLevel != null) LoadPending();
-            Input.EndFrame();
             PlayerPrefs.Flush();
         }
 

@@ -90,12 +90,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components) if (c.GetType().Name == type && !c.destroyed) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>() where T : Component
         {
             return components.OfType<T>().Where(c => !c.destroyed).ToArray();
@@ -122,12 +116,6 @@ namespace UnityEngine
                 .SelectMany(t => t.gameObject.GetComponents<T>()).ToArray();
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return transform.AllBelow().Where(t => includeInactive || t.gameObject.activeInHierarchy)
-                .SelectMany(t => t.gameObject.components).Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
-        }
-
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             if (!Engine.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
@@ -143,19 +131,9 @@ namespace UnityEngine
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            for (Transform t = transform; t != null; t = t.parent) any |= Engine.Send(t.gameObject, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
-        }
-
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public Animation animation { get { return GetComponent<Animation>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
         public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
@@ -177,18 +155,6 @@ namespace UnityEngine
                 return null;
             }
             return Engine.sceneObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy && !g.destroyed);
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return Engine.sceneObjects.FirstOrDefault(g => g.tagName == tag && g.activeInHierarchy && !g.destroyed);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.sceneObjects.Where(g => g.tagName == tag && g.activeInHierarchy && !g.destroyed).ToArray();
         }
     }
 

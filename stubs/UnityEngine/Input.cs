@@ -12,9 +12,6 @@ namespace UnityEngine
     {
         public int fingerId { get; internal set; }
         public Vector2 position { get; internal set; }
-        public Vector2 deltaPosition { get; internal set; }
-        public float deltaTime { get; internal set; }
-        public int tapCount { get; internal set; }
         public TouchPhase phase { get; internal set; }
     }
 
@@ -29,7 +26,6 @@ namespace UnityEngine
 
         static Queue<FrameInput> queued = new Queue<FrameInput>();
         static FrameInput current = new FrameInput();
-        static Vector2 lastPosition;
 
         /// <summary>Queues one frame of a single finger (also the left mouse button) at a screen point.</summary>
         public static void QueueTouch(TouchPhase phase, Vector2 position) { queued.Enqueue(new FrameInput { phase = phase, position = position }); }
@@ -45,11 +41,6 @@ namespace UnityEngine
             if (current.phase.HasValue) mousePosition = current.position;
         }
 
-        internal static void EndFrame()
-        {
-            if (current.phase.HasValue) lastPosition = current.position;
-        }
-
         public static Vector3 mousePosition { get; private set; }
 
         public static int touchCount { get { return current.phase.HasValue ? 1 : 0; } }
@@ -63,9 +54,6 @@ namespace UnityEngine
             {
                 fingerId = 0,
                 position = current.position,
-                deltaPosition = current.phase == TouchPhase.Began ? Vector2.zero : current.position - lastPosition,
-                deltaTime = Time.deltaTime,
-                tapCount = 1,
                 phase = current.phase.Value
             };
         }

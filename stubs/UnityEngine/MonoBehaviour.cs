@@ -57,11 +57,6 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines) if (c.routine == routine) c.done = true;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.done = true;
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines) c.done = true;
@@ -78,10 +73,6 @@ namespace UnityEngine
         public void CancelInvoke() { invocations.Clear(); }
 
         public void CancelInvoke(string methodName) { invocations.RemoveAll(i => i.method == methodName); }
-
-        public bool IsInvoking(string methodName) { return invocations.Exists(i => i.method == methodName); }
-
-        public bool IsInvoking() { return invocations.Count > 0; }
 
         public static void print(object message) { Debug.Log(message); }
     }

@@ -55,20 +55,10 @@ namespace UnityEngine
             if (IsAlive(obj)) Engine.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsAlive(obj)) Engine.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (go != null) go.transform.root.gameObject.keepOnLoad = true;
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Engine.Clone(original, null, null);
         }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
@@ -99,11 +89,6 @@ namespace UnityEngine
                 .SelectMany(g => g.components)
                 .Where(c => type.IsInstanceOfType(c) && !c.destroyed)
                 .Cast<Object>().ToArray();
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
         }
     }
 }

@@ -13,22 +13,20 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
-        public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public float maxAngularVelocity { get; set; } = 7f;
+        public float angularDrag { get; } = 0.05f;
+        public float maxAngularVelocity { get; } = 7f;
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
         public bool detectCollisions { get; set; } = true;
 
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+        public Vector3 position { set { transform.position = value; } }
+        public Quaternion rotation { get { return transform.rotation; } }
 
         public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { Apply(force, mode, false); }
         public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { Apply(new Vector3(x, y, z), mode, false); }
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { Apply(torque, mode, true); }
-        public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) { Apply(new Vector3(x, y, z), mode, true); }
         public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { Apply(transform.rotation * torque, mode, true); }
         public void AddRelativeTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddRelativeTorque(new Vector3(x, y, z), mode); }
 
@@ -53,8 +51,7 @@ namespace UnityEngine
                 pendingAccel = pendingAngular = Vector3.zero;
                 return;
             }
-            Vector3 v = velocity + (pendingAccel + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
-            velocity = v * Mathf.Clamp01(1f - drag * dt);
+            velocity = velocity + (pendingAccel + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
             Vector3 w = (angularVelocity + pendingAngular * dt) * Mathf.Clamp01(1f - angularDrag * dt);
             angularVelocity = Vector3.ClampMagnitude(w, maxAngularVelocity);
             pendingAccel = pendingAngular = Vector3.zero;
@@ -140,22 +137,19 @@ namespace UnityEngine
                 if (near > far) return false;
             }
             if (axis < 0 || near < 0f || near > maxDistance) return false;
-            Vector3 n = Vector3.zero;
-            n[axis] = d[axis] > 0f ? -1f : 1f;
-            hit = new RaycastHit(this, ray.GetPoint(near), transform.rotation * n, near);
+            hit = new RaycastHit(this, ray.GetPoint(near), near);
             return true;
         }
 
         /// <summary>Tests this shape against a sphere; the normal points from this shape towards the sphere.</summary>
-        internal virtual bool SphereHit(Vector3 c, float r, out Vector3 normal, out float depth, out Vector3 point)
+        internal virtual bool SphereHit(Vector3 c, float r, out Vector3 normal, out float depth)
         {
             Quaternion q = transform.rotation;
             Vector3 wc = WorldCenter, h = HalfSize, l = Quaternion.Inverse(q) * (c - wc);
             Vector3 k = new Vector3(Mathf.Clamp(l.x, -h.x, h.x), Mathf.Clamp(l.y, -h.y, h.y), Mathf.Clamp(l.z, -h.z, h.z));
             if (k != l)
             {
-                point = wc + q * k;
-                Vector3 d = c - point;
+                Vector3 d = c - (wc + q * k);
                 float dist = d.magnitude;
                 normal = dist > 1e-6f ? d / dist : Vector3.up;
                 depth = r - dist;
@@ -166,9 +160,7 @@ namespace UnityEngine
             Vector3 n = Vector3.zero;
             n[axis] = l[axis] >= 0f ? 1f : -1f;
             depth = h[axis] - Math.Abs(l[axis]) + r;
-            k[axis] = n[axis] * h[axis];
             normal = q * n;
-            point = wc + q * k;
             return true;
         }
     }
@@ -207,27 +199,22 @@ namespace UnityEngine
             if (c <= 0f || b > 0f || disc < 0f) return false;
             float t = -b - Mathf.Sqrt(disc);
             if (t > maxDistance) return false;
-            Vector3 p = ray.GetPoint(t);
-            hit = new RaycastHit(this, p, (p - WorldCenter) / r, t);
+            hit = new RaycastHit(this, ray.GetPoint(t), t);
             return true;
         }
 
-        internal override bool SphereHit(Vector3 c, float r, out Vector3 normal, out float depth, out Vector3 point)
+        internal override bool SphereHit(Vector3 c, float r, out Vector3 normal, out float depth)
         {
-            Vector3 wc = WorldCenter, d = c - wc;
+            Vector3 d = c - WorldCenter;
             float R = WorldRadius, dist = d.magnitude;
             normal = dist > 1e-6f ? d / dist : Vector3.up;
             depth = r + R - dist;
-            point = wc + normal * R;
             return dist <= r + R + 0.001f;
         }
     }
 
     public struct ContactPoint
     {
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
         public Collider otherCollider { get; internal set; }
     }
 
@@ -235,28 +222,21 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public ContactPoint[] contacts { get; internal set; }
-        public Vector3 relativeVelocity { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public struct RaycastHit
     {
-        internal RaycastHit(Collider c, Vector3 p, Vector3 n, float d) : this()
+        internal RaycastHit(Collider c, Vector3 p, float d) : this()
         {
             collider = c;
             point = p;
-            normal = n;
             distance = d;
         }
 
         public Collider collider { get; private set; }
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public static class Physics
@@ -268,33 +248,20 @@ namespace UnityEngine
         {
             public Collider a, b;
             public bool trigger;
-            public Vector3 normal, point;
         }
 
         static Dictionary<long, Touch> touching = new Dictionary<long, Touch>();
 
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+        public static Vector3 gravity { get; } = new Vector3(0f, -9.81f, 0f);
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             return Cast(ray, distance, layerMask, out hitInfo);
         }
 
-        public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Cast(ray, distance, layerMask, out hit);
-        }
-
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             return Cast(new Ray(origin, direction), distance, layerMask, out hitInfo);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Cast(new Ray(origin, direction), distance, layerMask, out hit);
         }
 
         static bool InMask(Collider c, int mask) { return ((1 << c.gameObject.layer) & mask) != 0; }
@@ -318,27 +285,26 @@ namespace UnityEngine
             var result = new List<Collider>();
             foreach (Collider c in Engine.All<Collider>())
             {
-                Vector3 n, p;
+                Vector3 n;
                 float d;
-                if (c.Live && InMask(c, layerMask) && c.SphereHit(position, radius, out n, out d, out p)) result.Add(c);
+                if (c.Live && InMask(c, layerMask) && c.SphereHit(position, radius, out n, out d)) result.Add(c);
             }
             return result.ToArray();
         }
 
         /// <summary>Normal points from b towards a; depth is how far a must move along it to separate.</summary>
-        static bool Overlap(Collider a, Collider b, out Vector3 n, out float depth, out Vector3 point)
+        static bool Overlap(Collider a, Collider b, out Vector3 n, out float depth)
         {
-            if (a is SphereCollider sa) return b.SphereHit(sa.WorldCenter, sa.WorldRadius, out n, out depth, out point);
+            if (a is SphereCollider sa) return b.SphereHit(sa.WorldCenter, sa.WorldRadius, out n, out depth);
             if (b is SphereCollider sb)
             {
-                bool hit = a.SphereHit(sb.WorldCenter, sb.WorldRadius, out n, out depth, out point);
+                bool hit = a.SphereHit(sb.WorldCenter, sb.WorldRadius, out n, out depth);
                 n = -n;
                 return hit;
             }
             Bounds A = a.bounds, B = b.bounds;
             Vector3 lo = Vector3.Max(A.min, B.min), hi = Vector3.Min(A.max, B.max);
             n = Vector3.zero;
-            point = (lo + hi) * 0.5f;
             int axis = 0;
             for (int i = 0; i < 3; i++) if (hi[i] - lo[i] < hi[axis] - lo[axis]) axis = i;
             depth = hi[axis] - lo[axis];
@@ -373,11 +339,11 @@ namespace UnityEngine
                     if ((ra == null && rb == null) || ra == rb) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if ((!trigger && !Dynamic(ra) && !Dynamic(rb)) || !boxes[i].Intersects(boxes[j])) continue;
-                    Vector3 n, p;
+                    Vector3 n;
                     float depth;
-                    if (!Overlap(a, b, out n, out depth, out p)) continue;
+                    if (!Overlap(a, b, out n, out depth)) continue;
                     if (a.GetInstanceID() > b.GetInstanceID()) { Collider s = a; a = b; b = s; Rigidbody t = ra; ra = rb; rb = t; n = -n; }
-                    now[((long)a.GetInstanceID() << 32) | (uint)b.GetInstanceID()] = new Touch { a = a, b = b, trigger = trigger, normal = n, point = p };
+                    now[((long)a.GetInstanceID() << 32) | (uint)b.GetInstanceID()] = new Touch { a = a, b = b, trigger = trigger };
                     if (!trigger && depth > 0f) Separate(ra, rb, n, depth);
                 }
 
@@ -411,17 +377,14 @@ namespace UnityEngine
                 Send(t.b, "OnTrigger" + phase, t.a);
                 return;
             }
-            Send(t.a, "OnCollision" + phase, Hit(t.a, t.b, t.normal, t.point, phase));
-            Send(t.b, "OnCollision" + phase, Hit(t.b, t.a, -t.normal, t.point, phase));
+            Send(t.a, "OnCollision" + phase, Hit(t.b, phase));
+            Send(t.b, "OnCollision" + phase, Hit(t.a, phase));
         }
 
-        static Collision Hit(Collider self, Collider other, Vector3 normal, Vector3 point, string phase)
+        static Collision Hit(Collider other, string phase)
         {
-            Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
-            Vector3 vs = rs != null ? rs.velocity : Vector3.zero, vo = ro != null ? ro.velocity : Vector3.zero;
-            ContactPoint[] contacts = phase == "Exit" ? new ContactPoint[0]
-                : new[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } };
-            return new Collision { collider = other, contacts = contacts, relativeVelocity = vs - vo };
+            ContactPoint[] contacts = phase == "Exit" ? new ContactPoint[0] : new[] { new ContactPoint { otherCollider = other } };
+            return new Collision { collider = other, contacts = contacts };
         }
 
         static void Send(Collider self, string message, object arg)

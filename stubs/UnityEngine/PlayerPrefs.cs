@@ -57,12 +57,6 @@ namespace UnityEngine
 
         public static void DeleteKey(string key) { dirty |= Values.Remove(key); }
 
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            dirty = true;
-        }
-
         public static void Save()
         {
             dirty = true;

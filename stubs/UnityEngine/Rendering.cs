@@ -22,12 +22,6 @@ namespace UnityEngine
             }
         }
 
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])shared.Clone(); }
-            set { shared = value != null ? (Material[])value.Clone() : new Material[0]; }
-        }
-
         /// <summary>The renderer's own copy of its first material, made on first use as Unity does.</summary>
         public Material material
         {
@@ -38,7 +32,6 @@ namespace UnityEngine
         public Material[] materials
         {
             get { Instance(); return (Material[])shared.Clone(); }
-            set { sharedMaterials = value; instancedFor = GetInstanceID(); }
         }
 
         void Instance()
@@ -99,12 +92,11 @@ namespace UnityEngine
         }
 
         public Shader shader { get; set; }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public Color color { set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         public float GetFloat(string propertyName) { float v; return floats.TryGetValue(propertyName, out v) ? v : 0f; }
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-        public Color GetColor(string propertyName) { Color v; return colors.TryGetValue(propertyName, out v) ? v : Color.white; }
         public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
         public Texture GetTexture(string propertyName) { Texture v; return textures.TryGetValue(propertyName, out v) ? v : null; }
         public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
@@ -174,13 +166,11 @@ namespace UnityEngine
     public struct BoneWeight
     {
         public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
-        public float weight0, weight1, weight2, weight3;
     }
 
     public struct CombineInstance
     {
         public Mesh mesh;
-        public int subMeshIndex;
         public Matrix4x4 transform;
     }
 
@@ -233,8 +223,6 @@ namespace UnityEngine
     {
         Mesh shared;
         int instancedFor;
-
-        public Mesh sharedMesh { get { return shared; } set { shared = value; instancedFor = 0; } }
 
         /// <summary>The filter's own copy of its mesh, made on first use (a new empty mesh when it has none), as Unity does.</summary>
         public Mesh mesh

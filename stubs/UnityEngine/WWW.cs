@@ -5,10 +5,8 @@ namespace UnityEngine
 {
     public sealed class WWW : IDisposable, IYieldReady
     {
-        public WWW(string url) { this.url = url; }
+        public WWW(string url) { }
 
-        public string url { get; private set; }
-        public bool isDone { get { return true; } }
         public string error { get { return "Could not resolve host: no network"; } }
         public string text { get { return ""; } }
         bool IYieldReady.Ready { get { return true; } }
