@@ -1,9 +1,8 @@
-// Stand-in for the FLU platform library (Platform version query, Service.DownloadService): downloads are copied from a local mirror named by GAME_CONTENT_MIRROR.
+// Stand-in for the FLU platform library (Platform version query, Service.DownloadService): downloads are copied from a mirror folder named by GAME_CONTENT_MIRROR.
 using System;
 using System.Collections;
 using System.IO;
 using System.Net;
-using System.Net.Http;
 using System.Reflection;
 using UnityEngine;
 
@@ -27,13 +26,11 @@ namespace FLU
 
 namespace FLU.Service
 {
-    // Copies url's path (after the host) from the mirror folder or loopback address to the destination,
-    // over several frames with progress rising from 0 to 1, then calls Downloaded(destinationPath) or Failed(error). A local fetch waits
-    // inside its frame, so a download always takes the same number of frames.
+    // Copies url's path (after the host) from the mirror folder to the destination,
+    // over several frames with progress rising from 0 to 1, then calls Downloaded(destinationPath) or Failed(error).
     public class DownloadService : MonoBehaviour
     {
         private const int Chunks = 4;
-        private static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
         public bool destroyWhenFinished = true;
         public Action<string> Downloaded;
@@ -78,56 +75,21 @@ namespace FLU.Service
                 {
                     segments[i] = WebUtility.UrlDecode(segments[i]);
                 }
-                if (mirror.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || mirror.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+                string root = Path.GetFullPath(mirror).TrimEnd('/', '\\') + Path.DirectorySeparatorChar;
+                string source = Path.GetFullPath(Path.Combine(root, Path.Combine(segments)));
+                if (!source.StartsWith(root, StringComparison.Ordinal) || !File.Exists(source))
                 {
-                    string source = mirror.TrimEnd('/');
-                    foreach (string s in segments)
-                    {
-                        source += "/" + Uri.EscapeDataString(s);
-                    }
-                    Uri sourceUri;
-                    if (!Uri.TryCreate(source, UriKind.Absolute, out sourceUri) || !sourceUri.IsLoopback)
-                    {
-                        error = "Content mirror must be a local address: " + mirror;
-                    }
-                    else
-                    {
-                        try
-                        {
-                            HttpResponseMessage response = http.GetAsync(sourceUri).Result;
-                            if (response.IsSuccessStatusCode)
-                            {
-                                data = response.Content.ReadAsByteArrayAsync().Result;
-                            }
-                            else
-                            {
-                                error = "HTTP " + (int)response.StatusCode + " for " + source;
-                            }
-                        }
-                        catch (Exception e)
-                        {
-                            error = e.GetBaseException().Message;
-                        }
-                    }
+                    error = "Not found in content mirror: " + source;
                 }
                 else
                 {
-                    string root = Path.GetFullPath(mirror).TrimEnd('/', '\\') + Path.DirectorySeparatorChar;
-                    string source = Path.GetFullPath(Path.Combine(root, Path.Combine(segments)));
-                    if (!source.StartsWith(root, StringComparison.Ordinal) || !File.Exists(source))
+                    try
                     {
-                        error = "Not found in content mirror: " + source;
+                        data = File.ReadAllBytes(source);
                     }
-                    else
+                    catch (Exception e)
                     {
-                        try
-                        {
-                            data = File.ReadAllBytes(source);
-                        }
-                        catch (Exception e)
-                        {
-                            error = e.Message;
-                        }
+                        error = e.Message;
                     }
                 }
             }
