@@ -84,7 +84,7 @@ public class EnemyPart : MonoBehaviour
 		{
 			myColliders[i].isTrigger = colliderWasTrigger[i];
 		}
-		Freeze();
+		Freeze(rigidbody);
 		ChildSpawnStuff();
 	}
 
@@ -95,7 +95,7 @@ public class EnemyPart : MonoBehaviour
 	public void OnReset(Transform enemyTransform)
 	{
 		StopAllCoroutines();
-		Freeze();
+		Freeze(rigidbody);
 		myTransform.parent = origParent != null ? origParent : enemyTransform;
 		myTransform.localPosition = origPosition;
 		myTransform.localRotation = origRotation;
@@ -128,7 +128,7 @@ public class EnemyPart : MonoBehaviour
 			}
 			else
 			{
-				Freeze();
+				Freeze(rigidbody);
 			}
 		}
 	}
@@ -211,17 +211,20 @@ public class EnemyPart : MonoBehaviour
 		return false;
 	}
 
-	private void Freeze()
+	/// <summary>
+	/// Stops a loose body (a part, or a ModelExploder piece) and holds it kinematic.
+	/// </summary>
+	public static void Freeze(Rigidbody body)
 	{
-		if (rigidbody == null)
+		if (body == null)
 		{
 			return;
 		}
-		if (!rigidbody.isKinematic)
+		if (!body.isKinematic)
 		{
-			rigidbody.velocity = Vector3.zero;
-			rigidbody.angularVelocity = Vector3.zero;
+			body.velocity = Vector3.zero;
+			body.angularVelocity = Vector3.zero;
 		}
-		rigidbody.isKinematic = true;
+		body.isKinematic = true;
 	}
 }

@@ -180,7 +180,11 @@ public class GameParameters
 	
 	public static CloudSetting<int>		testMode					= new CloudSetting<int>(0, "testMode");
 	public static CloudSetting<int>		hideAllFB					= new CloudSetting<int>(0, "hideAllFB");
-	public static class BOOLEAN { public const int False = 0, True = 1; }
+	public static class BOOLEAN
+	{
+		public const int False = 0;
+		public const int True = 1;
+	}
 	
 	public static CloudSetting<int>		gemsPerGift					= new CloudSetting<int>(1, "gemsPerGift");
 	public static CloudSetting<int>		gemsForConnect				= new CloudSetting<int>(3, "gemsForConnect");

@@ -86,12 +86,7 @@ public class ModelExploder : MonoBehaviour
 			{
 				continue;
 			}
-			if (!piece.isKinematic)
-			{
-				piece.velocity = Vector3.zero;
-				piece.angularVelocity = Vector3.zero;
-			}
-			piece.isKinematic = true;
+			EnemyPart.Freeze(piece);
 			Transform t = piece.transform;
 			t.parent = pieceParents[i];
 			t.localPosition = piecePositions[i];
