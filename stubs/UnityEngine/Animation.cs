@@ -5,9 +5,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
 
-    public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+    public enum AnimationBlendMode { Blend = 0 }
 
     public class AnimationEvent
     {
@@ -209,7 +209,7 @@ namespace UnityEngine
             s.time = to;
             if (step <= 0f) return;
             WrapMode mode = Mode(s);
-            if (mode == WrapMode.Loop || mode == WrapMode.PingPong)
+            if (mode == WrapMode.Loop)
             {
                 if (len <= 0f || step > len * 100f) return;
                 for (int k = (int)Math.Floor(from / len); k * len < to; k++)

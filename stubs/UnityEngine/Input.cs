@@ -4,9 +4,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended, Canceled }
 
-    public enum KeyCode { None, Escape, S, Space, Return, Menu, Home }
+    public enum KeyCode { None, Escape, S }
 
     public struct Touch
     {

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType { linear, easeInOutCubic, easeOutExpo }
+    public enum EaseType { easeInOutCubic, easeOutExpo }
 
     enum Kind { Move, Rotate }
 
@@ -114,15 +114,9 @@ public class iTween : MonoBehaviour
 
     static float Ease(EaseType type, float t)
     {
-        switch (type)
-        {
-            case EaseType.easeInOutCubic:
-                return t < 0.5f ? 4f * t * t * t : 1f - Mathf.Pow(2f - 2f * t, 3f) / 2f;
-            case EaseType.easeOutExpo:
-                return 1f - Mathf.Pow(2f, -10f * t);
-            default:
-                return t;
-        }
+        if (type == EaseType.easeInOutCubic)
+            return t < 0.5f ? 4f * t * t * t : 1f - Mathf.Pow(2f - 2f * t, 3f) / 2f;
+        return 1f - Mathf.Pow(2f, -10f * t);
     }
 
     void Update()
