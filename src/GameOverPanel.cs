@@ -34,10 +34,11 @@ public class GameOverPanel : MonoBehaviour {
 
 
 	/// <summary>
-	/// Every result button leads back to level select; no retry is offered from here.
+	/// Every result button leads back to level select, with game time restored; no retry is offered from here.
 	/// </summary>
 	void OnContinue (GameObject go)
 	{
+		GameController.ResetTimeScale();
 		Singleton<SceneManager>.GetInstance.LoadToScene (SceneType.SceneType_LevelSelect);
 	}
 

@@ -42,15 +42,16 @@ public class RoundTests
     }
 
     [Fact]
-    public void AnEndlessRoundKeepsItsBestScore()
+    public void AnEndlessRoundKeepsItsBestScoreAndBackLeavesTheNextRoundRunning()
     {
         using (var game = Player())
         {
-            string output = game.Play(Run(Endless, "click Play", "wait 4", "swipe 320 100 320 500", "wait 40", "show"));
+            string output = game.Play(Run(Endless, "click Play", "wait 4", "swipe 320 100 320 500", "wait 40", "show", "click EndlessBack", "wait 1", Endless[3], Endless[4], "wait 1", "click Play", "wait 3", "show"));
             int best = game.Saved("bestScore").GetInt32();
             Assert.True(best > 0);
             Assert.Contains("BestScore: " + best, output);
             Assert.Equal(best, game.Saved("scoreBestEverPoints").GetInt32());
+            Assert.DoesNotContain("PlayText", LastScreen(output));
         }
     }
 
