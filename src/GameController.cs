@@ -158,9 +158,10 @@ public class GameController : MonoBehaviour
 			SoundManager.instance.StartMusic();
 			if(firstGame)
 			{
-				// The first game loads the saved game instead of doing a full truck reset.
+				// The first game loads the saved game, which is then spent, instead of doing a full truck reset.
 				Truck.instance.ResetHealth();
 				SaveGame.instance.Load(false);
+				SaveGame.instance.DelSavedGame();
 			}
 			else
 			{

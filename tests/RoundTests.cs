@@ -79,7 +79,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void QuittingSavesTheRunAndTheNextGameResumesIt()
+    public void QuittingSavesTheRunAndTheNextGameAloneResumesIt()
     {
         using (var game = Player())
         {
@@ -92,6 +92,9 @@ public class RoundTests
             Assert.True(game.Saved("svDist").GetInt32() > dist);
             Assert.Equal(health, game.Saved("svHlth").GetInt32());
             Assert.True(game.Saved("svWave").GetInt32() >= wave);
+
+            game.Play(Run(Endless, "click Play", "wait 40", "click EndlessBack", "wait 1", Endless[3], Endless[4], "wait 1", "click Play", "wait 0.5"));
+            Assert.True(game.Saved("svHlth").GetInt32() > health);
 
             game.Play(Run(Endless, "wait 1"));
             Assert.Equal(0, game.Saved("svUse").GetInt32());
