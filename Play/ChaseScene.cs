@@ -200,7 +200,7 @@ public static class ChaseScene
             m.goBackTween = Player(mainMenu, mainMenu, 1);
         });
         Caption(Message("Play", mainMenu, menuGo, "PlayClicked"), "开始游戏");
-        menu.pauseButton = Message("PauseButton", hudGo, menuGo, "PauseClicked");
+        (menu.pauseButton = Message("PauseButton", hudGo, menuGo, "PauseClicked")).SetActive(false);
         menu.newPausePanel = PausePanel(root);
         menu.gaveOverPanel = GameOverPanel(root);
 

@@ -92,7 +92,7 @@ public class BossTests
     {
         using (var game = Player())
         {
-            string paused = game.Play(BossRound.Concat(new[] { "click PauseButton", "wait 1", "show" }).ToArray());
+            string paused = game.Play(BossRound.Concat(new[] { "wait 1", "click PauseButton", "wait 1", "show" }).ToArray());
             Assert.Contains("BossSkill: 在飞弹击中你之前使用手指快速划掉", paused);
             Assert.Equal(3, paused.Split('\n').Count(l => l.StartsWith("Text: ")));
             Assert.Contains("Text: 300", paused);

@@ -58,11 +58,12 @@ public class RoundTests
     static string LastScreen(string output) { return output.Substring(output.LastIndexOf("scene ")); }
 
     [Fact]
-    public void PauseFreezesTheRoundSettingsOpenContinueResumesAndExitLeaves()
+    public void PauseIsOnlyInTheRoundFreezesItSettingsOpenContinueResumesAndExitLeaves()
     {
         using (var game = Player())
         {
-            string paused = game.Play(Run(Endless, "click Play", "wait 2", "click PauseButton", "wait 1", "show", "click Settings", "wait 0.5", "show", "click SettingClose", "wait 5"));
+            string paused = game.Play(Run(Endless, "click PauseButton", "show", "click Play", "wait 2", "click PauseButton", "wait 1", "show", "click Settings", "wait 0.5", "show", "click SettingClose", "wait 5"));
+            Assert.DoesNotContain("PauseTitle", GameRun.Screens(paused)[0]);
             Assert.Contains("PauseTitle: 暂停", paused);
             Assert.Contains("EndlessContinueText: 继续", paused);
             Assert.Contains("SettingCloseText: 关闭", paused);
