@@ -52,7 +52,7 @@ public class MainMenuMission : MonoBehaviour
 		if (animate)
 		{
 			isIniting = true;
-			StartCoroutine(PopIn());
+			MissionManager.Singleton.StartCoroutine(PopIn());
 		}
 		else
 		{
@@ -76,7 +76,7 @@ public class MainMenuMission : MonoBehaviour
 	public void RefreshMission()
 	{
 		isIniting = true;
-		StartCoroutine(RefreshRoutine());
+		MissionManager.Singleton.StartCoroutine(RefreshRoutine());
 	}
 
 	private IEnumerator RefreshRoutine()

@@ -107,8 +107,9 @@ public abstract class Mission : MonoBehaviour
 
     public virtual void OnGameStart()
     {
-        // Lifetime missions keep their amount across runs; the others start each game at zero.
-        if (Lifetime == false)
+        // Lifetime missions keep their amount across runs; the others start each game at zero,
+        // but a finished one keeps its amount until its card has credited it.
+        if (Lifetime == false && !IsFinished())
             CurAmount = 0;
     }
 

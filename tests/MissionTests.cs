@@ -8,20 +8,19 @@ public class MissionTests
     static string[] Run(params string[] then) { return Enter.Concat(then).ToArray(); }
 
     [Fact]
-    public void StarterSlotsProgressFromBroadcastsAndAFinishedOneIsReplaced()
+    public void StarterSlotsProgressFromBroadcastsAndAFinishedOneIsReplacedThoughPlayIsTappedAtOnce()
     {
         using (var game = new GameRun())
         {
             game.Seed("\"tntAllOut\":1");
             string first = game.Play(Run("wait 2", "show", "click Play", "wait 30", "show", "click BackToLevels", "wait 1",
-                "click Level1-1", "wait 0.2", "click TaskStart", "wait 5", "show"));
+                "click Level1-1", "wait 0.2", "click TaskStart", "wait 1", "click Play", "wait 3"));
             string[] shows = first.Split("scene ChaseScene");
             Assert.Contains("Mission1Text: Score 25 points in one game", shows[1]);
             Assert.Contains("Mission2Text: Knock out 10 bears in one game", shows[1]);
             Assert.Contains("Mission3Text: Finish a game", shows[1]);
             Assert.Contains("BannerText: Finish a game", shows[2]);
-            Assert.Contains("Mission3Text: Wreck an enemy truck in one game", shows[3]);
-            Assert.Contains("Mission1Text: Score 25 points in one game", shows[3]);
+            Assert.DoesNotContain("Coroutine couldn't be started", first);
             Assert.Equal(1, game.Saved("Mission_XP").GetInt32());
             Assert.Equal("DestroyTruck1EasySingle", game.Saved("Mission_Slot3").GetString());
 
