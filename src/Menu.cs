@@ -655,6 +655,7 @@ public class Menu : MonoBehaviour
     public void PlayerLevelDialogHidden()
     {
         MissionManager.Singleton.UpdateLevelAndXP = true;
+        NextUnlockManager.instance.UpdateValues();
     }
 
     private void Update()

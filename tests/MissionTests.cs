@@ -31,11 +31,11 @@ public class MissionTests
     }
 
     [Fact]
-    public void LevelUpShowsRewardAndOutfitAndTheNextMissionIsCreditedAfterOk()
+    public void LevelUpShowsRewardAndOutfitAndTheNextMissionAndUnlockAreUpdatedAfterOk()
     {
         using (var game = new GameRun())
         {
-            game.Seed("\"tntAllOut\":1,\"Mission_Level\":1,\"Mission_XP\":14,\"Mission_Slot1\":\"Score25SingleEasy\",\"Mission_Score25SingleEasy_CurAmt\":25," +
+            game.Seed("\"tntAllOut\":1,\"BikerBought\":1,\"Mission_Level\":1,\"Mission_XP\":14,\"Mission_Slot1\":\"Score25SingleEasy\",\"Mission_Score25SingleEasy_CurAmt\":25," +
                 "\"Mission_Slot2\":\"Travel500EasySingle\",\"Mission_Travel500EasySingle_CurAmt\":500,\"Mission_Slot3\":\"HitBear10EasySingle\"," +
                 "\"Hardcoded_Complete_Score25SingleEasy\":1,\"Hardcoded_Complete_HitBear10EasySingle\":1,\"Hardcoded_Complete_FinishedGames1EasySingle\":1");
             string[] shows = game.Play(Run("wait 4", "show", "click LevelUpOk", "wait 3", "show")).Split("scene ChaseScene");
@@ -45,6 +45,7 @@ public class MissionTests
             Assert.DoesNotContain("LevelUpText", shows[2]);
             Assert.Contains("PlayerLevel: Level 3", shows[2]);
             Assert.Contains("Mission2Text: Fire a missile", shows[2]);
+            Assert.Contains("NextUnlockText: NEXT UNLOCK\nLEVEL 4", shows[2]);
             Assert.Equal(2, game.Saved("Mission_Level").GetInt32());
             Assert.Equal(1, game.Saved("Mission_XP").GetInt32());
             Assert.Equal(1, game.Saved("PirateBought").GetInt32());
