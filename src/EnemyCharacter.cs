@@ -107,7 +107,7 @@ public class EnemyCharacter : EnemyPart
     public void GrabHatFromPool()
     {
         if( hatPool == null ) hatPool = HatPool.instance;
-        ReturnHatToPool();
+        ReturnAccessoryToPool( myHat );
         myHat = hatPool.GetSpecificHat( EnemyManager.instance.currentBearOutfit.headAccessory );
 		
         if( myHat != null )
@@ -140,8 +140,8 @@ public class EnemyCharacter : EnemyPart
     }
 
     /// <summary>
-    /// Clears myHat after returning it, so a second call or a later GrabHatFromPool won't return
-    /// the same hat twice.
+    /// Clears myHat and the outfit's accessories after returning them, so a second call won't
+    /// return the same ones twice.
     /// </summary>
     public void ReturnHatToPool()
     {
@@ -157,6 +157,11 @@ public class EnemyCharacter : EnemyPart
             hatPool.ReturnHat( myHat );
             myHat = null;
         }
+        foreach( Transform accessory in new[] { myNeck, myLeftShoulder, myRightShoulder, myLeftHand, myRightHand } )
+        {
+            ReturnAccessoryToPool( accessory );
+        }
+        myNeck = myLeftShoulder = myRightShoulder = myLeftHand = myRightHand = null;
     }
 
     /// <summary>
@@ -431,7 +436,35 @@ public class EnemyCharacter : EnemyPart
     #endregion
     #region [bear outfits]
 
+    /// <summary>
+    /// Puts the current outfit's accessories other than the head on their locators, giving back
+    /// any held from an earlier spawn first; GrabHatFromPool does the head.
+    /// </summary>
     public void PutOnOutfit() {
+        if( hatPool == null ) hatPool = HatPool.instance;
+        myOutfit = EnemyManager.instance.currentBearOutfit;
+        myNeck = PutOn( myNeck, myOutfit.neckAccessory, neckLocator );
+        myLeftShoulder = PutOn( myLeftShoulder, myOutfit.leftShoulderAccessory, leftShoulderLocator );
+        myRightShoulder = PutOn( myRightShoulder, myOutfit.rightShoulderAccessory, rightShoulderLocator );
+        myLeftHand = PutOn( myLeftHand, myOutfit.leftHandAccessory, leftHandLocator );
+        myRightHand = PutOn( myRightHand, myOutfit.rightHandAccessory, rightHandLocator );
+    }
+
+    private Transform PutOn( Transform held, HatPool.HatType type, Transform locator ) {
+        ReturnAccessoryToPool( held );
+        Transform accessory = hatPool.GetSpecificHat( type );
+        if( accessory != null )
+        {
+            accessory.parent = locator;
+            accessory.localPosition = Vector3.zero;
+            accessory.localRotation = Quaternion.identity;
+            accessory.collider.enabled = false;
+            if( accessory.rigidbody != null )
+            {
+                accessory.rigidbody.isKinematic = true;
+            }
+        }
+        return accessory;
     }
     #endregion
 }

@@ -14,16 +14,17 @@ public class OutfitTests
     static string[] Run(params string[] then) { return Enter.Concat(then).ToArray(); }
 
     [Fact]
-    public void TeaserShowsNextOutfitBoughtOutfitsWearTheirHatsAndTheLevelJumpSetsTheLevel()
+    public void TeaserShowsNextOutfitBoughtOutfitsAreWornAndTheLevelJumpSetsTheLevel()
     {
         using (var game = new GameRun())
         {
             game.Seed("\"tntAllOut\":1,\"RoadWarriorBought\":1,\"lvlsChkEd\":1,\"LifetimeCoinsEarned\":12000");
-            string run = game.Play(Run("show", "click Mohawk", "click LumberJack", "click InputLevel", "type 7", "click InputDialogYes", "show"));
+            string run = game.Play(Run("show", "click Mohawk", "click LeftShoulder/RoadWarriorShoulderL", "click LumberJack", "click InputLevel", "type 7", "click InputDialogYes", "show"));
             string[] shows = run.Split("\nscene ");
             Assert.Contains("NextUnlockText: NEXT UNLOCK\nLEVEL 2", shows[1]);
             Assert.Contains("InputDialogText: Which level had you reached?", shows[1]);
             Assert.DoesNotContain("nothing active named Mohawk", run);
+            Assert.DoesNotContain("nothing active named LeftShoulder", run);
             Assert.Contains("nothing active named LumberJack", run);
             Assert.DoesNotContain("InputDialogText", shows[2]);
             JsonObject prefs = game.Prefs();
