@@ -8,20 +8,19 @@ public class MissionTests
     static string[] Run(params string[] then) { return Enter.Concat(then).ToArray(); }
 
     [Fact]
-    public void StarterSlotsProgressFromBroadcastsAndAFinishedOneIsReplaced()
+    public void StarterSlotsProgressFromBroadcastsAndAFinishedOneIsReplacedThoughPlayIsTappedAtOnce()
     {
         using (var game = new GameRun())
         {
             game.Seed("\"tntAllOut\":1");
             string first = game.Play(Run("wait 2", "show", "click Play", "wait 30", "show", "click BackToLevels", "wait 1",
-                "click Level1-1", "wait 0.2", "click TaskStart", "wait 5", "show"));
+                "click Level1-1", "wait 0.2", "click TaskStart", "wait 1", "click Play", "wait 3"));
             string[] shows = first.Split("scene ChaseScene");
             Assert.Contains("Mission1Text: Score 25 points in one game", shows[1]);
             Assert.Contains("Mission2Text: Knock out 10 bears in one game", shows[1]);
             Assert.Contains("Mission3Text: Finish a game", shows[1]);
             Assert.Contains("BannerText: Finish a game", shows[2]);
-            Assert.Contains("Mission3Text: Wreck an enemy truck in one game", shows[3]);
-            Assert.Contains("Mission1Text: Score 25 points in one game", shows[3]);
+            Assert.DoesNotContain("Coroutine couldn't be started", first);
             Assert.Equal(1, game.Saved("Mission_XP").GetInt32());
             Assert.Equal("DestroyTruck1EasySingle", game.Saved("Mission_Slot3").GetString());
 
@@ -32,11 +31,11 @@ public class MissionTests
     }
 
     [Fact]
-    public void LevelUpShowsRewardAndOutfitAndTheNextMissionIsCreditedAfterOk()
+    public void LevelUpShowsRewardAndOutfitAndTheNextMissionAndUnlockAreUpdatedAfterOk()
     {
         using (var game = new GameRun())
         {
-            game.Seed("\"tntAllOut\":1,\"Mission_Level\":1,\"Mission_XP\":14,\"Mission_Slot1\":\"Score25SingleEasy\",\"Mission_Score25SingleEasy_CurAmt\":25," +
+            game.Seed("\"tntAllOut\":1,\"BikerBought\":1,\"Mission_Level\":1,\"Mission_XP\":14,\"Mission_Slot1\":\"Score25SingleEasy\",\"Mission_Score25SingleEasy_CurAmt\":25," +
                 "\"Mission_Slot2\":\"Travel500EasySingle\",\"Mission_Travel500EasySingle_CurAmt\":500,\"Mission_Slot3\":\"HitBear10EasySingle\"," +
                 "\"Hardcoded_Complete_Score25SingleEasy\":1,\"Hardcoded_Complete_HitBear10EasySingle\":1,\"Hardcoded_Complete_FinishedGames1EasySingle\":1");
             string[] shows = game.Play(Run("wait 4", "show", "click LevelUpOk", "wait 3", "show")).Split("scene ChaseScene");
@@ -46,6 +45,7 @@ public class MissionTests
             Assert.DoesNotContain("LevelUpText", shows[2]);
             Assert.Contains("PlayerLevel: Level 3", shows[2]);
             Assert.Contains("Mission2Text: Fire a missile", shows[2]);
+            Assert.Contains("NextUnlockText: NEXT UNLOCK\nLEVEL 4", shows[2]);
             Assert.Equal(2, game.Saved("Mission_Level").GetInt32());
             Assert.Equal(1, game.Saved("Mission_XP").GetInt32());
             Assert.Equal(1, game.Saved("PirateBought").GetInt32());

@@ -14,26 +14,28 @@ public class RoundTests
     static string[] Run(string[] start, params string[] more) { return start.Concat(more).ToArray(); }
 
     [Fact]
-    public void AnEndlessRoundKeepsItsBestScore()
+    public void AnEndlessRoundKeepsItsBestScoreAndBackLeavesTheNextRoundRunning()
     {
         using (var game = Player())
         {
-            string output = game.Play(Run(Endless, "click Play", "wait 4", "swipe 320 100 320 500", "wait 40", "show"));
+            string output = game.Play(Run(Endless, "click Play", "wait 4", "swipe 320 100 320 500", "wait 40", "show", "click EndlessBack", "wait 1", Endless[3], Endless[4], "wait 1", "click Play", "wait 3", "show"));
             int best = game.Saved("bestScore").GetInt32();
             Assert.True(best > 0);
             Assert.Contains("BestScore: " + best, output);
             Assert.Equal(best, game.Saved("scoreBestEverPoints").GetInt32());
+            Assert.DoesNotContain("PlayText", LastScreen(output));
         }
     }
 
     static string LastScreen(string output) { return output.Substring(output.LastIndexOf("scene ")); }
 
     [Fact]
-    public void PauseFreezesTheRoundSettingsOpenContinueResumesAndExitLeaves()
+    public void PauseIsOnlyInTheRoundFreezesItSettingsOpenContinueResumesAndExitLeaves()
     {
         using (var game = Player())
         {
-            string paused = game.Play(Run(Endless, "click Play", "wait 2", "click PauseButton", "wait 1", "show", "click Settings", "wait 0.5", "show", "click SettingClose", "wait 5"));
+            string paused = game.Play(Run(Endless, "click PauseButton", "show", "click Play", "wait 2", "click PauseButton", "wait 1", "show", "click Settings", "wait 0.5", "show", "click SettingClose", "wait 5"));
+            Assert.DoesNotContain("PauseTitle", GameRun.Screens(paused)[0]);
             Assert.Contains("PauseTitle: 暂停", paused);
             Assert.Contains("EndlessContinueText: 继续", paused);
             Assert.Contains("SettingCloseText: 关闭", paused);
@@ -50,7 +52,7 @@ public class RoundTests
     }
 
     [Fact]
-    public void QuittingSavesTheRunAndTheNextGameResumesIt()
+    public void QuittingSavesTheRunAndTheNextGameAloneResumesIt()
     {
         using (var game = Player())
         {
@@ -63,6 +65,9 @@ public class RoundTests
             Assert.True(game.Saved("svDist").GetInt32() > dist);
             Assert.Equal(health, game.Saved("svHlth").GetInt32());
             Assert.True(game.Saved("svWave").GetInt32() >= wave);
+
+            game.Play(Run(Endless, "click Play", "wait 40", "click EndlessBack", "wait 1", Endless[3], Endless[4], "wait 1", "click Play", "wait 0.5"));
+            Assert.True(game.Saved("svHlth").GetInt32() > health);
 
             game.Play(Run(Endless, "wait 1"));
             Assert.Equal(0, game.Saved("svUse").GetInt32());
