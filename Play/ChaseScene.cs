@@ -91,13 +91,6 @@ public static class ChaseScene
         WeaponsScene.Build();
     }
 
-    /// <summary>A button's own text, on a label under it.</summary>
-    static GameObject Caption(GameObject button, string text)
-    {
-        Label(button.name + "Text", button, text);
-        return button;
-    }
-
     static GameObject Info(string world) { return Resources.Load<GameObject>("SceneInfos/SceneInfo_" + world); }
 
     static GameObject Boss(string type) { return Resources.Load<GameObject>("BossPrefabs/BossBear_" + type); }

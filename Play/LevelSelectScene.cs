@@ -45,23 +45,12 @@ public static class LevelSelectScene
             }
         }
 
-        // A full stamina bar for 1 diamond a point; the diamond pack is the billing product of diamonds (ProId 102).
-        p.tilishop = Shop("TiliShop", root, "TiliClose", Goods("BuyTili", InventoryManager.ComsumableType.Tili, SYNONIAGameParameters.MaxTiLi, SYNONIAGameParameters.MaxTiLi, 0));
-        p.coinsshop = Add<ShopPanel>("CoinShop", root);
-        p.zuanShiShop = Shop("DiamondShop", root, "DiamondClose", Goods("BuyDiamonds", InventoryManager.ComsumableType.Bucks, 100, 0, 102));
+        // A full stamina bar for 1 diamond a point.
+        p.tilishop = Shop("TiliShop", root, "TiliClose", Goods("BuyTili", "体力", InventoryManager.ComsumableType.Tili, SYNONIAGameParameters.MaxTiLi, SYNONIAGameParameters.MaxTiLi));
+        p.coinsshop = CoinShop(root);
+        p.coinsshop.gameObject.SetActive(false);
+        p.zuanShiShop = DiamondShop(root);
         CommonMessageBox(root);
         Extras.LoginPanel(root);
-    }
-
-    static ShopPanel Shop(string name, GameObject root, string close, params ShopPanel.Goods[] goods)
-    {
-        GameObject go = Obj(name, root);
-        foreach (ShopPanel.Goods g in goods) g.button.transform.SetParent(go.transform, false);
-        return Add<ShopPanel>(go, s => { s.goods = goods; s.btnClose = Button(close, go); });
-    }
-
-    static ShopPanel.Goods Goods(string button, InventoryManager.ComsumableType type, int count, int price, int payId)
-    {
-        return new ShopPanel.Goods { button = Button(button, null), type = type, count = count, price = price, payId = payId };
     }
 }

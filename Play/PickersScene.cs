@@ -59,17 +59,11 @@ public static class Pickers
 
         GameObject top = Obj("TopLayer", root);
         TopLayer layer = Add<TopLayer>(top);
-        layer.shopJinBi = Shop("CoinShop", top, "CoinClose");
-        layer.shopZuanshi = Shop("DiamondShop", top, "DiamondClose", new ShopPanel.Goods { button = Caption(Button("BuyDiamonds", null), "100钻石"), type = Item.Bucks, count = 100, payId = 102 });
+        layer.shopJinBi = CoinShop(top);
+        layer.shopZuanshi = DiamondShop(top);
         Message("TopCoins", top, hudGo, "CoinsClicked");
         Message("TopDiamonds", top, top, "OnClickZuanshi");
         Add<InventoryLabel>(Label("TopDiamondCount", top).gameObject, l => l.consumableType = Item.Bucks);
-    }
-
-    static GameObject Caption(GameObject button, string text)
-    {
-        Label(button.name + "Text", button, text);
-        return button;
     }
 
     static Transform Slot(string name, GameObject parent, float y)
@@ -136,12 +130,5 @@ public static class Pickers
         b.buyCostLabel1 = cost[0]; b.buyCostLabel2 = cost[1]; b.buyCostLabel3 = cost[2];
         b.coinSprite1 = coin[0]; b.coinSprite2 = coin[1]; b.coinSprite3 = coin[2];
         return b;
-    }
-
-    static ShopPanel Shop(string name, GameObject parent, string close, params ShopPanel.Goods[] goods)
-    {
-        GameObject go = Obj(name, parent);
-        foreach (ShopPanel.Goods g in goods) g.button.transform.SetParent(go.transform, false);
-        return Add<ShopPanel>(go, s => { s.goods = goods; s.btnClose = Caption(Button(close, go), "关闭"); });
     }
 }

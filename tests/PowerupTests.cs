@@ -107,7 +107,7 @@ public class PowerupTests
         using (var game = Player("\"Bucks\":60,\"UpgradeKillsTNTs\":600,\"ElecFence\":3"))
         {
             string[] s = GameRun.Screens(game.Play(Round.Concat(new[] { "click LeftToolbox", "wait 1", "show", "click UpgradeButton", "wait 2", "show",
-                "click Weapon_Darts", "show", "click Weapon_Wrench", "click WeaponBuy1", "show", "click TopDiamonds", "show", "click DiamondClose", "click WeaponClose", "wait 1",
+                "click Weapon_Darts", "show", "click Weapon_Wrench", "click WeaponBuy1", "show", "click BuyCoins10", "click BuyCoins10", "show", "click DiamondClose", "click WeaponClose", "wait 1",
                 "click RightToolbox", "wait 1", "click Power_ElectFence", "click PowerSelect", "wait 1", "show", "click Indicator1Powerup", "wait 0.1", "show" }).ToArray()));
             Assert.Contains("UpgradePrice: 50", s[0]);
             Assert.DoesNotContain("Upgrade", s[1]);
@@ -120,6 +120,8 @@ public class PowerupTests
             Assert.Contains("CoinCloseText", s[3]);
             Assert.Contains("DiamondCloseText", s[4]);
             Assert.DoesNotContain("CoinCloseText", s[4]);
+            Assert.Contains("HudCoins: 1000", s[4]);
+            Assert.Contains("TopDiamondCount: 0", s[4]);
             Assert.Contains("Indicator1Count: 3", s[5]);
             Assert.DoesNotContain("Indicator1Count", s[6]);
             Assert.Equal(0, (int)game.Number("malFen"));
