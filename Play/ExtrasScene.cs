@@ -52,14 +52,14 @@ public static class Extras
         OptionsPanel options = Add<OptionsPanel>("OptionsPanel", root, o => Box(o, true));
         Add<ResetCoinsButton>(Button("ResetCoins", options.gameObject));
         Add<ResetUpgradesButton>(Button("ResetUpgrades", options.gameObject));
-        UIEventListener.Get(Button("Options", mainMenu)).onClick = delegate { options.Show(); };
+        EventDelegate.Add(Add<UIButton>(Button("Options", mainMenu)).onClick, options.Show);
         RubyGiftingPanel gifting = Add<RubyGiftingPanel>("RubyGiftingPanel", root, g => { Box(g, true); g.fbLogoutButton = Button("FbLogout", g.gameObject); });
-        UIEventListener.Get(Button("Gifting", mainMenu)).onClick = delegate { gifting.Show(); };
+        EventDelegate.Add(Add<UIButton>(Button("Gifting", mainMenu)).onClick, gifting.Show);
         GameObject offer = Obj("OfferwallDialog", root, false);
         OfferwallDialog wall = Add<OfferwallDialog>(offer, o => { o.offerButton = Message("OfferButton", offer, offer, "OfferClicked"); o.videoButton = Message("VideoButton", offer, offer, "VideoClicked"); });
         Label("OfferText", offer, "免费钻石");
         Message("OfferClose", offer, offer, "CloseClicked");
-        UIEventListener.Get(Button("FreeRubies", mainMenu)).onClick = delegate { wall.Show(); };
+        EventDelegate.Add(Add<UIButton>(Button("FreeRubies", mainMenu)).onClick, wall.Show);
 
         GameObject tutorial = Obj("Tutorial", root);
         Add<UITutorialPanel>(tutorial, t =>
