@@ -14,6 +14,7 @@ public static class LevelSelectScene
         p.lblTili = Label("Tili", panel);
         p.lblOffTime = Label("TiliTime", panel);
         p.btnZuanshi = Button("BtnDiamonds", panel);
+        Add<SaleIcon>(Add<UISprite>("SaleBundles", p.btnZuanshi, s => s.spriteName = "sale").gameObject, i => { i.saleSectionName = "Bundles"; i.showOnStarterBundleAvailable = true; });
         p.lblZuanshi = Label("Diamonds", panel);
         p.lblCoins = Label("Coins", panel);
         p.btnEndless = Button("BtnEndless", panel);

@@ -35,6 +35,7 @@ public static class Pickers
             d.ItemNameLab = name; d.ItemDesLab = desc; d.CenterOnChild = list; d.weaponBuyPanel = buy; d.selectButton = select;
         });
         GameObject go = weapons.gameObject;
+        Add<SaleIcon>(Add<UISprite>("SaleWeapons", hud.leftToolbox.gameObject, s => s.spriteName = "sale").gameObject, i => i.saleSectionName = "Weapons");
         weapons.mTweenPos = go.GetComponent<TweenPosition>();
         weapons.BgSprite = Sprite("WeaponBg", root).gameObject;
         weapons.BgSprite.SetActive(false);

@@ -37,6 +37,28 @@ public class StoreTests
             Assert.Contains("Error: Possible error parsing cloud prices file", game.Play("wait 0.1"));
         }
     }
+
+    [Fact]
+    public void SaleBadgesShowTheSectionsOnSaleAndTheStarterBundleOnOffer()
+    {
+        using (var game = new GameRun())
+        {
+            string shipped = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "JSON", "prices.txt"));
+            string[] toRound = GameRun.FromLevelSelect("show", "click Level1-1", "click TaskStart", "wait 1", "show");
+            File.WriteAllText(Path.Combine(game.DataDir, "prices.txt"), shipped.Replace("\"Bundles\":1,\"Weapons\":0", "\"Bundles\":0,\"Weapons\":1"));
+            string[] sale = GameRun.Screens(game.Play(toRound));
+            Assert.Contains("sprite SaleBundles: sale", sale[0]);
+            Assert.Contains("sprite SaleWeapons: sale", sale[1]);
+
+            File.WriteAllText(Path.Combine(game.DataDir, "prices.txt"), shipped.Replace("\"Bundles\":1,\"Weapons\":0", "\"Bundles\":0,\"Weapons\":0"));
+            var prefs = game.Prefs();
+            prefs["StarterBundle"] = 1;
+            game.Seed(prefs.ToJsonString());
+            string[] none = GameRun.Screens(game.Play(toRound));
+            Assert.DoesNotContain("SaleBundles", none[0]);
+            Assert.DoesNotContain("SaleWeapons", none[1]);
+        }
+    }
 }
 
 /// <summary>The catalogue, buying and the price list, on the title scene built in-process.</summary>
@@ -140,20 +162,8 @@ public class StoreEngineTests
         }
     }
 
-    static UISprite Badge(string section, bool starter)
-    {
-        GameObject go = new GameObject("Sale" + section);
-        go.SetActive(false);
-        UISprite sprite = go.AddComponent<UISprite>();
-        SaleIcon icon = go.AddComponent<SaleIcon>();
-        icon.saleSectionName = section;
-        icon.showOnStarterBundleAvailable = starter;
-        go.SetActive(true);
-        return sprite;
-    }
-
     [Fact]
-    public void PriceListSetsPricesSalesAndSaleBadges()
+    public void PriceListSetsPricesAndSales()
     {
         StartGame();
         foreach (KeyValuePair<string, FetchPrices.CloudProduct> price in FetchPrices.GetProdNameToPrice)
@@ -167,13 +177,9 @@ public class StoreEngineTests
         Assert.False(Store.GetProduct("WeaponBundle").isOnSale);
         Assert.False(Store.GetProduct("ResetCoinsDEBUG").isVisible);
 
-        Assert.True(Badge("Bundles", false).enabled);
-        Assert.False(Badge("Weapons", false).enabled);
-        Assert.True(Badge("Weapons", true).enabled);
         SetCount(Item.Bucks, starter.GetCurrentPrice());
         Store.purchaseItem(starter, InventoryManager.PurchaseType.InGameCurrency);
         Assert.Equal(0, Inv.GetItemCount(Item.Bucks));
         Assert.False(starter.IsBuyable(-1));
-        Assert.False(Badge("Weapons", true).enabled);
     }
 }
