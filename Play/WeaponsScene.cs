@@ -8,7 +8,9 @@ public static class WeaponsScene
 {
     public static void Build()
     {
-        Pool(Object.FindObjectOfType<GrenadeManager>().gameObject, "Grenades", 3, "Cluster", 8);
+        // A throw falls from the spawn point below y -10 (where Grenade.Update collects it) in 2.4 s at the most (thrown up at
+        // LaunchBombs.maxYForce), and the next is ready 0.1 s after a throw: 24 in the air and one in hand.
+        Pool(Object.FindObjectOfType<GrenadeManager>().gameObject, "Grenades", 25, "Cluster", 8);
         Pool(Object.FindObjectOfType<ExplosionManager>().gameObject, "Explosions", 3, "Cluster", 8);
         GameObject decals = Object.FindObjectOfType<DecalPool>().gameObject;
         for (int i = 0; i < 4; i++) Add<MeshRenderer>("Decal", decals);

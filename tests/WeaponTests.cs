@@ -36,6 +36,15 @@ public class WeaponTests
     }
 
     [Fact]
+    public void DartsThrownInQuickSuccessionAllLeaveTheTruck()
+    {
+        using (var game = Player(",\"lastWeapKey\":20,\"Darts\":20"))
+        {
+            Assert.Contains("WeaponCount: 5", Last(Play(game, GameRun.Repeat(15, Throw).Concat(new[] { "show" }).ToArray())));
+        }
+    }
+
+    [Fact]
     public void SwipesOutsideTheThrowAreaDownwardOrShortThrowNothing()
     {
         using (var game = Player())
