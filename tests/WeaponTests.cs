@@ -72,6 +72,17 @@ public class WeaponTests
     }
 
     [Fact]
+    public void ABlastHurtsABearOnceThroughItsRiderAndItsBike()
+    {
+        using (var game = Player().Tune("{\"bearStartHealth\":10}"))
+        {
+            // One bear is in the blast's core; the other, half-way out, loses 5 of its 10 and rides on.
+            string output = game.Play(GameRun.FromLevelSelect("click BtnEndless", "click EndlessStart", "wait 1", "click Play", "wait 3", "swipe 320 100 320 400", "wait 2", "show"));
+            Assert.Contains("Score: 1", Last(output));
+        }
+    }
+
+    [Fact]
     public void AMolotovSetsTheBearsOnFireUntilTheyDie()
     {
         using (var game = Player(",\"lastWeapKey\":1"))
