@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The round's effects and the truck's parts, which no screen text shows, in-process on the scenes Play builds.</summary>
+[Collection("Engine")]
+public class RoundPartsTests : IDisposable
+{
+    readonly string dataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+
+    public RoundPartsTests()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("game").FullName);
+        Scenes.Register();
+        Engine.LoadFirstScene(Scenes.Title);
+        Engine.Step();
+        KeychainPrefs.SetInt("tntAllOut", 1);
+        Engine.LoadFirstScene(SceneManager.ChaseScene);
+        Engine.RunSeconds(1f);
+    }
+
+    public void Dispose() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
+
+    static void Click(string name)
+    {
+        UICamera.Click(Program.FindActive(name));
+        Engine.Step();
+    }
+
+    [Fact]
+    public void ACoinDropPlaysItsOwnEffectWithNoShakeOrScorch()
+    {
+        Transform camera = Truck.instance.truckCamera.transform;
+        Vector3 rest = camera.localPosition, drop = Truck.instance.transform.position + new Vector3(10f, 0f, 0f);
+        CoinManager.instance.DropCoinHelper(drop, 5, CoinManager.DropStyle.Particles);
+        Engine.RunSeconds(0.2f);
+        Assert.Contains(Engine.Objects, g => g.GetComponent<Explosion>() != null && g.GetComponent<Explosion>().explosionKey == "Coins5" && g.transform.position == drop);
+        Assert.Equal(rest, camera.localPosition);
+        Assert.DoesNotContain(Engine.Objects, g => g.name == "Decal" && g.activeSelf);
+    }
+}
