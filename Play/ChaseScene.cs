@@ -19,6 +19,11 @@ public static class ChaseScene
         truck.tailGate.localPosition = new Vector3(-2f, 1f, 0f);
         truck.engineSource = Add<AudioSource>(truckGo);
         truck.truckRenderer = Add<MeshRenderer>(truckGo);
+        truck.skyRenderer = Add<MeshRenderer>("Sky", truckGo);
+        truck.leftDamageParticles = Add<ParticleHelper>(Add<ParticleSystem>(Obj("LeftDamageSmoke", truckGo, false)).gameObject);
+        truck.rightDamageParticles = Add<ParticleHelper>(Add<ParticleSystem>(Obj("RightDamageSmoke", truckGo, false)).gameObject);
+        truck.driverAnimation = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("Truck/Driver"))).animation;
+        truck.driverAnimation.transform.parent = truckGo.transform;
         Add<BoxCollider>(truckGo, c => { c.isTrigger = true; c.center = new Vector3(0f, 1f, 0f); c.size = new Vector3(5f, 2f, 2.4f); });
         Add<TurningManager>(truckGo, t =>
         {

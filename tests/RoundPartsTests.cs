@@ -39,4 +39,15 @@ public class RoundPartsTests : IDisposable
         Assert.Equal(rest, camera.localPosition);
         Assert.DoesNotContain(Engine.Objects, g => g.name == "Decal" && g.activeSelf);
     }
+
+    [Fact]
+    public void TheDriverIdlesUntilTheTruckIsWreckedAndTheHitSidesSmoke()
+    {
+        Truck truck = Truck.instance;
+        Click("Play");
+        Assert.True(truck.driverAnimation.IsPlaying("idle"));
+        for (int frame = 0; frame < 1800 && truck.health > 0; frame++) Engine.Step();
+        Assert.True(truck.driverAnimation.IsPlaying("death"));
+        Assert.True(truck.leftDamageParticles.isPlaying || truck.rightDamageParticles.isPlaying);
+    }
 }
