@@ -87,7 +87,10 @@ public static class ChaseScene
         Add<BoxCollider>(fence, c => { c.isTrigger = true; c.center = new Vector3(0f, 1f, 0f); c.size = new Vector3(7f, 3f, 4f); });
         Add<MissionManager>("MissionManager", null, m =>
         {
-            m.PlayerLevels = new[] { Level(10, 0), Level(15, 100), Level(20, 150), Level(25, 200), Level(30, 250) };
+            m.PlayerLevels = new[] { Level(10, 0), Level(15, 100), Level(20, 150), Level(25, 200), Level(30, 250),
+                Level(35, 300, Mission.DifficultyType.Medium), Level(40, 350, Mission.DifficultyType.Medium),
+                Level(45, 400, Mission.DifficultyType.Medium, Mission.DifficultyType.Hard), Level(50, 450, Mission.DifficultyType.Medium, Mission.DifficultyType.Hard),
+                Level(55, 500, Mission.DifficultyType.Hard, Mission.DifficultyType.Hard) };
             m.LevelLabels = new UILabel[0];
             m.XPBars = new UISlider[0];
         });
@@ -100,9 +103,9 @@ public static class ChaseScene
 
     static GameObject Boss(string type) { return Resources.Load<GameObject>("BossPrefabs/BossBear_" + type); }
 
-    static MissionManager.Level Level(int xp, int reward)
+    static MissionManager.Level Level(int xp, int reward, Mission.DifficultyType slot2 = Mission.DifficultyType.Easy, Mission.DifficultyType slot3 = Mission.DifficultyType.Medium)
     {
-        return new MissionManager.Level { ReqXP = xp, Slot1 = Mission.DifficultyType.Easy, Slot2 = Mission.DifficultyType.Easy, Slot3 = Mission.DifficultyType.Medium, RewardAmount = reward };
+        return new MissionManager.Level { ReqXP = xp, Slot1 = Mission.DifficultyType.Easy, Slot2 = slot2, Slot3 = slot3, RewardAmount = reward };
     }
 
     static TweenPosition Slide(GameObject go, Vector3 from, Vector3 to, int group, GameObject receiver = null, string call = null)

@@ -81,7 +81,7 @@ public class MissionTests
     {
         using (var game = new GameRun())
         {
-            game.Seed("\"tntAllOut\":1,\"Mission_Level\":1,\"Mission_XP\":4,\"Mission_Slot1\":\"Travel500EasySingle\",\"Mission_Travel500EasySingle_CurAmt\":300," +
+            game.Seed("\"tntAllOut\":1,\"Mission_Level\":8,\"Mission_XP\":4,\"Mission_Slot1\":\"Travel500EasySingle\",\"Mission_Travel500EasySingle_CurAmt\":300," +
                 "\"Mission_Slot2\":\"CollectCoins500MediumLifetime\",\"Mission_CollectCoins500MediumLifetime_CurAmt\":200," +
                 "\"Mission_Slot3\":\"HitBear10EasySingle\",\"Hardcoded_Complete_Score25SingleEasy\":1,\"Hardcoded_Complete_HitBear10EasySingle\":1");
             string[] shows = game.Play(Run("wait 3", "click ResetCurrentMissions", "wait 0.1", "show",
@@ -89,11 +89,11 @@ public class MissionTests
                 "click ResetAllMissions", "click DialogYes", "wait 0.1", "show")).Split("scene ChaseScene");
             Assert.Contains("Mission1Progress: 0/500", shows[1]);
             Assert.Contains("Mission2Progress: 0/500", shows[1]);
-            string[] medium = { "Score 300 points in one game", "Knock out 50 bears", "Get 2 kill streaks of 3 in one game", "Buy 5 bombs",
-                "Repair the truck", "Knock out 5 bears with the mallet in one game", "Collect 500 coins", "Fire a missile" };
-            Assert.Contains(shows[2].Split('\n').First(l => l.StartsWith("Mission3Text: ")).Substring(14), medium);
+            string[] hard = { "Score 1000 points in one game", "Wreck 3 enemy trucks", "Get 3 kill streaks of 5 in one game", "Drive 3000 m in one game",
+                "Survive 2 minutes in one game", "Finish 10 games", "Knock out 10 bears with missiles" };
+            Assert.Contains(shows[2].Split('\n').First(l => l.StartsWith("Mission3Text: ")).Substring(14), hard);
             Assert.Contains("DialogTitle: Reset everything?", shows[3]);
-            Assert.Contains("PlayerLevel: Level 2", shows[4]);
+            Assert.Contains("PlayerLevel: Level 9", shows[4]);
             Assert.DoesNotContain("DialogTitle", shows[4]);
             Assert.Contains("Mission1Text: Score 25 points in one game", shows[5]);
             Assert.Contains("Mission3Text: Finish a game", shows[5]);
