@@ -19,6 +19,11 @@ public static class ChaseScene
         truck.tailGate.localPosition = new Vector3(-2f, 1f, 0f);
         truck.engineSource = Add<AudioSource>(truckGo);
         truck.truckRenderer = Add<MeshRenderer>(truckGo);
+        truck.skyRenderer = Add<MeshRenderer>("Sky", truckGo);
+        truck.leftDamageParticles = Add<ParticleHelper>(Add<ParticleSystem>(Obj("LeftDamageSmoke", truckGo, false)).gameObject);
+        truck.rightDamageParticles = Add<ParticleHelper>(Add<ParticleSystem>(Obj("RightDamageSmoke", truckGo, false)).gameObject);
+        truck.driverAnimation = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("Truck/Driver"))).GetComponent<Animation>();
+        truck.driverAnimation.transform.parent = truckGo.transform;
         Add<BoxCollider>(truckGo, c => { c.isTrigger = true; c.center = new Vector3(0f, 1f, 0f); c.size = new Vector3(5f, 2f, 2.4f); });
         Add<TurningManager>(truckGo, t =>
         {
@@ -82,7 +87,10 @@ public static class ChaseScene
         Add<BoxCollider>(fence, c => { c.isTrigger = true; c.center = new Vector3(0f, 1f, 0f); c.size = new Vector3(7f, 3f, 4f); });
         Add<MissionManager>("MissionManager", null, m =>
         {
-            m.PlayerLevels = new[] { Level(10, 0), Level(15, 100), Level(20, 150), Level(25, 200), Level(30, 250) };
+            m.PlayerLevels = new[] { Level(10, 0), Level(15, 100), Level(20, 150), Level(25, 200), Level(30, 250),
+                Level(35, 300, Mission.DifficultyType.Medium), Level(40, 350, Mission.DifficultyType.Medium),
+                Level(45, 400, Mission.DifficultyType.Medium, Mission.DifficultyType.Hard), Level(50, 450, Mission.DifficultyType.Medium, Mission.DifficultyType.Hard),
+                Level(55, 500, Mission.DifficultyType.Hard, Mission.DifficultyType.Hard) };
             m.LevelLabels = new UILabel[0];
             m.XPBars = new UISlider[0];
         });
@@ -91,20 +99,13 @@ public static class ChaseScene
         WeaponsScene.Build();
     }
 
-    /// <summary>A button's own text, on a label under it.</summary>
-    static GameObject Caption(GameObject button, string text)
-    {
-        Label(button.name + "Text", button, text);
-        return button;
-    }
-
     static GameObject Info(string world) { return Resources.Load<GameObject>("SceneInfos/SceneInfo_" + world); }
 
     static GameObject Boss(string type) { return Resources.Load<GameObject>("BossPrefabs/BossBear_" + type); }
 
-    static MissionManager.Level Level(int xp, int reward)
+    static MissionManager.Level Level(int xp, int reward, Mission.DifficultyType slot2 = Mission.DifficultyType.Easy, Mission.DifficultyType slot3 = Mission.DifficultyType.Medium)
     {
-        return new MissionManager.Level { ReqXP = xp, Slot1 = Mission.DifficultyType.Easy, Slot2 = Mission.DifficultyType.Easy, Slot3 = Mission.DifficultyType.Medium, RewardAmount = reward };
+        return new MissionManager.Level { ReqXP = xp, Slot1 = Mission.DifficultyType.Easy, Slot2 = slot2, Slot3 = slot3, RewardAmount = reward };
     }
 
     static TweenPosition Slide(GameObject go, Vector3 from, Vector3 to, int group, GameObject receiver = null, string call = null)

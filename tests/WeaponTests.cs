@@ -36,6 +36,15 @@ public class WeaponTests
     }
 
     [Fact]
+    public void DartsThrownInQuickSuccessionAllLeaveTheTruck()
+    {
+        using (var game = Player(",\"lastWeapKey\":20,\"Darts\":20"))
+        {
+            Assert.Contains("WeaponCount: 5", Last(Play(game, GameRun.Repeat(15, Throw).Concat(new[] { "show" }).ToArray())));
+        }
+    }
+
+    [Fact]
     public void SwipesOutsideTheThrowAreaDownwardOrShortThrowNothing()
     {
         using (var game = Player())
@@ -59,6 +68,17 @@ public class WeaponTests
             Assert.True(coins > 0);
             Assert.Contains("HudCoins: " + coins, Last(output));
             Assert.Equal(coins, game.Saved("LifetimeCoinsEarned").GetInt32());
+        }
+    }
+
+    [Fact]
+    public void ABlastHurtsABearOnceThroughItsRiderAndItsBike()
+    {
+        using (var game = Player().Tune("{\"bearStartHealth\":10}"))
+        {
+            // One bear is in the blast's core; the other, half-way out, loses 5 of its 10 and rides on.
+            string output = game.Play(GameRun.FromLevelSelect("click BtnEndless", "click EndlessStart", "wait 1", "click Play", "wait 3", "swipe 320 100 320 400", "wait 2", "show"));
+            Assert.Contains("Score: 1", Last(output));
         }
     }
 
