@@ -18,7 +18,7 @@ public class RoundTests
     {
         using (var game = Player())
         {
-            string output = game.Play(Run(Endless, "click Play", "wait 4", "swipe 320 100 320 500", "wait 40", "show", "click EndlessBack", "wait 1", Endless[3], Endless[4], "wait 1", "click Play", "wait 3", "show"));
+            string output = game.Play(Run(Endless, "click Play", "wait 4", "swipe 320 100 320 500", "wait 40", "show", "click EndlessBack", "wait 1", "click BtnEndless", "click EndlessStart", "wait 1", "click Play", "wait 3", "show"));
             int best = game.Saved("bestScore").GetInt32();
             Assert.True(best > 0);
             Assert.Contains("BestScore: " + best, output);
@@ -66,7 +66,7 @@ public class RoundTests
             Assert.Equal(health, game.Saved("svHlth").GetInt32());
             Assert.True(game.Saved("svWave").GetInt32() >= wave);
 
-            game.Play(Run(Endless, "click Play", "wait 40", "click EndlessBack", "wait 1", Endless[3], Endless[4], "wait 1", "click Play", "wait 0.5"));
+            game.Play(Run(Endless, "click Play", "wait 40", "click EndlessBack", "wait 1", "click BtnEndless", "click EndlessStart", "wait 1", "click Play", "wait 0.5"));
             Assert.True(game.Saved("svHlth").GetInt32() > health);
 
             game.Play(Run(Endless, "wait 1"));
