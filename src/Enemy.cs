@@ -857,7 +857,7 @@ public class Enemy : MonoBehaviour {
 				}
 			}
 			ShowShadow(false);
-			PlayDeathSequence(type, false, fromNuke);
+			PlayDeathSequence(type, false, true, fromNuke);
 		} else if(reachedTruck) {
 			myEnemyCharacter.UpdateFaceAndRevert(EnemyCharacter.FaceExpression.Hit, 1f);
 		} else {

@@ -420,6 +420,7 @@ public class EnemyCharacter : EnemyPart
                 }
             }
 
+            burnTime -= Time.fixedDeltaTime;
             yield return new WaitForFixedUpdate();
         }
 

@@ -144,8 +144,8 @@ public class EnemyCollider : MonoBehaviour
                 {
                     if( enemyObject != null )
                     {
-                        // Skips overlaps between colliders of the same enemy, matched by name.
-                        if( other.name != enemyObject.name )
+                        // Skips overlaps between colliders of the same enemy.
+                        if( other != enemyObject )
                         {
                             enemyObject.CheckForCollisions( col.transform );
                         }

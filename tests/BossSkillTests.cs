@@ -39,7 +39,7 @@ public class BossSkillTests
     {
         using (var game = new GameRun())
         {
-            string[] shows = Screens(game.Play(BossLevel(game, 3, 76, new[] { "show" }.Concat(Repeat(14, "wait 1", "show")).ToArray())));
+            string[] shows = Screens(game.Play(BossLevel(game, 3, 80, new[] { "show" }.Concat(Repeat(14, "wait 1", "show")).ToArray())));
             Assert.Contains("BossHealth: 1.00", shows[0]);
             Assert.Contains("Heart3: 1.00", shows[0]);
             Assert.DoesNotContain("sprite SkillName", shows[0]);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -44,5 +45,47 @@ public class RoundPartsTests : IDisposable
         for (int frame = 0; frame < 1800 && truck.health > 0; frame++) Engine.Step();
         Assert.True(truck.driverAnimation.IsPlaying("death"));
         Assert.True(truck.leftDamageParticles.isPlaying || truck.rightDamageParticles.isPlaying);
+    }
+
+    static Enemy[] Bears() { return Engine.Objects.Select(g => g.GetComponent<Enemy>()).Where(e => e != null).ToArray(); }
+
+    /// <summary>Starts the round and runs it until a bear rides the road behind the truck.</summary>
+    static Enemy RidingBear()
+    {
+        Click("Play");
+        Enemy bear = null;
+        for (int frame = 0; frame < 300 && bear == null; frame++, Engine.Step()) bear = Bears().FirstOrDefault(e => e.isActive && !e.isDying && !e.isJumping && !e.reachedTruck);
+        return bear;
+    }
+
+    [Fact]
+    public void TwoBearsOfOneKindFlinchWhenTheyBump()
+    {
+        Enemy[] bears = Bears();
+        Enemy bear = bears.First(e => bears.Any(t => t != e && t.name == e.name)), twin = bears.First(t => t != bear && t.name == bear.name);
+        bear.myEnemyCharacter.gameObject.SendMessage("OnTriggerEnter", twin.GetComponentInChildren<BoxCollider>());
+        Engine.Step();
+        Assert.True(bear.myEnemyCharacter.anim.IsPlaying("hitFromLeft") || bear.myEnemyCharacter.anim.IsPlaying("hitFromRight"));
+    }
+
+    [Fact]
+    public void ABurningBearBurnsForFiveSecondsOnly()
+    {
+        Enemy bear = RidingBear();
+        bear.health = 1000;
+        bear.myEnemyCharacter.OnNapalm(new BurnNearObjects.BurnData());
+        Engine.RunSeconds(6f);
+        int burnt = bear.health;
+        Engine.RunSeconds(4f);
+        Assert.InRange(burnt, 700, 999);
+        Assert.Equal(burnt, bear.health);
+    }
+
+    [Fact]
+    public void ABearKeptInsideTheCoinGoblinIsKnockedOffItsBike()
+    {
+        Enemy bear = RidingBear();
+        for (int frame = 0; frame < 8; frame++, Engine.Step()) CoinGoblin.truckInstance.gameObject.SendMessage("OnTriggerStay", bear.myEnemyCharacter.collider);
+        Assert.True(bear.isDying);
     }
 }

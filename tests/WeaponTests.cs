@@ -103,6 +103,8 @@ public class WeaponTests
             string output = Play(game, new[] { "wait 5" }.Concat(taps).Concat(new[] { "wait 1", "show" }).ToArray());
             Assert.Contains("TaskInfo: 2/10", Last(output));
             Assert.Contains("Score: 2", Last(output));
+            // A coin for each swing that only wounds, and the kills pay their own coins on top.
+            Assert.True(game.Saved("Coins").GetInt32() > 2);
         }
     }
 
