@@ -251,6 +251,7 @@ public class BossTouchSkill : MonoBehaviour
 
 		m_lblTime.text = SYNONIAGameParameters.BossTouchSkillTime.ToString("0.0") + "秒";
 		m_currentIndex = 0;
+		figureId = -1;
 		RerSetSprites();
 		//开始显示
 		m_skillPanel.transform.localScale = new Vector3(0.2f,0.2f,1);

@@ -259,6 +259,8 @@ public class CoinGoblin : MonoBehaviour
 			spawnPoint = spawnPoint2 + spawnOffset;
 		else if(RoadTileManager.instance.GetCurrTerrainSpawnOrigin() == TerrainInfo.SpawnOrigin.RIGHT_ONLY)
 			spawnPoint = spawnPoint1 + spawnOffset;
+		else
+			spawnPoint = (Random.value < 0.5) ? spawnPoint1+spawnOffset : spawnPoint2+spawnOffset;
 		
 		
 		// Beside and past points share a side so the vehicle leaves in the lane it hovered in.
@@ -270,7 +272,6 @@ public class CoinGoblin : MonoBehaviour
 			pastTruckTargetPoint = pastTruckTargetPoint2;
 		}
 		
-		spawnPoint = (Random.value < 0.5) ? spawnPoint1+spawnOffset : spawnPoint2+spawnOffset;
 		speed = GameParameters.truckSpeed + speedDiff;
 		hitPoints = startHitPoints;
 
@@ -306,9 +307,10 @@ public class CoinGoblin : MonoBehaviour
 			yield return new WaitForEndOfFrame();
 		}
 		
-		// The side is chosen again here, which overrides the terrain-based spawnPoint chosen in
-		// Spawn.
-		spawnPoint = (Random.value < 0.5) ? spawnPoint1+spawnOffset : spawnPoint2+spawnOffset;
+		// On a terrain open on both sides the side is chosen again here; a one-sided terrain keeps
+		// the side chosen in Spawn.
+		if(RoadTileManager.instance.GetCurrTerrainSpawnOrigin() == TerrainInfo.SpawnOrigin.BOTH_SIDES)
+			spawnPoint = (Random.value < 0.5) ? spawnPoint1+spawnOffset : spawnPoint2+spawnOffset;
 		isWaiting = false;
 		isHovering = false;
 		isDoneHovering = false;

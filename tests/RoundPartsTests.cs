@@ -88,4 +88,42 @@ public class RoundPartsTests : IDisposable
         for (int frame = 0; frame < 8; frame++, Engine.Step()) CoinGoblin.truckInstance.gameObject.SendMessage("OnTriggerStay", bear.myEnemyCharacter.collider);
         Assert.True(bear.isDying);
     }
+
+    [Fact]
+    public void TheCoinGoblinComesOnlyFromTheSideItsTerrainAllows()
+    {
+        Click("Play");
+        CoinGoblin goblin = CoinGoblin.truckInstance;
+        foreach (TerrainInfo.SpawnOrigin side in new[] { TerrainInfo.SpawnOrigin.LEFT_ONLY, TerrainInfo.SpawnOrigin.RIGHT_ONLY, TerrainInfo.SpawnOrigin.LEFT_ONLY, TerrainInfo.SpawnOrigin.RIGHT_ONLY })
+        {
+            foreach (TerrainInfo terrain in Engine.Objects.Select(g => g.GetComponent<TerrainInfo>()).Where(t => t != null)) terrain.possibleSpawnOrigin = side;
+            goblin.Reset();
+            goblin.Spawn();
+            for (int frame = 0; frame < 600 && !goblin.isActive; frame++) Engine.Step();
+            Assert.Equal(side == TerrainInfo.SpawnOrigin.LEFT_ONLY, goblin.transform.position.z < Truck.instance.transform.position.z);
+        }
+    }
+
+    [Fact]
+    public void TheSwipeGameJudgesAFingerHeldFromTheLastRoundFromWhereThisRoundFirstSawIt()
+    {
+        BossTouchSkill skill = BossTouchSkill.GetInstance();
+        Vector2 press = new Vector2(320f, 480f);
+        skill.ShowSkill();
+        Engine.RunSeconds(1.2f);
+        Input.QueueTouch(TouchPhase.Began, press);
+        Engine.Step();
+        skill.ShowSkill();
+        // Unturned, an arrow points down; each quarter turn swings it on through right, up and left.
+        Vector2[] ways = { new Vector2(0f, -200f), new Vector2(200f, 0f), new Vector2(0f, 200f), new Vector2(-200f, 0f) };
+        Vector2 held = press + ways[Mathf.RoundToInt(skill.lstSprite[0].transform.localEulerAngles.z) / 90 % 4];
+        for (int frame = 0; frame < 60; frame++)
+        {
+            Input.QueueTouch(TouchPhase.Moved, held);
+            Engine.Step();
+        }
+        Input.QueueTouch(TouchPhase.Ended, held);
+        Engine.RunSeconds(0.7f);
+        Assert.Equal(1f, skill.lstSprite[0].alpha);
+    }
 }
