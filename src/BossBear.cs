@@ -564,7 +564,7 @@ public class BossBear : CoinGoblin {
         }
 
         int distance = KeychainPrefs.GetInt("lifetimeDistance", 0) + GameController.instance.distance - KeychainPrefs.GetInt("lastBearDistance", 0);
-        float bossHealth = KeychainPrefs.GetFloat(BOSS_HEALTH_PARAM, 0.0f);
+        float bossHealth = KeychainPrefs.GetFloat(BOSS_HEALTH_PARAM, 1.0f);
 
         // A stored health of exactly 1 means the last boss was killed or never appeared, so the
         // longer after-death distance applies. A wounded boss that escaped returns after the

@@ -123,7 +123,7 @@ public class BossDataManager
     /// <returns></returns>
     private bool ReturnDropItem(BossDrop _bossDrop)
     {
-        if (_bossDrop.Probability >= Random.Range(0, 101))
+        if (_bossDrop.Probability > Random.Range(0, 100))
         {
             return true;
         }

@@ -212,7 +212,7 @@ public class CoinGoblin : MonoBehaviour
 			// when they fall off.
 			r.isKinematic = true;
 		}
-		if( truckExploder ){
+		if( truckExploder && active ){
 			foreach( ParticleHelper p in DirtParticles ){            
 				p.ActivateAndPlay();
 			}
@@ -475,6 +475,8 @@ public class CoinGoblin : MonoBehaviour
 				doneC = true;
 				Deactivate();
 				StatsTracking.logEvent("CoinGoblin", "Killed", "No");
+				CollabDiffusion.instance.RemovePursuingAgent(gameObject);
+				return;
 			}
 
 			Vector3 diff = Truck.instance.transform.position - base.transform.position;

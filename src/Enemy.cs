@@ -1341,6 +1341,7 @@ public class Enemy : MonoBehaviour {
 			myEnemyCharacter.DropHat ();
 
 		MissionManager.Singleton.BroadcastMessage("OnDestroyed", DestroyedMission.EnemyType.Bear, SendMessageOptions.DontRequireReceiver);
+		bool wasBurning = myEnemyCharacter.isBurning;
 		StopFirescreams ();
 		RemoveEnemyFromWave();
 
@@ -1352,7 +1353,7 @@ public class Enemy : MonoBehaviour {
 		} else {
 			AnimUtil.PlayAnimation(myEnemyCharacter.anim, anim_deathPose, false);
 
-			if(myEnemyCharacter.isBurning) {
+			if(wasBurning) {
 				fireScreamAudioSource.Stop();
 			}
 

@@ -237,12 +237,12 @@ public class EnemyCharacter : EnemyPart
     protected override bool IsEnemyCharacter() { return true; }
 
     /// <summary>
-    /// The bounce sound plays before the null/dying check, so a dying rider still makes a ground
-    /// bounce sound.
+    /// The bounce sound plays before the dying check, so a dying rider still makes a ground bounce
+    /// sound.
     /// </summary>
     void OnCollisionEnter( Collision collision )
     {
-        if( collision.collider.CompareTag("Ground") )
+        if( enemyObject != null && collision.collider.CompareTag("Ground") )
         {
             SoundManager.instance.PlaySoundFromResources(enemyObject.sound_bounce, enemyObject.enemyCharacterSounds, true);
         }
@@ -313,7 +313,7 @@ public class EnemyCharacter : EnemyPart
 
     /// <summary>
     /// Detaches from the truck and throws the body: x and y are random picks, z goes positive if
-    /// posRelToExplosion.x &gt; 0.35, negative if y &lt; -0.35, else zero.
+    /// posRelToExplosion.x &gt; 0.35, negative if x &lt; -0.35, else zero.
     /// </summary>
     public void ApplyExplosion( Vector2 posRelToExplosion, bool blowToCharacter ) {
         SetEnabled(true);
@@ -323,7 +323,7 @@ public class EnemyCharacter : EnemyPart
 
         myTransform.parent = null;
         if( posRelToExplosion.x > 0.35 ) { zImpulse = RandomUtil.Rnd( zForces ); }
-        else if( posRelToExplosion.y < -0.35 ) { zImpulse = -RandomUtil.Rnd( zForces ); }
+        else if( posRelToExplosion.x < -0.35 ) { zImpulse = -RandomUtil.Rnd( zForces ); }
         else { zImpulse = 0f; }
 
         xImpulse = RandomUtil.Rnd( xForces );

@@ -674,11 +674,10 @@ public class EnemyManager : MonoBehaviour
                     currMaxSpeed += (float)GameParameters.perWaveSpeedIncLateLevels;
                 #endregion
                 #region Adjust the bears per wave
-                // currWaveCount was already incremented, so index currWaveCount - 1 reads the
-                // entry one wave behind the one InitializeWaveDetails would pick for the same wave
-                // number.
-                if (currWaveCount <= bearsPerWaveScript.Count)
-                    currBearsPerWave = bearsPerWaveScript[currWaveCount - 1];
+                // currWaveCount was already incremented, so it indexes the new wave's entry, as in
+                // InitializeWaveDetails.
+                if (currWaveCount < bearsPerWaveScript.Count)
+                    currBearsPerWave = bearsPerWaveScript[currWaveCount];
                 else
                     currBearsPerWave++;
                 #endregion
