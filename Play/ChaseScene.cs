@@ -160,6 +160,10 @@ public static class ChaseScene
         hud.powerupIndicators = new PowerupActive[0];
         hud.previewButtonLeft = Preview("PreviewLeft", hudGo);
         hud.previewButtonRight = Preview("PreviewRight", hudGo);
+        hud.leftBuyWeaponPanel = BuyPanel("LeftBuyPanel", hudGo, -1f);
+        hud.rightBuyWeaponPanel = BuyPanel("RightBuyPanel", hudGo, 1f);
+        hud.leftBuyWeaponPanel.oppositeBuyWeaponPanel = hud.rightBuyWeaponPanel;
+        hud.rightBuyWeaponPanel.oppositeBuyWeaponPanel = hud.leftBuyWeaponPanel;
         Message("LeftBear", hudGo, hudGo, "LeftBearTapped");
         Message("RightBear", hudGo, hudGo, "RightBearTapped");
 
@@ -224,6 +228,21 @@ public static class ChaseScene
     {
         GameObject go = Button(name, parent);
         return Add<WeaponPreviewButton>(go, w => { w.tapMeLabel = Label("TapMe", go); w.weaponSprite = Sprite("Weapon", go); });
+    }
+
+    /// <summary>A toolbox's ammo panel, built hidden: the count and price of its three bundles and its close button.</summary>
+    static BuyWeaponPanel BuyPanel(string name, GameObject hud, float side)
+    {
+        GameObject go = Obj(name, hud, false);
+        Add<TweenPosition>(go, t => { t.duration = 0.3f; t.enabled = false; });
+        Message(name + "Close", go, go, "CloseClicked");
+        return Add<BuyWeaponPanel>(go, p =>
+        {
+            p.hiddenLocalPosition = new Vector3(side * 500f, 0f, 0f);
+            p.shownLocalPosition = new Vector3(side * 130f, 0f, 0f);
+            p.buyQtyLabel1 = Label(name + "Count1", go); p.buyQtyLabel2 = Label(name + "Count2", go); p.buyQtyLabel3 = Label(name + "Count3", go);
+            p.buyCostLabel1 = Label(name + "Price1", go); p.buyCostLabel2 = Label(name + "Price2", go); p.buyCostLabel3 = Label(name + "Price3", go);
+        });
     }
 
     static void Popup(GameObject hud, string name, HudPopup.PopupType type)

@@ -147,8 +147,9 @@ public class BuyWeaponPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// With animated, only the slide-out tween plays: currentWeapon stays set, the object stays
-    /// active and completionHandler is not called here.
+    /// With animated, the slide-out tween plays and, when it finishes, the panel is hidden at once
+    /// as without animated: currentWeapon is cleared, the object deactivated and completionHandler
+    /// called.
     /// </summary>
     public void Hide(bool animated = true, System.Action completionHandler = null) {
         if(!this.currentWeapon.HasValue) {
@@ -172,6 +173,7 @@ public class BuyWeaponPanel : MonoBehaviour
             if(this.tween) {
                 this.tween.from = shownPos;
                 this.tween.to = hiddenPos;
+                this.tween.onFinished = new List<EventDelegate> { new EventDelegate(() => this.Hide(false, completionHandler)) };
 
                 this.tween.Play(true);
             }

@@ -76,6 +76,28 @@ public class StoreEngineTests
     }
 
     [Fact]
+    public void TheAmmoPanelSlidesOutWhenClosedAndBackInForTheSameWeaponOrTheNextOne()
+    {
+        using var game = new GameRun().StartHere();
+        Engine.LoadFirstScene(SceneManager.ChaseScene);
+        Engine.RunSeconds(1f);
+        BuyWeaponPanel panel = Hud.instance.leftBuyWeaponPanel;
+        panel.Show(GrenadeManager.GrenadeType.TNTs, Item.TNTs, 0f, null);
+        Engine.RunSeconds(1f);
+        UICamera.Click(Program.FindActive("LeftBuyPanelClose"));
+        Engine.RunSeconds(1f);
+        Assert.False(panel.gameObject.activeSelf);
+
+        panel.Show(GrenadeManager.GrenadeType.TNTs, Item.TNTs, 0f, null);
+        Engine.RunSeconds(1f);
+        Assert.Equal(panel.shownLocalPosition, panel.transform.localPosition);
+        panel.Show(GrenadeManager.GrenadeType.Bombs, Item.Bombs, 0f, null);
+        Engine.RunSeconds(1f);
+        Assert.Equal(Store.GetProduct("Bombs_1").GetCurrentPrice().ToString(), panel.buyCostLabel1.text);
+        Assert.Equal(panel.shownLocalPosition, panel.transform.localPosition);
+    }
+
+    [Fact]
     public void PriceListSetsPricesAndSales()
     {
         using var game = new GameRun().StartHere();
