@@ -761,6 +761,11 @@ public class InventoryManager : MonoBehaviour
             ConsumableItem consumableItem = (ConsumableItem)item;
             TransactionType Trtype = TransactionType.Spent;
 			AddItemCount(consumableItem.consumableType, consumableItem.numberOfConsumables, Trtype, vituralCurrency);
+			// A bundle's second item type is stored too; the price was logged with the first.
+			if (consumableItem.numberOfConsumables2 != 0)
+			{
+				AddItemCount(consumableItem.consumableType2, consumableItem.numberOfConsumables2, Trtype);
+			}
 
 			ItemBoughtMission.ItemBought firstBought = new ItemBoughtMission.ItemBought();
 			firstBought.Amount = consumableItem.numberOfConsumables;

@@ -98,6 +98,22 @@ public class StoreEngineTests
     }
 
     [Fact]
+    public void AConsumableWithASecondItemTypeStoresBoth()
+    {
+        using var game = new GameRun().StartHere();
+        Engine.LoadFirstScene(SceneManager.ChaseScene);
+        Engine.Step();
+        ConsumableItem tnt = (ConsumableItem)Store.GetProduct("TNTs_1");
+        tnt.consumableType2 = Item.Molotovs;
+        tnt.numberOfConsumables2 = 2;
+        int tnts = Inv.GetItemCount(Item.TNTs), molotovs = Inv.GetItemCount(Item.Molotovs);
+        SetCount(Item.Coins, tnt.GetCurrentPrice());
+        Store.purchaseItem(tnt, InventoryManager.PurchaseType.InGameCurrency);
+        Assert.Equal(tnts + tnt.numberOfConsumables, Inv.GetItemCount(Item.TNTs));
+        Assert.Equal(molotovs + 2, Inv.GetItemCount(Item.Molotovs));
+    }
+
+    [Fact]
     public void PriceListSetsPricesAndSales()
     {
         using var game = new GameRun().StartHere();
