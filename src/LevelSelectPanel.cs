@@ -108,8 +108,8 @@ public class LevelSelectPanel : MonoBehaviour
                     {
                         Num = InventoryManager.instance.AddItemCount(InventoryManager.ComsumableType.Tili, tilirecover,
                             InventoryManager.TransactionType.None, 0, string.Empty);
-                        // This can drop to zero or below; Update then grants the next point on its
-                        // first frame and restarts the timer.
+                        // This can drop to zero or below; Update then grants the points due on its
+                        // first frame and carries the overshoot into the next countdown.
                         remainTime = remainTime - dtime;
                     }
                     else
@@ -367,10 +367,13 @@ public class LevelSelectPanel : MonoBehaviour
                 remainTime = m_next - ConvertDateTimeInt(System.DateTime.Now);
 
                 //计时结束时恢复1点体力
+                // After a pause every point that fell due is granted, up to MaxTiLi, and the
+                // countdown keeps the seconds already run past the last one.
                 if ((remainTime) <= 0)
                 {
-                    remainTime = second * SYNONIAGameParameters.RecoverTiLiTime;
-                    int Num = InventoryManager.instance.AddItemCount(InventoryManager.ComsumableType.Tili, 1,
+                    int due = 1 - remainTime / (second * SYNONIAGameParameters.RecoverTiLiTime);
+                    remainTime = second * SYNONIAGameParameters.RecoverTiLiTime + remainTime % (second * SYNONIAGameParameters.RecoverTiLiTime);
+                    int Num = InventoryManager.instance.AddItemCount(InventoryManager.ComsumableType.Tili, Mathf.Min(due, SYNONIAGameParameters.MaxTiLi - tillNum),
                         InventoryManager.TransactionType.None, 0, string.Empty);
                     lblTili.text = Num.ToString() + "/" + SYNONIAGameParameters.MaxTiLi;
 

@@ -85,7 +85,12 @@ public class LevelSelectTests
             string show = Shows(game, "show")[0];
             Assert.Contains("Tili: 6/20", show);
             Assert.Matches("TiliTime: (10:00|09:5)", show);
-            Assert.Equal(600, game.Saved("NextTime").GetInt32());
+            Assert.InRange(game.Saved("NextTime").GetInt32(), 597, 600);
+        }
+        using (var game = Seeded(("Tili", 5), ("LastTime", Now - 1000), ("NextTime", 300)))
+        {
+            Assert.Contains("Tili: 7/20", Shows(game, "show")[0]);
+            Assert.InRange(game.Saved("NextTime").GetInt32(), 497, 500);
         }
     }
 
