@@ -665,9 +665,10 @@ public class MissionManager : MonoBehaviour
 	        Mission chosenMission = possibleMissions[UnityEngine.Random.Range(0, possibleMissions.Count)];
 	        return chosenMission;
 		}
-        // When the pool has no candidate, finished missions are recycled and reset, the first one
-        // is put in this slot, and the pick is retried. The retry then excludes that mission by
-        // key.
+        // When the pool has no candidate, finished missions are recycled and reset (a mission
+        // another slot holds keeps its progress and stays active), the first one holds this slot
+        // while the pick is retried, so the retry excludes it by key, and then goes back to its
+        // pool.
         switch (difficulty)
         {
             case Mission.DifficultyType.Easy:
@@ -675,6 +676,10 @@ public class MissionManager : MonoBehaviour
                 UnavailableEasyMissionPool = new List<Mission>();
                 foreach (Mission m in EasyMissionPool)
                 {
+                    if (m != ActiveMissions[index] && ArrayContains(ActiveMissions, m))
+                    {
+                        continue;
+                    }
                     m.Reset();
                     m.gameObject.active = false;
                 }
@@ -688,6 +693,10 @@ public class MissionManager : MonoBehaviour
                 UnavailableMediumMissionPool = new List<Mission>();
                 foreach (Mission m in MediumMissionPool)
                 {
+                    if (m != ActiveMissions[index] && ArrayContains(ActiveMissions, m))
+                    {
+                        continue;
+                    }
                     m.Reset();
                     m.gameObject.active = false;
                 }
@@ -700,6 +709,10 @@ public class MissionManager : MonoBehaviour
                 UnavailableHardMissionPool = new List<Mission>();
                 foreach (Mission m in HardMissionPool)
                 {
+                    if (m != ActiveMissions[index] && ArrayContains(ActiveMissions, m))
+                    {
+                        continue;
+                    }
                     m.Reset();
                     m.gameObject.active = false;
                 }
@@ -708,7 +721,13 @@ public class MissionManager : MonoBehaviour
                 HardMissionPool.RemoveAt(0);
                 break;
         }
-        return GetRandomMission(index);
+        // Recycled missions are fresh again, so none of them counts as completed any more.
+        completedMissions.RemoveAll(m => m.Difficulty == difficulty);
+        Mission held = ActiveMissions[index];
+        ActiveMissions[index] = GetRandomMission(index);
+        held.gameObject.active = ArrayContains(ActiveMissions, held);
+        (difficulty == Mission.DifficultyType.Easy ? EasyMissionPool : difficulty == Mission.DifficultyType.Medium ? MediumMissionPool : HardMissionPool).Insert(0, held);
+        return ActiveMissions[index];
     }
     /// <summary>
     /// Compares by Key, so two distinct objects with the same key count as present.

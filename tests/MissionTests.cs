@@ -7,6 +7,16 @@ public class MissionTests
 
     static string[] Run(params string[] then) { return Enter.Concat(then).ToArray(); }
 
+    static readonly (string key, int goal)[] Easy = { ("Score25SingleEasy", 25), ("HitBear10EasySingle", 10), ("FinishedGames1EasySingle", 1), ("DestroyTruck1EasySingle", 1),
+        ("HitCrate1EasyLifetime", 1), ("UseTNT", 3), ("CollectCoins100EasySingle", 100), ("CriticalHit1EasySingle", 1), ("Travel500EasySingle", 500), ("Live30EasySingle", 30) };
+
+    /// <summary>Saved data with the given slots, the starters handed out and every easy mission but the one named finished in earlier games.</summary>
+    static string EasyDone(string unfinished, string slots)
+    {
+        return "\"tntAllOut\":1,\"Hardcoded_Complete_UseNuke\":1," + slots + string.Concat(Easy.Select(m => ",\"Hardcoded_Complete_" + m.key + "\":1"))
+            + string.Concat(Easy.Where(m => m.key != unfinished).Select(m => ",\"Mission_" + m.key + "_CurAmt\":" + m.goal));
+    }
+
     [Fact]
     public void StarterSlotsProgressFromBroadcastsAndAFinishedOneIsReplacedThoughPlayIsTappedAtOnce()
     {
@@ -51,6 +61,25 @@ public class MissionTests
             Assert.Equal(1, game.Saved("PirateBought").GetInt32());
 
             Assert.Contains("PlayerLevel: Level 3", game.Play(Run("wait 1", "show")));
+        }
+    }
+
+    [Fact]
+    public void AnEmptiedPoolIsRecycledWithoutResettingAnotherSlotOrLeavingTheMissionThatHeldTheSlotRunning()
+    {
+        using (var game = new GameRun())
+        {
+            game.Seed(EasyDone(null, "\"Mission_Slot1\":\"Travel500EasySingle\",\"Mission_Slot2\":\"Live30EasySingle\",\"Mission_Slot3\":\"Score300MediumSingle\""));
+            game.Play(Run("wait 8"));
+            Assert.Equal(2, game.Saved("Mission_XP").GetInt32());
+        }
+        using (var game = new GameRun())
+        {
+            game.Seed(EasyDone("FinishedGames1EasySingle", "\"Mission_Level\":7,\"Mission_Slot1\":\"Travel500EasySingle\"," +
+                "\"Mission_Slot2\":\"Score300MediumSingle\",\"Mission_Slot3\":\"FinishedGames10HardLifetime\""));
+            string output = game.Play(Run("wait 5", "click Play", "wait 30", "show"));
+            Assert.Contains("sprite GameOverText: fail", output);
+            Assert.DoesNotContain("BannerText: Finish a game", output);
         }
     }
 
