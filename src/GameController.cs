@@ -123,7 +123,7 @@ public class GameController : MonoBehaviour
 
 		foreach(Mission mission in MissionManager.Singleton.ActiveMissions)
 		{
-			if(mission.IsFinished())
+			if(mission != null && mission.IsFinished())
 				completedMissions++;
 		}
 		RoundStatsTracker.instance.FinishedGame(score, distance, completedMissions);

@@ -411,7 +411,7 @@ public class MissionManager : MonoBehaviour
     {
         foreach (Mission m in ActiveMissions)
         {
-            if (!m.Lifetime)
+            if (m != null && !m.Lifetime)
             {
                 m.Reset();
             }
@@ -747,8 +747,11 @@ public class MissionManager : MonoBehaviour
     {
         for (int i = 0; i < 3; i++)
         {
-            ActiveMissions[i].Reset();
-            ActiveMissions[i].Save();
+            if (ActiveMissions[i])
+            {
+                ActiveMissions[i].Reset();
+                ActiveMissions[i].Save();
+            }
         }
         Object[] objects = FindObjectsOfType(typeof(MainMenuMission));
         for (int i = 0; i < 3; i++)
@@ -780,16 +783,24 @@ public class MissionManager : MonoBehaviour
         UnavailableHardMissionPool = new List<Mission>();
         for (int i = 0; i < ActiveMissions.Length; i++)
         {
-            // Reads every slot's Difficulty, so all three slots must be filled here.
+            // A slot left empty by a None difficulty has nothing to give back; a slot's mission
+            // may already be in its pool, so it is taken out before it is added.
+            if (!ActiveMissions[i])
+            {
+                continue;
+            }
             switch (ActiveMissions[i].Difficulty)
             {
                 case Mission.DifficultyType.Easy:
+                    EasyMissionPool.Remove(ActiveMissions[i]);
                     EasyMissionPool.Add(ActiveMissions[i]);
                     break;
                 case Mission.DifficultyType.Medium:
+                    MediumMissionPool.Remove(ActiveMissions[i]);
                     MediumMissionPool.Add(ActiveMissions[i]);
                     break;
                 default:
+                    HardMissionPool.Remove(ActiveMissions[i]);
                     HardMissionPool.Add(ActiveMissions[i]);
                     break;
             }
@@ -834,24 +845,35 @@ public class MissionManager : MonoBehaviour
         }
     }
     /// <summary>
-    /// Returns all three active missions to the available pools after resetting them, then draws
-    /// new ones. Every slot must be non-null.
+    /// Returns the active missions to the available pools after resetting them, each once and out
+    /// of the finished pools, then draws new ones. A slot left empty by a None difficulty is passed
+    /// over.
     /// </summary>
     public void GetNewRandomMissionsOnClick()
     {
         for (int i = 0; i < 3; i++)
         {
+            if (!ActiveMissions[i])
+            {
+                continue;
+            }
             ActiveMissions[i].gameObject.active = false;
             ActiveMissions[i].Reset();
             switch (ActiveMissions[i].Difficulty)
             {
                 case Mission.DifficultyType.Easy:
+                    UnavailableEasyMissionPool.Remove(ActiveMissions[i]);
+                    EasyMissionPool.Remove(ActiveMissions[i]);
                     EasyMissionPool.Add(ActiveMissions[i]);
                     break;
                 case Mission.DifficultyType.Medium:
+                    UnavailableMediumMissionPool.Remove(ActiveMissions[i]);
+                    MediumMissionPool.Remove(ActiveMissions[i]);
                     MediumMissionPool.Add(ActiveMissions[i]);
                     break;
                 default:
+                    UnavailableHardMissionPool.Remove(ActiveMissions[i]);
+                    HardMissionPool.Remove(ActiveMissions[i]);
                     HardMissionPool.Add(ActiveMissions[i]);
                     break;
             }

@@ -54,7 +54,7 @@ public class SaveGame : MonoBehaviour
 	
 	public void Load(bool forceTileSwap)
 	{
-		// Any failure during restore is swallowed, so fields set before it stay applied.
+		// A failure during restore is logged; fields set before it stay applied.
 		try
 		{
 			if ( KeychainPrefs.GetInt(useSavedParam, 0) == 0)
@@ -88,12 +88,21 @@ public class SaveGame : MonoBehaviour
 			EnemyManager.instance.InitializeWaveDetails(speed);
 			EnemyManager.instance.hasMalletedBear = true; //fake that player has already figured out how to mallet, since we're resuming a game
 		
-			// Assumes at least three active missions, else an exception ends the restore.
-			MissionManager.Singleton.ActiveMissions[0].CurAmount = mission1Prog;
+			// A slot left empty by a None difficulty has no progress to restore.
+			if (MissionManager.Singleton.ActiveMissions[0] != null)
+			{
+				MissionManager.Singleton.ActiveMissions[0].CurAmount = mission1Prog;
+			}
 			
-			MissionManager.Singleton.ActiveMissions[1].CurAmount = mission2Prog;
+			if (MissionManager.Singleton.ActiveMissions[1] != null)
+			{
+				MissionManager.Singleton.ActiveMissions[1].CurAmount = mission2Prog;
+			}
 			
-			MissionManager.Singleton.ActiveMissions[2].CurAmount = mission3Prog;
+			if (MissionManager.Singleton.ActiveMissions[2] != null)
+			{
+				MissionManager.Singleton.ActiveMissions[2].CurAmount = mission3Prog;
+			}
 			
 			// Scene is read but not applied here; only the terrain is, and only on request.
 			if (forceTileSwap)
@@ -103,9 +112,9 @@ public class SaveGame : MonoBehaviour
 			
 			Truck.instance.SetHealth(health);
 		}
-		catch (System.Exception)
+		catch (System.Exception e)
 		{
-			
+			Debug.LogError("The saved game could not be restored: " + e);
 		}
 	}
 	
@@ -124,9 +133,10 @@ public class SaveGame : MonoBehaviour
 		
 		KeychainPrefs.SetInt(waveParam, EnemyManager.instance.CurrWaveCount);
 		
-		KeychainPrefs.SetInt(mission1Param, MissionManager.Singleton.ActiveMissions[0].CurAmount);
-		KeychainPrefs.SetInt(mission2Param, MissionManager.Singleton.ActiveMissions[1].CurAmount);
-		KeychainPrefs.SetInt(mission3Param, MissionManager.Singleton.ActiveMissions[2].CurAmount);
+		// A slot left empty by a None difficulty saves no progress.
+		KeychainPrefs.SetInt(mission1Param, MissionManager.Singleton.ActiveMissions[0] != null ? MissionManager.Singleton.ActiveMissions[0].CurAmount : 0);
+		KeychainPrefs.SetInt(mission2Param, MissionManager.Singleton.ActiveMissions[1] != null ? MissionManager.Singleton.ActiveMissions[1].CurAmount : 0);
+		KeychainPrefs.SetInt(mission3Param, MissionManager.Singleton.ActiveMissions[2] != null ? MissionManager.Singleton.ActiveMissions[2].CurAmount : 0);
 		
 		KeychainPrefs.SetString(terrainParam, RoadTileManager.instance.lastTerrainName);
 		KeychainPrefs.SetString(sceneParam, RoadTileManager.instance.lastSceneName);
