@@ -201,7 +201,7 @@ public class BuyWeaponPanelNew : InventoryListener
                 this.onBuy();
             }
         } else {
-            if (storeItems [0].currencyUsed == InventoryManager.ComsumableType.Bucks) {
+            if (item.currencyUsed == InventoryManager.ComsumableType.Bucks) {
                 TopLayer.instance.OnClickZuanshi ();
             } else {
                 TopLayer.instance.OnClickJinBi ();

@@ -138,7 +138,8 @@ public class UIGameTaskRewardPanel : MonoBehaviour {
 				Singleton<LevelTaskHolder>.GetInstance.SetLevelState(nextGateId_LevelId[0],nextGateId_LevelId[1],LevelState.Open);
 			}
 			
-			ShowTaskPanelOnSucess(((int)taskTemp.DropItemType),taskTemp.DropItemNums,ifDropRewards);
+			// A level with no task entry has no drop to show.
+			ShowTaskPanelOnSucess(taskTemp != null ? (int)taskTemp.DropItemType : 0, taskTemp != null ? taskTemp.DropItemNums : 0, ifDropRewards);
 			// Set after ShowTaskPanelOnSucess, which would otherwise leave "win_title".
 			TitleSprite.spriteName = "renwu";
 			CommonMessage.ShowMessage("挑战成功！奖励已发放");

@@ -76,7 +76,7 @@ public class UILoginTaskPanel : MonoBehaviour {
 
 						int temp_loop = KeychainPrefs.GetInt("lastGetLoginRewardDayLoop");
 						if (lastRewardSpan< serverSpan && lastRewardSpan.DayOfYear != serverSpan.DayOfYear && temp_loop<LoginTask[0].Loops) {
-							int totalDays  = PlayerPrefs.GetInt("lastGetLoginRewardDay");
+							int totalDays  = KeychainPrefs.GetInt("lastGetLoginRewardDay");
 							if(totalDays > 0)
 							{
 								CurrDays = totalDays;
@@ -116,7 +116,7 @@ public class UILoginTaskPanel : MonoBehaviour {
 			int temp_loop = KeychainPrefs.GetInt("lastGetLoginRewardDayLoop");
 			if (lastRewardSpan< serverSpan && lastRewardSpan.DayOfYear != serverSpan.DayOfYear && temp_loop<LoginTask[0].Loops) {
 				// A stored day of 0 or none starts the calendar at day 1.
-				int totalDays  = PlayerPrefs.GetInt("lastGetLoginRewardDay");
+				int totalDays  = KeychainPrefs.GetInt("lastGetLoginRewardDay");
 				if(totalDays > 0)
 				{
 					CurrDays = totalDays;
