@@ -44,12 +44,13 @@ public sealed class GameRun : IDisposable
         }
     }
 
-    /// <summary>Starts the game in this process on the title scene, with this run's data folder until it is disposed.</summary>
+    /// <summary>Starts the game in this process on the title scene, with game time running and this run's data folder until it is disposed.</summary>
     public GameRun StartHere()
     {
         dataDirBefore = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
         inProcess = true;
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+        UnityEngine.Time.timeScale = 1f;
         Scenes.Register();
         UnityEngine.Engine.LoadFirstScene(Scenes.Title);
         UnityEngine.Engine.Step();
