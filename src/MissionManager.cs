@@ -411,7 +411,7 @@ public class MissionManager : MonoBehaviour
     {
         foreach (Mission m in ActiveMissions)
         {
-            if (!m.Lifetime)
+            if (m != null && !m.Lifetime)
             {
                 m.Reset();
             }
@@ -665,9 +665,10 @@ public class MissionManager : MonoBehaviour
 	        Mission chosenMission = possibleMissions[UnityEngine.Random.Range(0, possibleMissions.Count)];
 	        return chosenMission;
 		}
-        // When the pool has no candidate, finished missions are recycled and reset, the first one
-        // is put in this slot, and the pick is retried. The retry then excludes that mission by
-        // key.
+        // When the pool has no candidate, finished missions are recycled and reset (a mission
+        // another slot holds keeps its progress and stays active), the first one holds this slot
+        // while the pick is retried, so the retry excludes it by key, and then goes back to its
+        // pool.
         switch (difficulty)
         {
             case Mission.DifficultyType.Easy:
@@ -675,6 +676,10 @@ public class MissionManager : MonoBehaviour
                 UnavailableEasyMissionPool = new List<Mission>();
                 foreach (Mission m in EasyMissionPool)
                 {
+                    if (m != ActiveMissions[index] && ArrayContains(ActiveMissions, m))
+                    {
+                        continue;
+                    }
                     m.Reset();
                     m.gameObject.active = false;
                 }
@@ -688,6 +693,10 @@ public class MissionManager : MonoBehaviour
                 UnavailableMediumMissionPool = new List<Mission>();
                 foreach (Mission m in MediumMissionPool)
                 {
+                    if (m != ActiveMissions[index] && ArrayContains(ActiveMissions, m))
+                    {
+                        continue;
+                    }
                     m.Reset();
                     m.gameObject.active = false;
                 }
@@ -700,6 +709,10 @@ public class MissionManager : MonoBehaviour
                 UnavailableHardMissionPool = new List<Mission>();
                 foreach (Mission m in HardMissionPool)
                 {
+                    if (m != ActiveMissions[index] && ArrayContains(ActiveMissions, m))
+                    {
+                        continue;
+                    }
                     m.Reset();
                     m.gameObject.active = false;
                 }
@@ -708,7 +721,13 @@ public class MissionManager : MonoBehaviour
                 HardMissionPool.RemoveAt(0);
                 break;
         }
-        return GetRandomMission(index);
+        // Recycled missions are fresh again, so none of them counts as completed any more.
+        completedMissions.RemoveAll(m => m.Difficulty == difficulty);
+        Mission held = ActiveMissions[index];
+        ActiveMissions[index] = GetRandomMission(index);
+        held.gameObject.active = ArrayContains(ActiveMissions, held);
+        (difficulty == Mission.DifficultyType.Easy ? EasyMissionPool : difficulty == Mission.DifficultyType.Medium ? MediumMissionPool : HardMissionPool).Insert(0, held);
+        return ActiveMissions[index];
     }
     /// <summary>
     /// Compares by Key, so two distinct objects with the same key count as present.
@@ -728,8 +747,11 @@ public class MissionManager : MonoBehaviour
     {
         for (int i = 0; i < 3; i++)
         {
-            ActiveMissions[i].Reset();
-            ActiveMissions[i].Save();
+            if (ActiveMissions[i])
+            {
+                ActiveMissions[i].Reset();
+                ActiveMissions[i].Save();
+            }
         }
         Object[] objects = FindObjectsOfType(typeof(MainMenuMission));
         for (int i = 0; i < 3; i++)
@@ -761,16 +783,24 @@ public class MissionManager : MonoBehaviour
         UnavailableHardMissionPool = new List<Mission>();
         for (int i = 0; i < ActiveMissions.Length; i++)
         {
-            // Reads every slot's Difficulty, so all three slots must be filled here.
+            // A slot left empty by a None difficulty has nothing to give back; a slot's mission
+            // may already be in its pool, so it is taken out before it is added.
+            if (!ActiveMissions[i])
+            {
+                continue;
+            }
             switch (ActiveMissions[i].Difficulty)
             {
                 case Mission.DifficultyType.Easy:
+                    EasyMissionPool.Remove(ActiveMissions[i]);
                     EasyMissionPool.Add(ActiveMissions[i]);
                     break;
                 case Mission.DifficultyType.Medium:
+                    MediumMissionPool.Remove(ActiveMissions[i]);
                     MediumMissionPool.Add(ActiveMissions[i]);
                     break;
                 default:
+                    HardMissionPool.Remove(ActiveMissions[i]);
                     HardMissionPool.Add(ActiveMissions[i]);
                     break;
             }
@@ -815,24 +845,35 @@ public class MissionManager : MonoBehaviour
         }
     }
     /// <summary>
-    /// Returns all three active missions to the available pools after resetting them, then draws
-    /// new ones. Every slot must be non-null.
+    /// Returns the active missions to the available pools after resetting them, each once and out
+    /// of the finished pools, then draws new ones. A slot left empty by a None difficulty is passed
+    /// over.
     /// </summary>
     public void GetNewRandomMissionsOnClick()
     {
         for (int i = 0; i < 3; i++)
         {
+            if (!ActiveMissions[i])
+            {
+                continue;
+            }
             ActiveMissions[i].gameObject.active = false;
             ActiveMissions[i].Reset();
             switch (ActiveMissions[i].Difficulty)
             {
                 case Mission.DifficultyType.Easy:
+                    UnavailableEasyMissionPool.Remove(ActiveMissions[i]);
+                    EasyMissionPool.Remove(ActiveMissions[i]);
                     EasyMissionPool.Add(ActiveMissions[i]);
                     break;
                 case Mission.DifficultyType.Medium:
+                    UnavailableMediumMissionPool.Remove(ActiveMissions[i]);
+                    MediumMissionPool.Remove(ActiveMissions[i]);
                     MediumMissionPool.Add(ActiveMissions[i]);
                     break;
                 default:
+                    UnavailableHardMissionPool.Remove(ActiveMissions[i]);
+                    HardMissionPool.Remove(ActiveMissions[i]);
                     HardMissionPool.Add(ActiveMissions[i]);
                     break;
             }
