@@ -291,7 +291,7 @@ public class ContentDownloader : IDisposable
         downloadService.Failed += OnItemDownloadFailed;
         downloadService.Downloaded += OnItemDownloaded;
 
-        Downloading(0);
+        OnDownloading(0);
 
         foreach(ContentItem newItem in list)
         {
@@ -308,13 +308,13 @@ public class ContentDownloader : IDisposable
             while(downloadService.IsRunning())
             {
                 // Overall progress: with 4 files, item 2 at half done reports (1+0.5)/4 = 0.375.
-                Downloading((current+downloadService.progress)/count);
+                OnDownloading((current+downloadService.progress)/count);
                 yield return 0;
             }
             current++;
         }
 
-        Downloading(1);
+        OnDownloading(1);
 
         downloadService.Failed -= OnItemDownloadFailed;
         downloadService.Downloaded -= OnItemDownloaded;
@@ -393,6 +393,14 @@ public class ContentDownloader : IDisposable
             file.WriteLine(entry.Value.fileName+" "+entry.Value.hash+" "+entry.Value.version);
         }
         file.Close();
+    }
+
+    private void OnDownloading(float progress)
+    {
+        if(Downloading != null)
+        {
+            Downloading(progress);
+        }
     }
 
     private void OnNewContent()

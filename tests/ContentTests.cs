@@ -95,6 +95,19 @@ public class ContentTests : IDisposable
     }
 
     [Fact]
+    public void NewContentIsFetchedWithNobodyWatchingTheProgress()
+    {
+        var quiet = new ContentDownloader(go, "bucket");
+        quiet.NewContent += () => events.Add("new");
+        Publish(("bears.txt", "grizzly", 1));
+        quiet.CheckForNewContent();
+        for (int i = 0; i < 200 && events.Count == 0; i++) Engine.Step();
+        quiet.Dispose();
+        Assert.Equal("new", Assert.Single(events));
+        Assert.Equal("grizzly", Local("bears.txt"));
+    }
+
+    [Fact]
     public void BadHashesIndexesAndDownloadsLeaveLocalContentAlone()
     {
         Assert.StartsWith("failed: Not found in content mirror", Check());
