@@ -153,11 +153,11 @@ public class ContentDownloader : IDisposable
         }
 
         // The local index is read only after the remote one parsed, so a bad download leaves
-        // current state untouched.
+        // current state untouched; a local index that does not parse counts as none.
         string indexFile = Application.persistentDataPath+"/"+indexFileName;
         if(File.Exists(indexFile))
         {
-            currentItems = LoadItems(indexFile);
+            currentItems = LoadItems(indexFile) ?? new Dictionary<string, ContentItem>();
         } else {
             currentItems = new Dictionary<string, ContentItem>();
         }
@@ -181,7 +181,7 @@ public class ContentDownloader : IDisposable
 
         Dictionary<string, ContentItem> items = new Dictionary<string, ContentItem>();
 
-        StreamReader file = new StreamReader(path);
+        using StreamReader file = new StreamReader(path);
         string line;
         while((line = file.ReadLine()) != null)
         {
