@@ -171,9 +171,8 @@ public class RoadTileManager : MonoBehaviour {
 	                terrainInfoDictionary.Add(info.terrainName, info);
 					terrainList.Add (info.terrainName);
 					
-					// defaultTerrainName is set once from the first terrain ever loaded and is
-					// never reset, so later scenes keep that default.
-					if(defaultTerrainName == string.Empty) {
+					// Each scene's first terrain becomes the default that Reset switches to.
+					if(terrainList.Count == 1) {
 						defaultTerrainName = info.terrainName;
 						currentTerrainName = defaultTerrainName;
 					}

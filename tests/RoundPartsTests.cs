@@ -12,6 +12,7 @@ public class RoundPartsTests : IDisposable
     {
         KeychainPrefs.SetInt("tntAllOut", 1);
         Engine.LoadFirstScene(SceneManager.ChaseScene);
+        NGUITools.AddChild(RoadTileManager.instance.gameObject, Resources.Load<GameObject>("SceneInfos/SceneInfo_Egypt"));
         Engine.RunSeconds(1f);
     }
 
@@ -44,5 +45,14 @@ public class RoundPartsTests : IDisposable
         for (int frame = 0; frame < 1800 && truck.health > 0; frame++) Engine.Step();
         Assert.True(truck.driverAnimation.IsPlaying("death"));
         Assert.True(truck.leftDamageParticles.isPlaying || truck.rightDamageParticles.isPlaying);
+    }
+
+    [Fact]
+    public void TheRoadOfASecondWorldIsBuiltFromItsOwnFirstTerrain()
+    {
+        RoadTileManager.instance.SetScene("egypt");
+        Engine.RunSeconds(1f);
+        Assert.Equal("egypt", RoadTileManager.instance.lastTerrainName);
+        Assert.Equal("egypt", RoadTileManager.instance.lastAddedTile.terrainName);
     }
 }
