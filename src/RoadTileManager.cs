@@ -483,12 +483,8 @@ public class RoadTileManager : MonoBehaviour {
         //use this to set the correct bgTexture for the terrain
         if(terrainInfoDictionary.ContainsKey(currentTerrainName)) {
             Texture2D tmpBgTexture = Resources.Load("Textures/" + terrainInfoDictionary[newTerrain].bgTexturePath, typeof(Texture2D)) as Texture2D;
-            if(tmpBgTexture != null) {
-                // Returns early when the sky is unchanged, which also skips the error checks and
-                // the transition tile below.
-                if(bgTexture != null && tmpBgTexture.name == bgTexture.name)
-                    return; //return out since the bg is already set
-                
+            // An unchanged sky is left as it is; the checks and the transition tile below still run.
+            if(tmpBgTexture != null && (bgTexture == null || tmpBgTexture.name != bgTexture.name)) {
                 skyBackgroundMat.mainTexture = null;
                 // The old texture is unloaded only after the material stops using it.
                 Resources.UnloadAsset(bgTexture);
