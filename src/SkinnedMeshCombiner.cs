@@ -180,6 +180,10 @@ public class SkinnedMeshCombiner : MonoBehaviour {
           float V = Mathf.Lerp(rect.y, rect.height + rect.y, origUV.y);
           uvs[uvOffset++] = new Vector2(U, V);
         }
+      } else {
+        foreach (Vector2 origUV in smr.sharedMesh.uv) {
+          uvs[uvOffset++] = origUV;
+        }
       }
 
       meshOffset++;

@@ -55,4 +55,20 @@ public class RoundPartsTests : IDisposable
         Assert.Equal("egypt", RoadTileManager.instance.lastTerrainName);
         Assert.Equal("egypt", RoadTileManager.instance.lastAddedTile.terrainName);
     }
+
+    [Fact]
+    public void SkinnedMeshesCombinedWithoutAnAtlasKeepTheirUvs()
+    {
+        Vector2[] uv = { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0.5f, 1f) };
+        GameObject body = null;
+        Engine.Build(() =>
+        {
+            body = new GameObject("Body");
+            SkinnedMeshRenderer part = Build.Add<SkinnedMeshRenderer>("Part", body);
+            part.sharedMesh = new Mesh { vertices = new Vector3[3], uv = uv, triangles = new[] { 0, 1, 2 } };
+            body.AddComponent<SkinnedMeshCombiner>().SMRs = new SkinnedMeshRenderer[0];
+        });
+        Engine.Step();
+        Assert.Equal(uv, body.GetComponent<SkinnedMeshRenderer>().sharedMesh.uv);
+    }
 }
