@@ -56,12 +56,12 @@ public class SlowingSpin : IgnoreTimeScale {
 		else mRb.MoveRotation(mRb.rotation * rot);
 		
 		// Stop rotating when we slow down enough
-		if(target != null
-		&& currRotationSpeed.y < speedAtWhichToTriggerMessage)
+		if(currRotationSpeed.y < speedAtWhichToTriggerMessage)
 		{
 			isRotating = false;
 			// Stopping before sending means the message goes out once per StartSpin.
-			target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+			if(target != null)
+				target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

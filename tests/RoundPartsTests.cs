@@ -71,4 +71,16 @@ public class RoundPartsTests : IDisposable
         Engine.Step();
         Assert.Equal(uv, body.GetComponent<SkinnedMeshRenderer>().sharedMesh.uv);
     }
+
+    [Fact]
+    public void ASpinWithNobodyToTellStopsOnceItHasSlowed()
+    {
+        SlowingSpin spin = Program.FindActive("GameOverSign").GetComponent<SlowingSpin>();
+        spin.enabled = true;
+        spin.StartSpin();
+        Engine.RunSeconds(0.5f);
+        Quaternion stopped = spin.transform.rotation;
+        Engine.RunSeconds(1f);
+        Assert.Equal(stopped, spin.transform.rotation);
+    }
 }
