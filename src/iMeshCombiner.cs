@@ -72,10 +72,10 @@ public class iMeshCombiner : MonoBehaviour
 		List<CombineInstance> list = new List<CombineInstance>();
 		for(int i=0; i<combiners.Length; i++)
 		{
-			if(combiners[i].iFilter.mesh != null)
+			if(combiners[i].iFilter.sharedMesh != null)
 			{
 				CombineInstance ci = new CombineInstance();
-				ci.mesh = combiners[i].iFilter.mesh;
+				ci.mesh = combiners[i].iFilter.sharedMesh;
 				// Offsets use world positions but local scale, so parent scaling is not included.
 				ci.transform = Matrix4x4.TRS(combiners[i].iFilter.transform.position - transform.position, combiners[i].iFilter.transform.rotation, combiners[i].iFilter.transform.localScale);
 				combiners[i].iRender.enabled = false;
@@ -85,6 +85,11 @@ public class iMeshCombiner : MonoBehaviour
 		
 		// Merges into one submesh, which is drawn with this renderer's first material.
 		tmpMesh.CombineMeshes(list.ToArray(), true, true);
+		// Once combined, the filter's mesh is this script's own, and a rebuild frees it.
+		if(executed)
+		{
+			Destroy(m_filter.sharedMesh);
+		}
 		m_filter.mesh = tmpMesh;
 		
 		
@@ -92,10 +97,11 @@ public class iMeshCombiner : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Removes the mesh on disable, so OnEnable rebuilds it unless doOnlyOnce has already run.
+	/// Frees the mesh on disable, so OnEnable rebuilds it unless doOnlyOnce has already run.
 	/// </summary>
 	void OnDisable()
 	{
+		Destroy(m_filter.sharedMesh);
 		m_filter.mesh = null;
 	}
 	

@@ -73,6 +73,26 @@ public class RoundPartsTests : IDisposable
     }
 
     [Fact]
+    public void AMeshCombinedEachFrameFreesTheLastOneAndCopiesNoPart()
+    {
+        Mesh part = new Mesh { vertices = new Vector3[3], triangles = new[] { 0, 1, 2 } };
+        MeshFilter whole = null, piece = null;
+        Engine.Build(() =>
+        {
+            whole = Build.Add<MeshFilter>("Whole");
+            Build.Add<MeshRenderer>(whole.gameObject);
+            piece = Build.Add<MeshFilter>("Piece", whole.gameObject, f => f.sharedMesh = part);
+            var pieces = new[] { new iMeshCombiner.DataStruct(piece, Build.Add<MeshRenderer>(piece.gameObject)) };
+            Build.Add<iMeshCombiner>(whole.gameObject, c => { c.combiners = pieces; c.doUpdate = true; });
+        });
+        Engine.Step();
+        Mesh last = whole.sharedMesh;
+        Engine.Step();
+        Assert.True(last == null);
+        Assert.Same(part, piece.sharedMesh);
+    }
+
+    [Fact]
     public void ASpinWithNobodyToTellStopsOnceItHasSlowed()
     {
         SlowingSpin spin = Program.FindActive("GameOverSign").GetComponent<SlowingSpin>();

@@ -299,7 +299,8 @@ namespace UnityEngine
                 if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
                 return;
             }
-            Component comp = (Component)obj;
+            Component comp = obj as Component;
+            if (comp == null) { obj.destroyed = true; return; }
             DestroyComponent(comp);
             comp.gameObject.components.Remove(comp);
         }

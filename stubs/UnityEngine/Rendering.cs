@@ -238,6 +238,9 @@ namespace UnityEngine
             }
             set { shared = value; instancedFor = GetInstanceID(); }
         }
+
+        /// <summary>The mesh as assigned, which others may share; reading it makes no copy.</summary>
+        public Mesh sharedMesh { get { return shared; } set { shared = value; instancedFor = 0; } }
     }
 
     public static class RenderSettings
