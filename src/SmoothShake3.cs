@@ -75,8 +75,7 @@ public class SmoothShake3 : MonoBehaviour
 		
 		transform.localEularAnglesTo(0.7f, initRot.eulerAngles, false);
 		
-		// Moves to local zero, not to the position saved in Awake.
-		transform.localPositionTo(0.7f, Vector3.zero, false);
+		transform.localPositionTo(0.7f, initialPosition, false);
 	}
 	
 	void UnPauseListener()

@@ -103,4 +103,15 @@ public class RoundPartsTests : IDisposable
         Engine.RunSeconds(1f);
         Assert.Equal(stopped, spin.transform.rotation);
     }
+
+    [Fact]
+    public void AShakenObjectSettlesBackWhereItStarted()
+    {
+        SmoothShake3 shake = null;
+        Engine.Build(() => shake = Build.Add<SmoothShake3>("Barrel", null, s => s.transform.localPosition = new Vector3(1f, 2f, 3f)));
+        shake.transform.localPosition = new Vector3(1f, 6f, 3f);
+        shake.TweenedReset();
+        Engine.RunSeconds(1f);
+        Assert.Equal(new Vector3(1f, 2f, 3f), shake.transform.localPosition);
+    }
 }
