@@ -125,9 +125,9 @@ public class SmoothShake3 : MonoBehaviour
 					break;
 			}
 
-			// When useNegPosPositionAmountOnly is false the move is -minMoveAmount or
-			// maxMoveAmount at even odds; when true it is a random value between them.
-			Vector3 moveAmt = new Vector3(0f, useNegPosPositionAmountOnly ? RandomUtil.Rnd(minMoveAmount, maxMoveAmount) : UnityEngine.Random.value < 0.5f ? -minMoveAmount : maxMoveAmount, 0f);
+			// As for the rotation, useNegPosPositionAmountOnly moves by -maxMoveAmount or
+			// maxMoveAmount at even odds; otherwise the move is a random value between the amounts.
+			Vector3 moveAmt = new Vector3(0f, useNegPosPositionAmountOnly ? (UnityEngine.Random.value < 0.5f ? -maxMoveAmount : maxMoveAmount) : RandomUtil.Rnd(minMoveAmount, maxMoveAmount), 0f);
 
 			// Rotation and position offsets run in one tween so both reverse together.
 			Tween rotTweenDown = new Tween(transform, shakeSpeed, new TweenConfig().localEulerAngles(targetRot, true).localPosition(moveAmt, true));
