@@ -53,9 +53,7 @@ public class SmoothShake : MonoBehaviour
 		
 		propMove = iTween.Hash("easetype", moveEaseType);		
 		propMove["islocal"] = true;
-		// This overwrites the rotate tween's name with the move name, and propMove gets no name at
-		// all.
-		propRotate["name"] = name + "Move";
+		propMove["name"] = name + "Move";
 
 	}
 	
