@@ -128,7 +128,7 @@ public class SoundManager : MonoBehaviour
 	{
 		foreach (AudioSource source in nullSources)
 		{
-			sourcesPlayingOnPause.Remove(source);
+			sourcesToPauseOnPause.Remove(source);
 		}
 	}
 
