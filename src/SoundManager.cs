@@ -196,10 +196,9 @@ public class SoundManager : MonoBehaviour
 		}
 		
 		object[] musicList = Resources.LoadAll("Sounds/Music");
-		// Counts three assets per track folder, so a track with a fourth clip (loop_1) skews the
-		// count; for example 8 assets give 2 tracks. Range's upper bound is exclusive, so pickRand
-		// runs from 1 to numTracks.
-		int numTracks = musicList.Length / 3;
+		// Counts four assets per track folder (intro, loop, loop_1, outro); for example 8 assets
+		// give 2 tracks. Range's upper bound is exclusive, so pickRand runs from 1 to numTracks.
+		int numTracks = musicList.Length / 4;
 		int pickRand = (UnityEngine.Random.Range(1,numTracks + 1));
 		
 		musicIntro = Resources.Load("Sounds/Music/Track"+pickRand+"/intro") as AudioClip;
