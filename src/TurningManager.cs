@@ -377,8 +377,7 @@ public class TurningManager : MonoBehaviour {
 
 	private void DoExtraHillOffset (int isign, float bend)
 	{
-		// Only 1 is tested; with sign 0 the downhill offset is multiplied by 0, so it adds
-		// nothing.
+		// Only 1 is tested; any other sign takes the downhill offset.
 		if (sign == 1) {
 			for(int i = 0; i < OfferList.Count; i++) {
 				if (OfferList[i] != null)
@@ -390,7 +389,7 @@ public class TurningManager : MonoBehaviour {
 		else {
 			for(int i = 0; i < OfferList.Count; i++) {
 				if (OfferList[i] != null)
-					OfferList[i].SetFloat("_YBend", bend + extraOffsetDowngill * sign * isign);
+					OfferList[i].SetFloat("_YBend", bend + extraOffsetDowngill * isign);
 			}
 		}
 	}
