@@ -315,7 +315,7 @@ public class TurningManager : MonoBehaviour {
 		
 		yield return new WaitForSeconds(iTime);
 
-		while(yBend != 0) {
+		while(yBend != 0 || xBend != 0) {
 			xBend = Mathf.MoveTowards(xBend, 0, Mathf.Abs((str/2) * Time.deltaTime));
 			yBend = Mathf.MoveTowards(yBend, 0, Mathf.Abs((str/2) * Time.deltaTime));
 			
