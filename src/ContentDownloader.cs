@@ -153,11 +153,11 @@ public class ContentDownloader : IDisposable
         }
 
         // The local index is read only after the remote one parsed, so a bad download leaves
-        // current state untouched.
+        // current state untouched; a local index that does not parse counts as none.
         string indexFile = Application.persistentDataPath+"/"+indexFileName;
         if(File.Exists(indexFile))
         {
-            currentItems = LoadItems(indexFile);
+            currentItems = LoadItems(indexFile) ?? new Dictionary<string, ContentItem>();
         } else {
             currentItems = new Dictionary<string, ContentItem>();
         }
@@ -181,7 +181,7 @@ public class ContentDownloader : IDisposable
 
         Dictionary<string, ContentItem> items = new Dictionary<string, ContentItem>();
 
-        StreamReader file = new StreamReader(path);
+        using StreamReader file = new StreamReader(path);
         string line;
         while((line = file.ReadLine()) != null)
         {
@@ -291,7 +291,7 @@ public class ContentDownloader : IDisposable
         downloadService.Failed += OnItemDownloadFailed;
         downloadService.Downloaded += OnItemDownloaded;
 
-        Downloading(0);
+        OnDownloading(0);
 
         foreach(ContentItem newItem in list)
         {
@@ -308,13 +308,13 @@ public class ContentDownloader : IDisposable
             while(downloadService.IsRunning())
             {
                 // Overall progress: with 4 files, item 2 at half done reports (1+0.5)/4 = 0.375.
-                Downloading((current+downloadService.progress)/count);
+                OnDownloading((current+downloadService.progress)/count);
                 yield return 0;
             }
             current++;
         }
 
-        Downloading(1);
+        OnDownloading(1);
 
         downloadService.Failed -= OnItemDownloadFailed;
         downloadService.Downloaded -= OnItemDownloaded;
@@ -393,6 +393,14 @@ public class ContentDownloader : IDisposable
             file.WriteLine(entry.Value.fileName+" "+entry.Value.hash+" "+entry.Value.version);
         }
         file.Close();
+    }
+
+    private void OnDownloading(float progress)
+    {
+        if(Downloading != null)
+        {
+            Downloading(progress);
+        }
     }
 
     private void OnNewContent()

@@ -13,6 +13,7 @@ public class RoundPartsTests : IDisposable
     {
         KeychainPrefs.SetInt("tntAllOut", 1);
         Engine.LoadFirstScene(SceneManager.ChaseScene);
+        NGUITools.AddChild(RoadTileManager.instance.gameObject, Resources.Load<GameObject>("SceneInfos/SceneInfo_Egypt"));
         Engine.RunSeconds(1f);
     }
 
@@ -125,5 +126,73 @@ public class RoundPartsTests : IDisposable
         Input.QueueTouch(TouchPhase.Ended, held);
         Engine.RunSeconds(0.7f);
         Assert.Equal(1f, skill.lstSprite[0].alpha);
+    }
+
+    [Fact]
+    public void TheRoadOfASecondWorldIsBuiltFromItsOwnFirstTerrain()
+    {
+        RoadTileManager.instance.SetScene("egypt");
+        Engine.RunSeconds(1f);
+        Assert.Equal("egypt", RoadTileManager.instance.lastTerrainName);
+        Assert.Equal("egypt", RoadTileManager.instance.lastAddedTile.terrainName);
+    }
+
+    [Fact]
+    public void SkinnedMeshesCombinedWithoutAnAtlasKeepTheirUvs()
+    {
+        Vector2[] uv = { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0.5f, 1f) };
+        GameObject body = null;
+        Engine.Build(() =>
+        {
+            body = new GameObject("Body");
+            SkinnedMeshRenderer part = Build.Add<SkinnedMeshRenderer>("Part", body);
+            part.sharedMesh = new Mesh { vertices = new Vector3[3], uv = uv, triangles = new[] { 0, 1, 2 } };
+            body.AddComponent<SkinnedMeshCombiner>().SMRs = new SkinnedMeshRenderer[0];
+        });
+        Engine.Step();
+        Assert.Equal(uv, body.GetComponent<SkinnedMeshRenderer>().sharedMesh.uv);
+    }
+
+    [Fact]
+    public void AMeshCombinedEachFrameFreesTheLastOneAndCopiesNoPart()
+    {
+        Mesh part = new Mesh { vertices = new Vector3[3], triangles = new[] { 0, 1, 2 } };
+        MeshFilter whole = null, piece = null;
+        Engine.Build(() =>
+        {
+            whole = Build.Add<MeshFilter>("Whole");
+            Build.Add<MeshRenderer>(whole.gameObject);
+            piece = Build.Add<MeshFilter>("Piece", whole.gameObject, f => f.sharedMesh = part);
+            var pieces = new[] { new iMeshCombiner.DataStruct(piece, Build.Add<MeshRenderer>(piece.gameObject)) };
+            Build.Add<iMeshCombiner>(whole.gameObject, c => { c.combiners = pieces; c.doUpdate = true; });
+        });
+        Engine.Step();
+        Mesh last = whole.sharedMesh;
+        Engine.Step();
+        Assert.True(last == null);
+        Assert.Same(part, piece.sharedMesh);
+    }
+
+    [Fact]
+    public void ASpinWithNobodyToTellStopsOnceItHasSlowed()
+    {
+        SlowingSpin spin = Program.FindActive("GameOverSign").GetComponent<SlowingSpin>();
+        spin.enabled = true;
+        spin.StartSpin();
+        Engine.RunSeconds(0.5f);
+        Quaternion stopped = spin.transform.rotation;
+        Engine.RunSeconds(1f);
+        Assert.Equal(stopped, spin.transform.rotation);
+    }
+
+    [Fact]
+    public void AShakenObjectSettlesBackWhereItStarted()
+    {
+        SmoothShake3 shake = null;
+        Engine.Build(() => shake = Build.Add<SmoothShake3>("Barrel", null, s => s.transform.localPosition = new Vector3(1f, 2f, 3f)));
+        shake.transform.localPosition = new Vector3(1f, 6f, 3f);
+        shake.TweenedReset();
+        Engine.RunSeconds(1f);
+        Assert.Equal(new Vector3(1f, 2f, 3f), shake.transform.localPosition);
     }
 }
