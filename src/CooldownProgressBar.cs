@@ -21,14 +21,14 @@ public class CooldownProgressBar : IgnoreTimeScale {
         // timeOfLast of zero or below means no cooldown has started; uses scaled Time.time despite
         // the base class.
         if (GrenadeManager.instance != null && timeOfLast > 0 && Time.time - timeOfLast < cooldownPeriod) {
-            if (! gameObject.active) {
-                NGUITools.SetActive(gameObject, true);
+            if (! cooldownProgressBar.enabled) {
+                cooldownProgressBar.enabled = true;
             }
             cooldownProgressBar.fillAmount = 1f - (Time.time - timeOfLast) / cooldownPeriod;
             isCoolingDown = true;
         } else {
-            if (cooldownProgressBar.gameObject.active) {
-                NGUITools.SetActive(cooldownProgressBar.gameObject, false);
+            if (cooldownProgressBar.enabled) {
+                cooldownProgressBar.enabled = false;
             }
             isCoolingDown = false;
         }

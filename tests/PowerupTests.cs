@@ -35,6 +35,19 @@ public class PowerupTests
     }
 
     [Fact]
+    public void TheLastNukeStillStartsTheCooldownSoNukesBoughtRightAfterWaitForIt()
+    {
+        using (var game = Player("\"Nukes\":1,\"Coins\":500"))
+        {
+            string[] s = GameRun.Screens(game.Play(Round.Concat(new[] { "click NukePowerup", "wait 1", "click RightToolbox", "wait 1", "click Power_Nuke",
+                "click PowerBuy1", "click PowerClose", "wait 1", "show", "click NukePowerup", "wait 1", "show" }).ToArray()));
+            Assert.Contains("NukeCount: 3", s[0]);
+            Assert.Contains("NukeCount: 3", s[1]);
+            Assert.Equal(3, (int)game.Number("Nukes"));
+        }
+    }
+
+    [Fact]
     public void ThePowerPickerBuysAmmoAndTurnsOnTheFenceAndTheSpecialMallet()
     {
         using (var game = Player("\"Bucks\":50,\"ElecFence\":1,\"Mallets\":2"))
