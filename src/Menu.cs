@@ -214,6 +214,7 @@ public class Menu : MonoBehaviour
 
         firstStart = false;
         runGameOverAds = false;
+        pauseGameOverActive = false;
 
         SoundManager.instance.PlaySoundFromResources(menuCloseSound, false, 0.4f, false);
         GameController.instance.ContinuePressed();

@@ -45,4 +45,17 @@ public class RoundPartsTests : IDisposable
         Assert.True(truck.driverAnimation.IsPlaying("death"));
         Assert.True(truck.leftDamageParticles.isPlaying || truck.rightDamageParticles.isPlaying);
     }
+
+    [Fact]
+    public void PauseIsOverOnceThePausePanelResumesTheRound()
+    {
+        Click("Play");
+        Engine.RunSeconds(1f);
+        Click("PauseButton");
+        Engine.RunSeconds(1f);
+        Assert.True(Menu.instance.IsPauseGameOverActive());
+        Click("Continue");
+        Engine.RunSeconds(2f);
+        Assert.False(Menu.instance.IsPauseGameOverActive());
+    }
 }
