@@ -82,6 +82,7 @@ public class ComboPopup : MonoBehaviour {
 
         local.z = 0f;
         mTrans.localPosition = local;
+        PlayComboTweens(local);
 
         foreach(TweenAlpha tween in alphaTweens) {
             tween.ResetToBeginning();

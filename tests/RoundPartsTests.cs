@@ -58,4 +58,14 @@ public class RoundPartsTests : IDisposable
         Engine.RunSeconds(2f);
         Assert.False(Menu.instance.IsPauseGameOverActive());
     }
+
+    [Fact]
+    public void AComboBadgeGrowsIn()
+    {
+        Click("Play");
+        Engine.RunSeconds(1f);
+        Hud.instance.ShowComboPopup(Truck.instance.transform.position, 3);
+        Engine.RunSeconds(0.5f);
+        Assert.True(UnityEngine.Object.FindObjectOfType<ComboPopup>().transform.localScale.x > 0f);
+    }
 }
