@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -67,5 +68,35 @@ public class RoundPartsTests : IDisposable
         Hud.instance.ShowComboPopup(Truck.instance.transform.position, 3);
         Engine.RunSeconds(0.5f);
         Assert.True(UnityEngine.Object.FindObjectOfType<ComboPopup>().transform.localScale.x > 0f);
+    }
+
+    [Fact]
+    public void ABossWithOneDropShowsItOnThePausePanel()
+    {
+        SceneManager scenes = Singleton<SceneManager>.GetInstance;
+        BattleSceneInfo before = scenes.CurrentBattleInfo;
+        scenes.CurrentBattleInfo = new BattleSceneInfo(LevelSceneType.LevelScene_Boss, 0, 0);
+        List<BossDrop> drops = BossDataManager.Instance.GetAllBossDropItem();
+        BossDrop[] all = drops.ToArray();
+        drops.RemoveRange(1, drops.Count - 1);
+        try
+        {
+            Engine.LoadFirstScene(SceneManager.ChaseScene);
+            Engine.RunSeconds(1f);
+            Click("Play");
+            Engine.RunSeconds(1f);
+            Click("PauseButton");
+            Engine.RunSeconds(1f);
+            Assert.Equal(all[0].DropItemNums.ToString(), Program.FindActive("Item1/Text").GetComponent<UILabel>().text);
+            Assert.Null(Program.FindActive("Item2"));
+            Assert.NotNull(Program.FindActive("BossContinue"));
+        }
+        finally
+        {
+            drops.Clear();
+            drops.AddRange(all);
+            scenes.CurrentBattleInfo = before;
+            Time.timeScale = 1f;
+        }
     }
 }
