@@ -31,6 +31,7 @@ public class LoadingPanel: MonoBehaviour {
     public Action OnLoadingFinish = () => { };
 
 	int loadingOperations = 0;
+	int touchKills = 0;
 	bool ignoreNextOnEnable = false;
 	bool touchKillsLoading = false;
 
@@ -46,8 +47,9 @@ public class LoadingPanel: MonoBehaviour {
 
 	void Update() {
 		// After a timeout, one touch drains every counted operation, hiding the loading display
-		// and calling OnLoadingFinish once.
+		// and calling OnLoadingFinish once; those operations no longer count when they finish.
 		if(touchKillsLoading && Input.touchCount > 0) {
+			touchKills++;
 			while(loadingOperations > 0) {
 				DecrementOperations();
 			}
@@ -103,11 +105,14 @@ public class LoadingPanel: MonoBehaviour {
 	
 	//This coroutine handles the Begin/End counting as well as the actual operation.
 	IEnumerator RunOperation(IEnumerator operation, OperationStatus status) {
+		int kills = touchKills;
 		IncrementOperations();
 		yield return StartCoroutine(operation);
 
 		status.isCompleted = true;
-		DecrementOperations();
+		if(kills == touchKills) {
+			DecrementOperations();
+		}
 	}
 
 	//Ensures that no operation (Coroutine) lasts longer than OPERATION_TIMEOUT. If it does, touch kills the loading state.

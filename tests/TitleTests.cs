@@ -1,5 +1,9 @@
+using System;
+using System.Collections;
+using UnityEngine;
 using Xunit;
 
+[Collection("Engine")]
 public class TitleTests
 {
     [Fact]
@@ -17,6 +21,48 @@ public class TitleTests
 
             string second = game.Play(GameRun.FromLevelSelect("show"));
             Assert.Contains("Tili: 19/20", second);
+        }
+    }
+
+    static IEnumerator Until(Func<bool> done)
+    {
+        while (!done()) yield return null;
+    }
+
+    /// <summary>A loading that outlasts its timeout is ended by a touch; when it finishes later, a loading begun since goes on.</summary>
+    [Fact]
+    public void ALoadingEndedByATouchLeavesTheNextLoadingRunningWhenItFinishesLate()
+    {
+        using var game = new GameRun().StartHere();
+        LoadingScript loading = Singleton<LoadingScript>.GetInstance;
+        LoadingPanel panel = loading.loadingPanel;
+        bool continued = loading.continueLoading, firstDone = false, secondDone = false;
+        int finished = 0;
+        loading.continueLoading = false;
+        panel.OnLoadingFinish = () => finished++;
+        try
+        {
+            panel.ShowWithOperation(Until(() => firstDone));
+            Engine.RunSeconds(9f);
+            Input.QueueTouch(TouchPhase.Began, Vector2.zero);
+            Input.QueueTouch(TouchPhase.Ended, Vector2.zero);
+            Engine.RunSeconds(0.1f);
+            Assert.Equal(1, finished);
+            panel.ShowWithOperation(Until(() => secondDone));
+            Engine.Step();
+            firstDone = true;
+            Engine.RunSeconds(0.5f);
+            Assert.Equal(1, finished);
+            secondDone = true;
+            Engine.RunSeconds(0.5f);
+            Assert.Equal(2, finished);
+        }
+        finally
+        {
+            firstDone = secondDone = true;
+            Engine.RunSeconds(0.1f);
+            panel.OnLoadingFinish = () => { };
+            loading.continueLoading = continued;
         }
     }
 }
