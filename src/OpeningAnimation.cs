@@ -45,16 +45,20 @@ public class OpeningAnimation : MonoBehaviour
         this.m_currentShowIndex = -1;
         this.beShowing = false;
         OpeningAnimation.showing = true;
-		// Any missing sound singleton throws here and is swallowed, leaving the rest muted as far
-		// as it got.
+		// A missing sound manager throws here and is swallowed, muting nothing; the other sound
+		// owners are muted where they are present.
 		try
 		{
 			beSoundOpen = SoundManager.instance.SoundEnabled();
 			SoundManager.instance.SetSoundEnabled (false);
-			EnemyManager.instance.EnableSounds(false);
-			Truck.instance.EnableSounds(false);
-			GrenadeManager.instance.EnableSounds(false);
-			ElectricFence.instance.EnableSounds(false);
+			if (EnemyManager.instance != null)
+				EnemyManager.instance.EnableSounds(false);
+			if (Truck.instance != null)
+				Truck.instance.EnableSounds(false);
+			if (GrenadeManager.instance != null)
+				GrenadeManager.instance.EnableSounds(false);
+			if (ElectricFence.instance != null)
+				ElectricFence.instance.EnableSounds(false);
 		}
 		catch (Exception)
 		{
@@ -137,10 +141,14 @@ public class OpeningAnimation : MonoBehaviour
 		if(beSoundOpen)
 		{
 			SoundManager.instance.SetSoundEnabled (true);
-			EnemyManager.instance.EnableSounds(true);
-			Truck.instance.EnableSounds(true);
-			GrenadeManager.instance.EnableSounds(true);
-			ElectricFence.instance.EnableSounds(true);
+			if (EnemyManager.instance != null)
+				EnemyManager.instance.EnableSounds(true);
+			if (Truck.instance != null)
+				Truck.instance.EnableSounds(true);
+			if (GrenadeManager.instance != null)
+				GrenadeManager.instance.EnableSounds(true);
+			if (ElectricFence.instance != null)
+				ElectricFence.instance.EnableSounds(true);
 		}
         beShowing = true;
         NGUITools.SetActive(btnStart, true);

@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Build;
 
 [Collection("Engine")]
 public class TitleTests
@@ -63,6 +65,34 @@ public class TitleTests
             Engine.RunSeconds(0.1f);
             panel.OnLoadingFinish = () => { };
             loading.continueLoading = continued;
+        }
+    }
+
+    /// <summary>The intro slideshow on a screen without the round's sound owners: it still ends, and time runs again.</summary>
+    [Fact]
+    public void TheIntroEndsAndTimeRunsAgainWhereTheRoundsSoundOwnersAreMissing()
+    {
+        using var game = new GameRun().StartHere();
+        GameObject top = null;
+        try
+        {
+            Engine.Build(() =>
+            {
+                top = Obj("Intro");
+                OpeningAnimationItem slide = Add<OpeningAnimationItem>(Sprite("Slide", top).gameObject);
+                Add<OpeningAnimation>(top, o => { o.topParent = top; o.lstItem = new List<OpeningAnimationItem> { slide }; o.btnStart = Obj("IntroStart", top); });
+            });
+            Assert.Equal(0f, Time.timeScale);
+            Engine.RunSeconds(8f);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(OpeningAnimation.showing);
+            Assert.True(SoundManager.instance.SoundEnabled());
+        }
+        finally
+        {
+            Time.timeScale = 1f;
+            OpeningAnimation.showing = false;
+            SoundManager.instance.SetSoundEnabled(true);
         }
     }
 }
