@@ -36,7 +36,7 @@ public class AddUnitHUD : MonoBehaviour
                     component2.target = base.transform;
                     component2.Activate(initActive);
                 }
-                base.gameObject.SendMessage("SetUnitHUD", component2.gameObject, SendMessageOptions.DontRequireReceiver);
+                base.gameObject.SendMessage("SetUnitHUD", transform.gameObject, SendMessageOptions.DontRequireReceiver);
             }
             else
             {

@@ -706,14 +706,14 @@ public class Hud : MonoBehaviour
 	
 	private void HideBuyMoreButton()
 	{
-		// buyMoreClicked is cleared just before the check, so the "No" event is always logged
-		// here, whatever was clicked.
-		buyMoreClicked = false;
+		// The "No" event is logged only when the button was not clicked; the flag is cleared
+		// after the check.
 		NGUITools.SetActive( buyMoreButton.gameObject, false );
 		if(!buyMoreClicked)
 		{
 			StatsTracking.logEvent( "BuyMoreButton", "Clicked", "No" );
 		}
+		buyMoreClicked = false;
 	}
 	
 	private void BuyMoreButtonClicked()

@@ -138,8 +138,8 @@ public class PowerSelectDialog : MonoBehaviour {
     public void CloseThis()
     {
         // Guards against closing twice, which would re-run the powerup checks and reverse the
-        // tween again.
-        if (!gameObject.activeSelf) return;
+        // tween again; the dialog stays active while it slides out.
+        if (!gameObject.activeSelf || !mShowOrHidden) return;
         GrenadeManager.instance.CheckPowerups();
         PowerupActive.ActivateAvailButtons();
         this.mShowOrHidden = false;

@@ -285,10 +285,9 @@ public class PowerupActive : InventoryListener {
         }
 
         foreach (KeyValuePair<InventoryManager.ComsumableType, PowerupActive> entry in powerupButtons) {
-            // Stops the whole loop at the first null entry, so buttons after it keep their old
-            // labels.
+            // A null entry is skipped, so the buttons after it still get their labels.
             if (entry.Value == null) {
-                return;
+                continue;
             }
 
             PowerupActive buttonActive = entry.Value.GetComponent<PowerupActive>();
