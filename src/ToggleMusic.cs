@@ -19,7 +19,7 @@ public class ToggleMusic : MonoBehaviour {
         InitButton();
 	}
 
-    void OnEnabled()
+    void OnEnable()
     {
         InitButton();
     }
@@ -50,13 +50,12 @@ public class ToggleMusic : MonoBehaviour {
     }
 
 	/// <summary>
-	/// For music the choice goes by whether the music source is playing; for sounds it goes by the
-	/// SoundEnabled setting.
+	/// The choice goes by the stored MusicEnabled or SoundEnabled setting, as the slash does.
 	/// </summary>
 	void OnClick () {
         if (myType == ToggleType.Music)
         {
-            if (SoundManager.instance.musicSource.isPlaying)
+            if (SoundManager.instance.MusicEnabled())
             {
                 SoundManager.instance.SetMusicEnabled(false);
                 slash.enabled = true;
