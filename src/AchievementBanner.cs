@@ -51,6 +51,8 @@ public class AchievementBanner : MonoBehaviour
 		myButton.functionName = string.Empty;
 		
 		GrenadeManager.GrenadeType weaponType = CheckForWeaponMission(mission);
+		iconBG.enabled = weaponType != GrenadeManager.GrenadeType.None;
+		iconBG.spriteName = GetWeaponMissionIcon(weaponType);
 		
 		description.text = mission.Description;
 		

@@ -23,7 +23,9 @@ class BossSkillNameShowManager : MonoBehaviour
 	}
 
 	public void ShowSkillName(BossType type) {
-		StartCoroutine(Show(type));
+		// A new name cuts the showing one short, so its timer cannot hide the new name early.
+		StopCoroutine("Show");
+		StartCoroutine("Show", type);
 	}
 
 	IEnumerator Show(BossType type)
