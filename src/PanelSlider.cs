@@ -51,14 +51,15 @@ public class PanelSlider : MonoBehaviour {
     {
         if (shouldCheckAndroidBackButton)
         {
-            // Back acts on an unsynced panel that is in, or a synced panel that is out.
+            // Back acts on an unsynced panel that is in, or a synced panel that is out while its
+            // partner is out too, which is when toggling moves it.
             if ((syncWith == null && isIn) ||
-                (syncWith != null && !isIn))
+                (syncWith != null && !isIn && !syncWith.isIn))
             {
                 if (Application.platform == RuntimePlatform.Android && Input.GetKey(KeyCode.Escape))
                 {
-					// Input.GetKey stays true while held, so this can toggle on successive fixed
-					// steps; the call also sets a short frame countdown in Menu.
+					// Input.GetKey stays true while held, but a toggled panel no longer passes the
+					// check above; the call also sets a short frame countdown in Menu.
 					Menu.instance.JustClosedIAP();
                     ToggleSlide();
                 }
