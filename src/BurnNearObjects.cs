@@ -141,9 +141,8 @@ public class BurnNearObjects : MonoBehaviour
 		b.gameObject.SendMessage("OnNapalm", this.burnData, SendMessageOptions.DontRequireReceiver);
 		if (list.Count > 0)
 		{
-			// This stops every coroutine on this component, including pending cleanups for other
-			// fires. Those particles stay in the used list until a later cleanup on them runs.
-			base.StopAllCoroutines();
+			// A relit fire keeps the cleanup already pending for it, which waits until the fire has
+			// stopped playing; other fires' cleanups run on untouched.
 			using (List<Transform>.Enumerator enumerator2 = list.GetEnumerator())
 			{
 				while (enumerator2.MoveNext())
@@ -151,15 +150,14 @@ public class BurnNearObjects : MonoBehaviour
 					Transform current = enumerator2.Current;
 					ParticleHelper component = current.GetComponent<ParticleHelper>();
 					component.ActivateAndPlay(null);
-					base.StartCoroutine(this.CleanupFire(component));
 				}
 				return;
 			}
 		}
-		// With no burn points, the particle is placed at the local origin of whatever
-		// cached_transf was last set to, which may belong to an earlier burnable.
+		// With no burn points, the particle is placed at the burnable's own origin.
 		if (b.GetBurnLocations() == null)
 		{
+			this.cached_transf = b.transform;
 			this.PlayBurnParticles(b, Vector3.zero);
 		}
 		else
@@ -169,9 +167,9 @@ public class BurnNearObjects : MonoBehaviour
 			{
 				Transform transform3 = burnLocations[j];
 				// PlayBurnParticles parents the particle to cached_transf, so this assignment must
-				// come first.
+				// come first; the particle then sits on the point itself.
 				this.cached_transf = transform3;
-				this.PlayBurnParticles(b, transform3.localPosition);
+				this.PlayBurnParticles(b, Vector3.zero);
 			}
 		}
 	}

@@ -45,4 +45,30 @@ public class RoundPartsTests : IDisposable
         Assert.True(truck.driverAnimation.IsPlaying("death"));
         Assert.True(truck.leftDamageParticles.isPlaying || truck.rightDamageParticles.isPlaying);
     }
+
+    /// <summary>A burnable object with the given number of burn points.</summary>
+    static Burnable Burnable(int points)
+    {
+        Burnable b = new GameObject("Burnable").AddComponent<Burnable>();
+        b.burnPoints = new Transform[points];
+        for (int i = 0; i < points; i++) (b.burnPoints[i] = new GameObject("BurnPoint").transform).parent = b.transform;
+        return b;
+    }
+
+    [Fact]
+    public void FireBurnsOnTheObjectAndRelightingOneLeavesTheOthersToGoOut()
+    {
+        BurnNearObjects fire = UnityEngine.Object.FindObjectOfType<BurnNearObjects>();
+        Burnable plain = Burnable(0), first = Burnable(1), second = Burnable(1);
+        fire.BurnSingleObject(plain.gameObject);
+        Assert.NotNull(plain.transform.Find(BurnNearObjects.fireName));
+
+        fire.BurnSingleObject(first.gameObject);
+        fire.BurnSingleObject(second.gameObject);
+        Engine.RunSeconds(0.5f);
+        fire.BurnSingleObject(first.gameObject);
+        Engine.RunSeconds(3f);
+        Assert.Null(second.burnPoints[0].Find(BurnNearObjects.fireName));
+        Assert.Null(first.burnPoints[0].Find(BurnNearObjects.fireName));
+    }
 }
