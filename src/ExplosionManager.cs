@@ -98,6 +98,8 @@ public class ExplosionManager : MonoBehaviour
 
 	public void Reset()
 	{
+		// Every explosion in use is collected here, so their delayed collections must not run later.
+		base.StopAllCoroutines();
 		foreach (KeyValuePair<string, List<Explosion>> current in this.explosionsInUse)
 		{
 			// Takes a copy because CollectExplosion removes entries from the list being iterated.

@@ -46,6 +46,18 @@ public class RoundPartsTests : IDisposable
         Assert.True(truck.leftDamageParticles.isPlaying || truck.rightDamageParticles.isPlaying);
     }
 
+    [Fact]
+    public void ARoundResetFreesEachBlastInUseOnceSoNoneIsHandedOutTwice()
+    {
+        ExplosionManager blasts = ExplosionManager.instance;
+        for (int i = 0; i < 3; i++) blasts.ExplodeOne(Truck.instance.transform.position + new Vector3(-20f, 0f, 0f), "TNTs");
+        blasts.Reset();
+        Engine.RunSeconds(5f);
+        // The scene pools three TNT blasts; once they are all out, TNT falls back to the bomb's.
+        for (int i = 0; i < 3; i++) Assert.Equal("TNTs", blasts.GetExplosion("TNTs").explosionKey);
+        Assert.Equal("Bombs", blasts.GetExplosion("TNTs").explosionKey);
+    }
+
     /// <summary>A burnable object with the given number of burn points.</summary>
     static Burnable Burnable(int points)
     {
