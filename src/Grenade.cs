@@ -433,7 +433,7 @@ public class Grenade : MonoBehaviour {
 			DeparentAndBounce();
 			if(gameObject.active) {
 				waitToCollect = waitBeforeForceCollect;
-				StartCoroutine(DelayedCollection());
+				StartCoroutine("DelayedCollection");
 			}
 		}
 

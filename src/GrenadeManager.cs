@@ -93,13 +93,14 @@ public class GrenadeManager : MonoBehaviour {
 	private List<Grenade> activeGrenades = new List<Grenade>();
 	
 	/// <summary>
-	/// Takes the pooled instance at idx without moving it to grenadesInUse, so it is still handed
-	/// out by PrepNextGrenade and skipped by Reset. Throws if the type has no pool or idx is past
-	/// its end.
+	/// Moves the pooled instance at idx to grenadesInUse, so PrepNextGrenade hands out another and
+	/// Reset collects it. Throws if the type has no pool or idx is past its end.
 	/// </summary>
 	public void DropGrenadeAtLocation(GrenadeType type, Vector3 loc, int idx)
 	{
 		Grenade tmpGrenade = grenadesAvail[type][idx];
+		grenadesInUse[type].Add(tmpGrenade);
+		grenadesAvail[type].Remove(tmpGrenade);
 		tmpGrenade.transform.parent = null;
 		tmpGrenade.transform.position = loc;
 		tmpGrenade.ArmBomb();

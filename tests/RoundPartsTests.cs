@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -56,6 +57,28 @@ public class RoundPartsTests : IDisposable
         // The scene pools three TNT blasts; once they are all out, TNT falls back to the bomb's.
         for (int i = 0; i < 3; i++) Assert.Equal("TNTs", blasts.GetExplosion("TNTs").explosionKey);
         Assert.Equal("Bombs", blasts.GetExplosion("TNTs").explosionKey);
+    }
+
+    [Fact]
+    public void APooledGrenadeHandedOutAgainKeepsItsNewThrowAndADroppedOneIsNotHandedOut()
+    {
+        GrenadeManager grenades = GrenadeManager.instance;
+        Grenade bale = grenades.PrepNextGrenade(GrenadeManager.GrenadeType.Haybale);
+        bale.collider.enabled = true;
+        bale.rigidbody.isKinematic = false;
+        for (int frame = 0; frame < 90 && bale.transform.parent != null; frame++) Engine.Step();
+        Assert.Null(bale.transform.parent);
+        // Collected off its bounce and handed out again before the bounce's collection delay ends.
+        grenades.CollectGrenade(bale);
+        Grenade held = null;
+        for (int i = 0; i < 30 && held != bale; i++) held = grenades.PrepNextGrenade(GrenadeManager.GrenadeType.Haybale);
+        Engine.RunSeconds(1.5f);
+        Assert.False(bale.alreadyCollected);
+        Assert.Equal(Truck.instance.grenadeSpawnPoint, bale.transform.parent);
+
+        grenades.DropGrenadeAtLocation(GrenadeManager.GrenadeType.Grenades, new Vector3(-25f, 1f, 0f), 0);
+        Grenade next = grenades.PrepNextGrenade(GrenadeManager.GrenadeType.Grenades);
+        Assert.Contains(Engine.Objects.Select(g => g.GetComponent<Grenade>()), g => g != null && g.weaponType == GrenadeManager.GrenadeType.Grenades && g != next && g.transform.parent == null);
     }
 
     /// <summary>A burnable object with the given number of burn points.</summary>
