@@ -299,9 +299,13 @@ public class GrenadeManager : MonoBehaviour {
 			}
 			else
 			{
-				// Toggles every frame while touching after a hit. The same swipe can therefore
-				// register again on the frame after it is cleared.
-				bePassedInSide = false;
+				// The hit holds while the touch stays on the object, so one pass through it counts
+				// once; leaving the object lets the next pass count.
+				RaycastHit hit;
+				if(!bossThrown.collider.Raycast(Truck.instance.truckCamera.ScreenPointToRay(touchScreenPoint), out hit, 100))
+				{
+					bePassedInSide = false;
+				}
 			}
 		}
 		
@@ -604,10 +608,13 @@ public class GrenadeManager : MonoBehaviour {
 	public GameObject jiutong;
 	private GameObject jiutongInstance;
 	/// <summary>
-	/// Copies each in-use list because CollectGrenade removes from the list being walked.
+	/// Copies each in-use list because CollectGrenade removes from the list being walked. The boss's
+	/// thrown object goes too, so the next boss throw starts afresh.
 	/// </summary>
 	public void Reset(){
 	
+		Destroy(jiutongInstance);
+		jiutongInstance = null;
 		bossThrown = null;
 		foreach (KeyValuePair<GrenadeType, List<Grenade>> pair in grenadesInUse) {
 			List<Grenade> tempList = new List<Grenade>();

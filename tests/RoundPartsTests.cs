@@ -81,6 +81,39 @@ public class RoundPartsTests : IDisposable
         Assert.Contains(Engine.Objects.Select(g => g.GetComponent<Grenade>()), g => g != null && g.weaponType == GrenadeManager.GrenadeType.Grenades && g != next && g.transform.parent == null);
     }
 
+    /// <summary>The boss, riding behind the truck, throws its barrel.</summary>
+    static GameObject Barrel()
+    {
+        CoinGoblin.bossInstance.transform.position = Truck.instance.transform.position + new Vector3(-20f, 0f, 0f);
+        GrenadeManager.instance.BossDrapNuke();
+        return GrenadeManager.instance.bossThrown;
+    }
+
+    static Vector2 OnScreen(GameObject barrel)
+    {
+        Vector3 p = Truck.instance.truckCamera.WorldToScreenPoint(barrel.transform.position);
+        return new Vector2(p.x, p.y);
+    }
+
+    [Fact]
+    public void ATouchHeldOnTheBossBarrelCountsOnceAndARoundResetTakesTheBarrelAway()
+    {
+        GameObject barrel = Barrel();
+        Input.QueueTouch(TouchPhase.Began, OnScreen(barrel) + new Vector2(0f, 200f));
+        Engine.Step();
+        for (int frame = 0; frame < 20; frame++)
+        {
+            Input.QueueTouch(TouchPhase.Moved, OnScreen(barrel));
+            Engine.Step();
+        }
+        Assert.Same(barrel, GrenadeManager.instance.bossThrown);
+
+        GrenadeManager.instance.Reset();
+        Engine.Step();
+        Assert.True(barrel == null);
+        Assert.Equal(CoinGoblin.bossInstance.transform.position.x + 5f, Barrel().transform.position.x, 3);
+    }
+
     /// <summary>A burnable object with the given number of burn points.</summary>
     static Burnable Burnable(int points)
     {
