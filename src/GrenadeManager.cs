@@ -468,14 +468,14 @@ public class GrenadeManager : MonoBehaviour {
 			Init();
 		}
 		
-		// Update TNT tutorial progress
+		if(!grenadesAvail.ContainsKey(type)) { return null; }
+		if(grenadesAvail[type].Count == 0){ return null; }
+		
+		// Update TNT tutorial progress, only for a TNT actually handed out
 		if (type == GrenadeType.TNTs
 				&& KeychainPrefs.GetInt(TNT_USED_KEY, 0) < 21) { // only count while still in tutorial
 			KeychainPrefs.SetInt(TNT_USED_KEY, KeychainPrefs.GetInt(TNT_USED_KEY, 0) + 1);
 		}
-		
-		if(!grenadesAvail.ContainsKey(type)) { return null; }
-		if(grenadesAvail[type].Count == 0){ return null; }
 		
 		Grenade retval = grenadesAvail[type][0];
 		if(type == GrenadeType.Plunger)
@@ -691,13 +691,16 @@ public class GrenadeManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Assumes the nuke pool is non-empty; a null from PrepNextGrenade makes the position lines
-	/// throw.
+	/// Drops nothing when PrepNextGrenade has no nuke of the type to hand out.
 	/// </summary>
 	IEnumerator DropNuke(GrenadeType nukeType){
 		yield return new WaitForSeconds(GameController.timeScale);
 		
 		Grenade nuke = PrepNextGrenade(nukeType);
+		if(nuke == null)
+		{
+			yield break;
+		}
 		
 		if(CoinGoblin.bossInstance.isActive)
 		{
