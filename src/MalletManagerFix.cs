@@ -142,14 +142,15 @@ public class MalletManagerFix : MonoBehaviour
         // Only enemies that reached the truck and are not dying can be hit.
         if (bear != null && bear.enemyObject.reachedTruck && !bear.enemyObject.isDying)
         {
-            SwingMalletOnBear(bear.enemyObject);
+            // A swing handles the tap, so the other toolboxes leave it alone.
+            return SwingMalletOnBear(bear.enemyObject);
         }
         else if (bear == null)
         {	// we didn't hit an enemy object
             return false; 	// let the other toolboxes know that we didn't handle it
         }
 
-        // Returns false even after a swing, so callers always go on to the other toolboxes.
+        // An enemy that cannot be hit yet leaves the tap to the other toolboxes.
         return false;
     }
 

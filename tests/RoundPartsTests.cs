@@ -114,6 +114,14 @@ public class RoundPartsTests : IDisposable
         Assert.Equal(CoinGoblin.bossInstance.transform.position.x + 5f, Barrel().transform.position.x, 3);
     }
 
+    [Fact]
+    public void AMalletTapOnABearAtTheTruckIsHandled()
+    {
+        Click("Play");
+        for (int frame = 0; frame < 600 && (EnemyManager.instance.leftBear == null || !EnemyManager.instance.leftBear.reachedTruck); frame++) Engine.Step();
+        Assert.True(MalletManagerFix.instance.SwingMallet(EnemyManager.instance.leftBear.myEnemyCharacter.gameObject));
+    }
+
     /// <summary>A burnable object with the given number of burn points.</summary>
     static Burnable Burnable(int points)
     {
