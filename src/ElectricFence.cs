@@ -120,7 +120,8 @@ public class ElectricFence : MonoBehaviour
 	{
 		foreach (Enemy current in EnemyManager.instance.enemiesUsed)
 		{
-			if (current.reachedTruck)
+			// Each zap spends a charge, so only as many enemies as there are charges are zapped.
+			if (current.reachedTruck && InventoryManager.GetConsumableCount(InventoryManager.ComsumableType.ElecFence) > 0)
 			{
 				this.ZapEnemyObj(current);
 			}
@@ -220,8 +221,8 @@ public class ElectricFence : MonoBehaviour
 
 	private IEnumerator ZapBear(Enemy enemy, Renderer[] shockRenderers, bool isRight, bool sendEvent = true)
 	{
-		// The charge is spent immediately, before any delay, so several zaps in one frame can push
-		// the count to zero or below. The check that follows then switches the fence off.
+		// The charge is spent immediately, before any delay, so the next zap in the same frame sees
+		// it gone. The check that follows switches the fence off at zero.
 		InventoryManager.instance.AddItemCount(InventoryManager.ComsumableType.ElecFence, -1, InventoryManager.TransactionType.EarnedLevel, 0, string.Empty);
 		enemy.PlayOneFireScream();
 		enemy.myEnemyCharacter.UpdateDamageState(Enemy.DamageState.TOAST);
