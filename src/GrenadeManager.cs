@@ -93,13 +93,14 @@ public class GrenadeManager : MonoBehaviour {
 	private List<Grenade> activeGrenades = new List<Grenade>();
 	
 	/// <summary>
-	/// Takes the pooled instance at idx without moving it to grenadesInUse, so it is still handed
-	/// out by PrepNextGrenade and skipped by Reset. Throws if the type has no pool or idx is past
-	/// its end.
+	/// Moves the pooled instance at idx to grenadesInUse, so PrepNextGrenade hands out another and
+	/// Reset collects it. Throws if the type has no pool or idx is past its end.
 	/// </summary>
 	public void DropGrenadeAtLocation(GrenadeType type, Vector3 loc, int idx)
 	{
 		Grenade tmpGrenade = grenadesAvail[type][idx];
+		grenadesInUse[type].Add(tmpGrenade);
+		grenadesAvail[type].Remove(tmpGrenade);
 		tmpGrenade.transform.parent = null;
 		tmpGrenade.transform.position = loc;
 		tmpGrenade.ArmBomb();
@@ -298,9 +299,13 @@ public class GrenadeManager : MonoBehaviour {
 			}
 			else
 			{
-				// Toggles every frame while touching after a hit. The same swipe can therefore
-				// register again on the frame after it is cleared.
-				bePassedInSide = false;
+				// The hit holds while the touch stays on the object, so one pass through it counts
+				// once; leaving the object lets the next pass count.
+				RaycastHit hit;
+				if(!bossThrown.collider.Raycast(Truck.instance.truckCamera.ScreenPointToRay(touchScreenPoint), out hit, 100))
+				{
+					bePassedInSide = false;
+				}
 			}
 		}
 		
@@ -463,14 +468,14 @@ public class GrenadeManager : MonoBehaviour {
 			Init();
 		}
 		
-		// Update TNT tutorial progress
+		if(!grenadesAvail.ContainsKey(type)) { return null; }
+		if(grenadesAvail[type].Count == 0){ return null; }
+		
+		// Update TNT tutorial progress, only for a TNT actually handed out
 		if (type == GrenadeType.TNTs
 				&& KeychainPrefs.GetInt(TNT_USED_KEY, 0) < 21) { // only count while still in tutorial
 			KeychainPrefs.SetInt(TNT_USED_KEY, KeychainPrefs.GetInt(TNT_USED_KEY, 0) + 1);
 		}
-		
-		if(!grenadesAvail.ContainsKey(type)) { return null; }
-		if(grenadesAvail[type].Count == 0){ return null; }
 		
 		Grenade retval = grenadesAvail[type][0];
 		if(type == GrenadeType.Plunger)
@@ -603,10 +608,13 @@ public class GrenadeManager : MonoBehaviour {
 	public GameObject jiutong;
 	private GameObject jiutongInstance;
 	/// <summary>
-	/// Copies each in-use list because CollectGrenade removes from the list being walked.
+	/// Copies each in-use list because CollectGrenade removes from the list being walked. The boss's
+	/// thrown object goes too, so the next boss throw starts afresh.
 	/// </summary>
 	public void Reset(){
 	
+		Destroy(jiutongInstance);
+		jiutongInstance = null;
 		bossThrown = null;
 		foreach (KeyValuePair<GrenadeType, List<Grenade>> pair in grenadesInUse) {
 			List<Grenade> tempList = new List<Grenade>();
@@ -683,13 +691,16 @@ public class GrenadeManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Assumes the nuke pool is non-empty; a null from PrepNextGrenade makes the position lines
-	/// throw.
+	/// Drops nothing when PrepNextGrenade has no nuke of the type to hand out.
 	/// </summary>
 	IEnumerator DropNuke(GrenadeType nukeType){
 		yield return new WaitForSeconds(GameController.timeScale);
 		
 		Grenade nuke = PrepNextGrenade(nukeType);
+		if(nuke == null)
+		{
+			yield break;
+		}
 		
 		if(CoinGoblin.bossInstance.isActive)
 		{
