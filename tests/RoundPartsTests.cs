@@ -14,7 +14,6 @@ public class RoundPartsTests : IDisposable
     {
         KeychainPrefs.SetInt("tntAllOut", 1);
         Engine.LoadFirstScene(SceneManager.ChaseScene);
-        NGUITools.AddChild(RoadTileManager.instance.gameObject, Resources.Load<GameObject>("SceneInfos/SceneInfo_Egypt"));
         Engine.RunSeconds(1f);
     }
 
@@ -64,7 +63,7 @@ public class RoundPartsTests : IDisposable
     public void TwoBearsOfOneKindFlinchWhenTheyBump()
     {
         Enemy[] bears = Bears();
-        Enemy bear = bears.First(e => bears.Any(t => t != e && t.name == e.name)), twin = bears.First(t => t != bear && t.name == bear.name);
+        Enemy bear = bears.First(e => !e.isOnFinalApproach && !e.reachedTruck && !e.isDying && bears.Any(t => t != e && t.name == e.name)), twin = bears.First(t => t != bear && t.name == bear.name);
         bear.myEnemyCharacter.gameObject.SendMessage("OnTriggerEnter", twin.GetComponentInChildren<BoxCollider>());
         Engine.Step();
         Assert.True(bear.myEnemyCharacter.anim.IsPlaying("hitFromLeft") || bear.myEnemyCharacter.anim.IsPlaying("hitFromRight"));
@@ -99,6 +98,7 @@ public class RoundPartsTests : IDisposable
         foreach (TerrainInfo.SpawnOrigin side in new[] { TerrainInfo.SpawnOrigin.LEFT_ONLY, TerrainInfo.SpawnOrigin.RIGHT_ONLY, TerrainInfo.SpawnOrigin.LEFT_ONLY, TerrainInfo.SpawnOrigin.RIGHT_ONLY })
         {
             foreach (TerrainInfo terrain in Engine.Objects.Select(g => g.GetComponent<TerrainInfo>()).Where(t => t != null)) terrain.possibleSpawnOrigin = side;
+            Truck.instance.HealToMax();
             goblin.Reset();
             goblin.Spawn();
             for (int frame = 0; frame < 600 && !goblin.isActive; frame++) Engine.Step();
@@ -132,6 +132,9 @@ public class RoundPartsTests : IDisposable
     [Fact]
     public void TheRoadOfASecondWorldIsBuiltFromItsOwnFirstTerrain()
     {
+        Engine.LoadFirstScene(SceneManager.ChaseScene);
+        NGUITools.AddChild(RoadTileManager.instance.gameObject, Resources.Load<GameObject>("SceneInfos/SceneInfo_Egypt"));
+        Engine.RunSeconds(1f);
         RoadTileManager.instance.SetScene("egypt");
         Engine.RunSeconds(1f);
         Assert.Equal("egypt", RoadTileManager.instance.lastTerrainName);
