@@ -198,11 +198,11 @@ public class BossNumSkill : MonoBehaviour
 			NGUITools.SetActive(go,false);
 			m_contents[m_currentIndex].color = Color.green;
 			m_currentIndex++;
-			if(m_currentIndex >= 4 && !m_beOver)
+			if(m_currentIndex >= m_ResultNumCount && !m_beOver)
 			{
 				m_beOver = true;
 				// The left count is always 0 here, since the index has reached 4.
-				OnGameResult(true,4 - m_currentIndex);
+				OnGameResult(true,m_ResultNumCount - m_currentIndex);
 			}
 		}
 		Debug.Log(num);
