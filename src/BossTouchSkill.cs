@@ -118,7 +118,7 @@ public class BossTouchSkill : MonoBehaviour
 					figureId = -1;
 					
 					//判断
-					Vector2 off = (Vector2)Input.touches[0].position - formerTouchPosition;
+					Vector2 off = Input.touches[0].position - formerTouchPosition;
 					
 
 					DealTouchMove(off);

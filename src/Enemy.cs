@@ -139,7 +139,7 @@ public class Enemy : MonoBehaviour {
 	void Start () {
 		if(useHealthBar) {
 			AddUnitHUD ahud = gameObject.AddComponent<AddUnitHUD>();
-			ahud.Init((GameObject)healthbarPrefab, false);
+			ahud.Init(healthbarPrefab, false);
 		}
 		// register this audio source so it gets muted on Pause
 		SoundManager.instance.RegisterSourceForPause(audio);

@@ -988,7 +988,7 @@ public class EnemyManager : MonoBehaviour
     }
     void ResetBikeAndRider(Enemy enemy)
     {
-        CollabDiffusion.instance.RemovePursuingAgent(((Component)enemy).gameObject);
+        CollabDiffusion.instance.RemovePursuingAgent(enemy.gameObject);
 
         enemy.CleanUpUI();
         enemy.ResetParts();
