@@ -27,7 +27,7 @@ public class AttackSoundHandler : MonoBehaviour {
     {
         if (!myEnemyCharacter.enemyObject.isDying && !myEnemyCharacter.enemyObject.thorZapped)
         {
-            Truck.instance.PlayDamageParticles(myEnemyCharacter.transform.localPosition.x < 0 ? true : false);
+            Truck.instance.PlayDamageParticles(myEnemyCharacter.transform.localPosition.x < 0);
         }
     }
 
