@@ -300,7 +300,6 @@ public class CoinGoblin : MonoBehaviour
 	}
 
 	IEnumerator WaitForIntersection(RoadCollider intersection){
-		int waited = 0;
 		// Holds the vehicle until the intersection tile is within 18 units of the spawn x relative
 		// to the truck, so it appears to come out of the side road.
 		while(intersection.startPoint.transform.position.x > spawnPoint.x + Truck.instance.transform.position.x - 18){
@@ -757,7 +756,6 @@ public class CoinGoblin : MonoBehaviour
 		
 		
 		Vector3 explosionCenter = new Vector3(explosionInfo.x, myTransform.position.y, explosionInfo.z);
-		Vector3 diff = explosionCenter - myTransform.position;
 		float dist = collider.bounds.SqrDistance(explosionCenter);
 		
 		// Squared distance from the collider bounds over squared radius, so the thresholds compare
@@ -792,7 +790,6 @@ public class CoinGoblin : MonoBehaviour
 			Hit((int)dmg);
 		}
 		
-		float DPS = burnData.DPS;
 		burnTime = burnData.BurnTime;
 		
 		// A new burn while one runs only refreshes burnTime above; the running coroutine keeps its

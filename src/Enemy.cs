@@ -1528,7 +1528,7 @@ public class Enemy : MonoBehaviour {
 			// list entry sits highest.
 			animToPlay = bearStack[bearStack.Count-1].anim;	// play on top bear - ranges up from 0
 		}
-		float waitTime = AnimUtil.PlayAnimation(animToPlay, anim1[UnityEngine.Random.Range(0, anim1.Length)], true);
+		AnimUtil.PlayAnimation(animToPlay, anim1[UnityEngine.Random.Range(0, anim1.Length)], true);
 		// Waits for the clip to finish rather than using its length, so a clip stopped early still
 		// hands over to the second animation.
 		while(animToPlay != null && animToPlay.isPlaying) {
