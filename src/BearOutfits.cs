@@ -246,8 +246,7 @@ public class BearOutfits : MonoBehaviour
     {
         // Texture "teddy", unlock level 0 and price 0; also used as the fallback when a lookup
         // fails.
-        OutfitDetails defaultOutfit = new OutfitDetails(OutfitName.Default, "teddy", 0, string.Empty, 0);
-        return defaultOutfit;
+        return new OutfitDetails(OutfitName.Default, "teddy", 0, string.Empty, 0);
     }
 
     public static bool UnlockedSomethingNew(int level)

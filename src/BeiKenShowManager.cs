@@ -32,8 +32,7 @@ public class BeiKenShowManager : MonoBehaviour
 	private string GetActionName(BeiKenActionType type)
 	{
 		// Returns the same name for every type.
-		string actionName = "xiuxian";
-		return actionName;
+		return "xiuxian";
 	}
 	
 }

@@ -686,8 +686,7 @@ public class BossBear : CoinGoblin {
         {
             Truck.instance.QuickShake(1.5f);
             // The player takes damage equal to the amount left unfinished in the mini-game.
-            int damage = left;
-            Truck.instance.TakeDamage(damage);
+            Truck.instance.TakeDamage(left);
         }
     }
 
@@ -697,8 +696,7 @@ public class BossBear : CoinGoblin {
         if (!beWin)
         {
             Truck.instance.QuickShake(1.5f);
-            int damage = left;
-            Truck.instance.TakeDamage(damage);
+            Truck.instance.TakeDamage(left);
         }
     }
     

@@ -22,8 +22,7 @@ public class BossManager : MonoBehaviour {
         // Only one instance is kept; a later Awake replaces the earlier one.
         m_instance = this;
         m_bossType = Singleton<SceneManager>.GetInstance.CurrentBattleInfo.bossType;
-        GameObject obj = GetBossByType(m_bossType);
-        GameObject boss = NGUITools.AddChild(this.gameObject, obj);
+        GameObject boss = NGUITools.AddChild(this.gameObject, GetBossByType(m_bossType));
         boss.transform.localPosition = new Vector3(23, 100, 0);
         boss.name = "thisisTestBoss";
     }

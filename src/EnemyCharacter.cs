@@ -351,13 +351,11 @@ public class EnemyCharacter : EnemyPart
     {
         if( enemyObject.isDying ) return;
 
-        float dIntDPS = burnData.DPS;
-
         burnTime = burnData.BurnTime;
 
         if( !isBurning )
         {
-            StartCoroutine( FireDamageOverTime( burnData.isNapalm ? GrenadeManager.GrenadeType.NapalmCrate : GrenadeManager.GrenadeType.FlameBaleCrate, dIntDPS ));
+            StartCoroutine( FireDamageOverTime( burnData.isNapalm ? GrenadeManager.GrenadeType.NapalmCrate : GrenadeManager.GrenadeType.FlameBaleCrate, burnData.DPS ));
         }
 
         burnFromNapalm = burnData.isNapalm;
