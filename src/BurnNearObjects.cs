@@ -75,10 +75,10 @@ public class BurnNearObjects : MonoBehaviour
 
 	public bool BurnSingleObject(GameObject go)
 	{
-		Burnable component = go.GetComponent<Burnable>();
-		if (component != null)
+		Burnable burnable = go.GetComponent<Burnable>();
+		if (burnable != null)
 		{
-			this.BurnBurnable(component);
+			this.BurnBurnable(burnable);
 			return true;
 		}
 		return false;
@@ -97,10 +97,8 @@ public class BurnNearObjects : MonoBehaviour
 	public void SpreadBurn()
 	{
 		this._colliders = Physics.OverlapSphere(base.transform.position, this.radius);
-		Collider[] colliders = this._colliders;
-		for (int i = 0; i < colliders.Length; i++)
+		foreach (Collider collider in this._colliders)
 		{
-			Collider collider = colliders[i];
 			// This stops the whole scan, not just the current collider, once the pool is empty.
 			if (this.availBurningParticles.Count == 0)
 			{
@@ -113,10 +111,10 @@ public class BurnNearObjects : MonoBehaviour
 			}
 			else
 			{
-				Burnable component = collider.gameObject.GetComponent<Burnable>();
-				if (component != null)
+				Burnable burnable = collider.gameObject.GetComponent<Burnable>();
+				if (burnable != null)
 				{
-					this.BurnBurnable(component);
+					this.BurnBurnable(burnable);
 				}
 			}
 		}
@@ -125,16 +123,14 @@ public class BurnNearObjects : MonoBehaviour
 	private void BurnBurnable(Burnable b)
 	{
 		List<Transform> list = new List<Transform>();
-		Transform[] burnPoints = b.burnPoints;
-		for (int i = 0; i < burnPoints.Length; i++)
+		foreach (Transform burnPoint in b.burnPoints)
 		{
-			Transform transform = burnPoints[i];
 			// Looks for a pooled fire already parented under this burn point, which shows the
 			// object is still burning.
-			Transform transform2 = transform.Find(BurnNearObjects.fireName);
-			if (transform2 != null)
+			Transform fire = burnPoint.Find(BurnNearObjects.fireName);
+			if (fire != null)
 			{
-				list.Add(transform2);
+				list.Add(fire);
 			}
 		}
 		// The object is always notified, even when no new particles can be spared.
@@ -143,16 +139,11 @@ public class BurnNearObjects : MonoBehaviour
 		{
 			// A relit fire keeps the cleanup already pending for it, which waits until the fire has
 			// stopped playing; other fires' cleanups run on untouched.
-			using (List<Transform>.Enumerator enumerator2 = list.GetEnumerator())
+			foreach (Transform fire in list)
 			{
-				while (enumerator2.MoveNext())
-				{
-					Transform current = enumerator2.Current;
-					ParticleHelper component = current.GetComponent<ParticleHelper>();
-					component.ActivateAndPlay(null);
-				}
-				return;
+				fire.GetComponent<ParticleHelper>().ActivateAndPlay(null);
 			}
+			return;
 		}
 		// With no burn points, the particle is placed at the burnable's own origin.
 		if (b.GetBurnLocations() == null)
@@ -162,13 +153,11 @@ public class BurnNearObjects : MonoBehaviour
 		}
 		else
 		{
-			Transform[] burnLocations = b.GetBurnLocations();
-			for (int j = 0; j < burnLocations.Length; j++)
+			foreach (Transform burnLocation in b.GetBurnLocations())
 			{
-				Transform transform3 = burnLocations[j];
 				// PlayBurnParticles parents the particle to cached_transf, so this assignment must
 				// come first; the particle then sits on the point itself.
-				this.cached_transf = transform3;
+				this.cached_transf = burnLocation;
 				this.PlayBurnParticles(b, Vector3.zero);
 			}
 		}
