@@ -51,23 +51,17 @@ public class ElectricFence : MonoBehaviour
 		// elecFenceModel.active is the single on/off flag.
 		this.myCollider.enabled = false;
 		this.elecFenceModel.active = false;
-		Renderer[] array = this.leftRenderers;
-		for (int i = 0; i < array.Length; i++)
+		foreach (Renderer renderer in this.leftRenderers)
 		{
-			Renderer renderer = array[i];
 			renderer.enabled = false;
 		}
-		Renderer[] array2 = this.rightRenderers;
-		for (int j = 0; j < array2.Length; j++)
+		foreach (Renderer renderer in this.rightRenderers)
 		{
-			Renderer renderer2 = array2[j];
-			renderer2.enabled = false;
+			renderer.enabled = false;
 		}
-		Renderer[] array3 = this.centerRenderers;
-		for (int k = 0; k < array3.Length; k++)
+		foreach (Renderer renderer in this.centerRenderers)
 		{
-			Renderer renderer3 = array3[k];
-			renderer3.enabled = false;
+			renderer.enabled = false;
 		}
 		this.myBurn = base.GetComponent<BurnNearObjects>();
 	}
@@ -118,12 +112,12 @@ public class ElectricFence : MonoBehaviour
 
 	private void KillBearsOnTruck()
 	{
-		foreach (Enemy current in EnemyManager.instance.enemiesUsed)
+		foreach (Enemy enemy in EnemyManager.instance.enemiesUsed)
 		{
 			// Each zap spends a charge, so only as many enemies as there are charges are zapped.
-			if (current.reachedTruck && InventoryManager.GetConsumableCount(InventoryManager.ComsumableType.ElecFence) > 0)
+			if (enemy.reachedTruck && InventoryManager.GetConsumableCount(InventoryManager.ComsumableType.ElecFence) > 0)
 			{
-				this.ZapEnemyObj(current);
+				this.ZapEnemyObj(enemy);
 			}
 		}
 	}
@@ -178,10 +172,10 @@ public class ElectricFence : MonoBehaviour
 			// Uses a substring match, so any tag containing "Enemy" qualifies.
 			if (col.tag.Contains("Enemy"))
 			{
-				EnemyCollider component = col.gameObject.GetComponent<EnemyCollider>();
-				if (component != null)
+				EnemyCollider enemyCollider = col.gameObject.GetComponent<EnemyCollider>();
+				if (enemyCollider != null)
 				{
-					this.ZapEnemyObj(component.enemyObject);
+					this.ZapEnemyObj(enemyCollider.enemyObject);
 				}
 			}
 		}
@@ -246,10 +240,8 @@ public class ElectricFence : MonoBehaviour
 		// It stops early if the enemy starts dying.
 		while (i < 5 && !enemy.isDying)
 		{
-			Renderer[] array = shockRenderers;
-			for (int j = 0; j < array.Length; j++)
+			foreach (Renderer renderer in shockRenderers)
 			{
-				Renderer renderer = array[j];
 				renderer.enabled = showBones;
 			}
 			enemy.EnableBearRenderer(!showBones);
@@ -259,11 +251,9 @@ public class ElectricFence : MonoBehaviour
 		}
 		// The end state is always skeleton hidden and bear visible, whichever frame the loop
 		// stopped on.
-		Renderer[] array2 = shockRenderers;
-		for (int k = 0; k < array2.Length; k++)
+		foreach (Renderer renderer in shockRenderers)
 		{
-			Renderer renderer2 = array2[k];
-			renderer2.enabled = false;
+			renderer.enabled = false;
 		}
 		enemy.EnableBearRenderer(true);
 		if (sendEvent)
@@ -298,10 +288,8 @@ public class ElectricFence : MonoBehaviour
 		int i = 0;
 		while (i < 5 && !enemy.isDying)
 		{
-			Renderer[] array = shockRenderers;
-			for (int j = 0; j < array.Length; j++)
+			foreach (Renderer renderer in shockRenderers)
 			{
-				Renderer renderer = array[j];
 				renderer.enabled = showBones;
 			}
 			enemy.EnableBearRenderer(!showBones);
@@ -309,11 +297,9 @@ public class ElectricFence : MonoBehaviour
 			showBones = !showBones;
 			i++;
 		}
-		Renderer[] array2 = shockRenderers;
-		for (int k = 0; k < array2.Length; k++)
+		foreach (Renderer renderer in shockRenderers)
 		{
-			Renderer renderer2 = array2[k];
-			renderer2.enabled = false;
+			renderer.enabled = false;
 		}
 		enemy.EnableBearRenderer(true);
 		enemy.isZappedToDeath = true;
