@@ -137,7 +137,7 @@ public class ElectricFence : MonoBehaviour
 		base.StopCoroutine("PlayRandom");
 	}
 
-	private void Deactivate_Mattle()
+	private void Deactivate_Mallet()
 	{
 		PowerupActive.Refresh();
 	}
