@@ -62,19 +62,15 @@ public class Explosion : MonoBehaviour
 		this.explosionKey = this.grenadeType.ToString();
 		this.napalmEffect = base.GetComponent<BurnNearObjects>();
 		this.subSystems = base.GetComponentsInChildren<ParticleSystem>();
-		ParticleSystem[] array = this.subSystems;
-		for (int i = 0; i < array.Length; i++)
+		foreach (ParticleSystem subSystem in this.subSystems)
 		{
-			ParticleSystem particleSystem = array[i];
 			// The tweak is applied once, and the result is stored as the base size. For example,
 			// startSize 2 with tweakSize 1.5 gives a base of 3, and a later ScaleSize(2) gives 6.
-			particleSystem.startSize = particleSystem.startSize * this.tweakSize;
+			subSystem.startSize = subSystem.startSize * this.tweakSize;
 		}
-		array = this.subSystems;
-		for (int j = 0; j < array.Length; j++)
+		foreach (ParticleSystem subSystem in this.subSystems)
 		{
-			ParticleSystem particleSystem2 = array[j];
-			this.origSizeMap.Add(particleSystem2, particleSystem2.startSize);
+			this.origSizeMap.Add(subSystem, subSystem.startSize);
 		}
 	}
 
@@ -106,10 +102,8 @@ public class Explosion : MonoBehaviour
 		{
 			SoundManager.instance.PlaySoundFromResources(this.sounds_explosion, base.audio, this.cacheSounds, 1f, true, false, 1f);
 		}
-		ParticleHelper[] array = this.particles;
-		for (int i = 0; i < array.Length; i++)
+		foreach (ParticleHelper particleHelper in this.particles)
 		{
-			ParticleHelper particleHelper = array[i];
 			particleHelper.ActivateAndPlay(null);
 		}
 		if (this.napalmEffect != null)
@@ -132,13 +126,11 @@ public class Explosion : MonoBehaviour
 
 	public virtual void ScaleSize(float s)
 	{
-		ParticleSystem[] array = this.subSystems;
-		for (int i = 0; i < array.Length; i++)
+		foreach (ParticleSystem subSystem in this.subSystems)
 		{
-			ParticleSystem particleSystem = array[i];
-			if (particleSystem != null)
+			if (subSystem != null)
 			{
-				particleSystem.startSize = this.origSizeMap[particleSystem] * s;
+				subSystem.startSize = this.origSizeMap[subSystem] * s;
 			}
 		}
 	}
@@ -156,10 +148,8 @@ public class Explosion : MonoBehaviour
 	public void DeActivate()
 	{
 		this.isActive = false;
-		ParticleHelper[] array = this.particles;
-		for (int i = 0; i < array.Length; i++)
+		foreach (ParticleHelper particleHelper in this.particles)
 		{
-			ParticleHelper particleHelper = array[i];
 			particleHelper.Deactivate();
 		}
 	}

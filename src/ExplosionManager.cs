@@ -18,10 +18,8 @@ public class ExplosionManager : MonoBehaviour
 	private void Awake()
 	{
 		ExplosionManager.instance = this;
-		Explosion[] componentsInChildren = base.GetComponentsInChildren<Explosion>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		foreach (Explosion explosion in base.GetComponentsInChildren<Explosion>())
 		{
-			Explosion explosion = componentsInChildren[i];
 			// Both dictionaries get a key together, so a key present in one is always present in
 			// the other.
 			if (!this.explosionsAvail.ContainsKey(explosion.explosionKey))
@@ -100,14 +98,14 @@ public class ExplosionManager : MonoBehaviour
 	{
 		// Every explosion in use is collected here, so their delayed collections must not run later.
 		base.StopAllCoroutines();
-		foreach (KeyValuePair<string, List<Explosion>> current in this.explosionsInUse)
+		foreach (KeyValuePair<string, List<Explosion>> pair in this.explosionsInUse)
 		{
 			// Takes a copy because CollectExplosion removes entries from the list being iterated.
 			List<Explosion> list = new List<Explosion>();
-			list.AddRange(this.explosionsInUse[current.Key]);
-			foreach (Explosion current2 in list)
+			list.AddRange(this.explosionsInUse[pair.Key]);
+			foreach (Explosion explosion in list)
 			{
-				this.CollectExplosion(current2);
+				this.CollectExplosion(explosion);
 			}
 		}
 	}
