@@ -151,12 +151,12 @@ public class LaunchBombs : MonoBehaviour
                         touchEnd.y = touchEnd.y * heightResAdjustment;
                         Vector2 drag = touchEnd - touchStartPosition;
                         float directionMagnitude = drag.magnitude;
-                        float timeCenten = Time.time - startTouchTime;
+                        float swipeTime = Time.time - startTouchTime;
                         // A valid throw starts inside the lower start zone, moves upward, is
                         // longer than minSwipeDistance and faster than maxSwipeTime.
                         if (touchStartPosition.x > swipeMinStartX && touchStartPosition.x < swipeMaxStartX &&
                             touchStartPosition.y < swipeMaxStartY && touchStartPosition.y < touchEnd.y&&
-                            directionMagnitude > minSwipeDistance &&  timeCenten < maxSwipeTime )
+                            directionMagnitude > minSwipeDistance &&  swipeTime < maxSwipeTime )
                         {
                             Vector2 throwVector = touchEnd - touchStartPosition;
                             // Halving X softens sideways aim.
@@ -171,9 +171,9 @@ public class LaunchBombs : MonoBehaviour
                             if (touchStartPosition.x <= swipeMinStartX) errString = "touch x to small, min startX = " + swipeMinStartX;
                             if (touchStartPosition.x >= swipeMaxStartX) errString = "touch x to big, max startX = " + swipeMaxStartX;
                             if (touchStartPosition.y >= touchEnd.y) errString = "swiped down";
-                            if (timeCenten >= maxSwipeTime) errString = "swipe time >= max:" + maxSwipeTime;
-                            if (timeCenten <= minSwipeTime) errString = "swipe time <= min:" + minSwipeTime;
-                            errString = errString + "(touchS:" + touchStartPosition + ", touchE: " + touchEnd + ", swipeT: " + timeCenten + ")";
+                            if (swipeTime >= maxSwipeTime) errString = "swipe time >= max:" + maxSwipeTime;
+                            if (swipeTime <= minSwipeTime) errString = "swipe time <= min:" + minSwipeTime;
+                            errString = errString + "(touchS:" + touchStartPosition + ", touchE: " + touchEnd + ", swipeT: " + swipeTime + ")";
                         }
                         break;
                 }
