@@ -669,9 +669,9 @@ public class GrenadeManager : MonoBehaviour {
 			// The z offset between truck and boss sets both the yaw (-20 degrees per 3 units) and
 			// the sideways drift (0.16 per unit). E.g. an offset of 3 gives a yaw of -20 and a z
 			// speed of 0.48.
-			float currentEulerAnglesZ = Truck.instance.gameObject.transform.position.z - CoinGoblin.bossInstance.transform.position.z;
+			float bossToTruckZ = Truck.instance.gameObject.transform.position.z - CoinGoblin.bossInstance.transform.position.z;
 			
-			nuke.transform.localEulerAngles = new Vector3(0, - 20 * currentEulerAnglesZ / 3, 0);
+			nuke.transform.localEulerAngles = new Vector3(0, - 20 * bossToTruckZ / 3, 0);
 			
 			nuke.rigidbody.AddRelativeTorque(SYNONIAGameParameters.BossSkillRoationSpeed,0,0, ForceMode.Acceleration);
 			nuke.transform.position = CoinGoblin.bossInstance.transform.position + new Vector3(5, 0.2f, 0);
