@@ -61,7 +61,7 @@ public class WeaponSelectDialog : MonoBehaviour
 		SoundManager.instance.PlaySoundFromResources("Sounds/GUI/SndGUI_slide2", audio);
 	}
 
-	private void SetItemContentIE()
+	private void ShowCenteredItem()
 	{
 		GameObject centerChild = CenterOnChild.centeredObject;
 		WeaponButtonNew centerChildScript = centerChild.GetComponent<WeaponButtonNew>();
@@ -124,7 +124,7 @@ public class WeaponSelectDialog : MonoBehaviour
 		if (_tempCenterObj == null || _tempCenterObj != go)
 		{
 			_tempCenterObj = go;
-			SetItemContentIE();
+			ShowCenteredItem();
 		}
 	}
 	
