@@ -100,10 +100,10 @@ public class PowerSelectDialog : MonoBehaviour {
     }
     
     public void OnInventoryUpdate() {
-        WeaponButtonNew mCenterObj = CenterOnChild.centeredObject.GetComponent<WeaponButtonNew>();
+        WeaponButtonNew centerButton = CenterOnChild.centeredObject.GetComponent<WeaponButtonNew>();
         // Basketball can always be selected. Any other weapon needs at least one of its
         // consumable.
-        if (mCenterObj != null && (InventoryManager.GetConsumableCount(mCenterObj.consumableType) > 0 || mCenterObj.grenadeType == GrenadeManager.GrenadeType.Basketball)) {
+        if (centerButton != null && (InventoryManager.GetConsumableCount(centerButton.consumableType) > 0 || centerButton.grenadeType == GrenadeManager.GrenadeType.Basketball)) {
             selectButton.gameObject.SetActiveRecursively(true);
         } else {
             selectButton.gameObject.SetActiveRecursively(false);
