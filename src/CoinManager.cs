@@ -58,8 +58,7 @@ public class CoinManager : MonoBehaviour {
 
     public void AddCoins(int coins) {
         MissionManager.Singleton.BroadcastMessage ("OnCollected", coins, SendMessageOptions.DontRequireReceiver);
-        // Casts the currency enum straight to the consumable enum, so both must share the same
-        // numeric value for Coins.
+        // The cast turns the coin currency into the consumable it stands for.
         InventoryManager.instance.AddItemCount((InventoryManager.ComsumableType)InventoryManager.CurrencyType.Coins, coins, InventoryManager.TransactionType.EarnedBossLevel);
         CoinsStatTracker.instance.AddCoins(coins);
     }
