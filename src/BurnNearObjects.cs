@@ -67,9 +67,9 @@ public class BurnNearObjects : MonoBehaviour
 
 	public void OnEnable()
 	{
-		foreach (ParticleHelper current in this.availBurningParticles)
+		foreach (ParticleHelper fire in this.availBurningParticles)
 		{
-			current.gameObject.SetActiveRecursively(false);
+			fire.gameObject.SetActiveRecursively(false);
 		}
 	}
 
