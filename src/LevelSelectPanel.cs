@@ -136,7 +136,7 @@ public class LevelSelectPanel : MonoBehaviour
             KeychainPrefs.SetInt(strNextTime, remainTime);
             // Turns the remaining seconds into the absolute deadline m_next that Update counts
             // down to.
-            ResetReaminTimme();
+            ResetRemainTime();
         }
 
         lblTili.text = Num + "/" + SYNONIAGameParameters.MaxTiLi;
@@ -228,7 +228,7 @@ public class LevelSelectPanel : MonoBehaviour
     }
 
 
-    void ResetReaminTimme()
+    void ResetRemainTime()
     {
         // Absolute timestamp in seconds at which the next stamina point is due.
         m_next = ConvertDateTimeInt(System.DateTime.Now) + remainTime;
@@ -253,7 +253,7 @@ public class LevelSelectPanel : MonoBehaviour
                 remainTime = second * SYNONIAGameParameters.RecoverTiLiTime;
                 KeychainPrefs.SetInt(strLastTime, lastTime);
                 KeychainPrefs.SetInt(strNextTime, remainTime);
-                ResetReaminTimme();
+                ResetRemainTime();
             }
 
             lblTili.text = Num + "/" + SYNONIAGameParameters.MaxTiLi;
@@ -380,7 +380,7 @@ public class LevelSelectPanel : MonoBehaviour
                     lastTime = ConvertDateTimeInt(System.DateTime.Now);
                     KeychainPrefs.SetInt(strLastTime, lastTime);
                     KeychainPrefs.SetInt(strNextTime, remainTime);
-                    ResetReaminTimme();
+                    ResetRemainTime();
                 }
 
                 UpdateTimeText();
