@@ -55,9 +55,9 @@ public class LevelSelectPanel : MonoBehaviour
 
     bool bePanelOpen = false;
     /// <summary>
-    /// Seconds per minute, so second * RecoverTiLiTime is the full regen interval in seconds.
+    /// secondsPerMinute * RecoverTiLiTime is the full regen interval in seconds.
     /// </summary>
-    private int second = 60;
+    private int secondsPerMinute = 60;
     string strLastTime = "LastTime";
 
 
@@ -84,17 +84,17 @@ public class LevelSelectPanel : MonoBehaviour
             lastTime = KeychainPrefs.GetInt(strLastTime, ConvertDateTimeInt(System.DateTime.Now));
 
             //关闭游戏时,最后一个计时还剩余的时间
-            remainTime = KeychainPrefs.GetInt(strNextTime, second * SYNONIAGameParameters.RecoverTiLiTime);
+            remainTime = KeychainPrefs.GetInt(strNextTime, secondsPerMinute * SYNONIAGameParameters.RecoverTiLiTime);
 
             //当前时间
             int timeOff = ConvertDateTimeInt(System.DateTime.Now);
 
             //根据上次登陆游戏的时间计算可恢复的体力值
-            int tilirecover = (timeOff - lastTime) / (second * SYNONIAGameParameters.RecoverTiLiTime);
+            int tilirecover = (timeOff - lastTime) / (secondsPerMinute * SYNONIAGameParameters.RecoverTiLiTime);
 
             // Leftover seconds not covered by a whole interval; in the 1000-second example, 100
             // seconds come off the saved countdown.
-            int dtime = (timeOff - lastTime) % (second * SYNONIAGameParameters.RecoverTiLiTime);
+            int dtime = (timeOff - lastTime) % (secondsPerMinute * SYNONIAGameParameters.RecoverTiLiTime);
 
             // A zero or negative gap, for example after the clock was set back, leaves stamina and
             // stored times as they are.
@@ -119,7 +119,7 @@ public class LevelSelectPanel : MonoBehaviour
                         Num = InventoryManager.instance.AddItemCount(InventoryManager.ComsumableType.Tili, tili,
                             InventoryManager.TransactionType.None, 0, string.Empty);
 
-                        remainTime = second * SYNONIAGameParameters.RecoverTiLiTime;
+                        remainTime = secondsPerMinute * SYNONIAGameParameters.RecoverTiLiTime;
                     }
                 }
 
@@ -250,7 +250,7 @@ public class LevelSelectPanel : MonoBehaviour
                 // Dropping from full starts a fresh full interval; otherwise the stale deadline
                 // from when stamina filled would grant a point at once.
                 lastTime = ConvertDateTimeInt(System.DateTime.Now);
-                remainTime = second * SYNONIAGameParameters.RecoverTiLiTime;
+                remainTime = secondsPerMinute * SYNONIAGameParameters.RecoverTiLiTime;
                 KeychainPrefs.SetInt(strLastTime, lastTime);
                 KeychainPrefs.SetInt(strNextTime, remainTime);
                 ResetRemainTime();
@@ -371,8 +371,8 @@ public class LevelSelectPanel : MonoBehaviour
                 // countdown keeps the seconds already run past the last one.
                 if ((remainTime) <= 0)
                 {
-                    int due = 1 - remainTime / (second * SYNONIAGameParameters.RecoverTiLiTime);
-                    remainTime = second * SYNONIAGameParameters.RecoverTiLiTime + remainTime % (second * SYNONIAGameParameters.RecoverTiLiTime);
+                    int due = 1 - remainTime / (secondsPerMinute * SYNONIAGameParameters.RecoverTiLiTime);
+                    remainTime = secondsPerMinute * SYNONIAGameParameters.RecoverTiLiTime + remainTime % (secondsPerMinute * SYNONIAGameParameters.RecoverTiLiTime);
                     int Num = InventoryManager.instance.AddItemCount(InventoryManager.ComsumableType.Tili, Mathf.Min(due, SYNONIAGameParameters.MaxTiLi - tillNum),
                         InventoryManager.TransactionType.None, 0, string.Empty);
                     lblTili.text = Num.ToString() + "/" + SYNONIAGameParameters.MaxTiLi;
