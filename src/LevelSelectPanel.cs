@@ -360,9 +360,9 @@ public class LevelSelectPanel : MonoBehaviour
     void Update()
     {
         {
-            int tillNum = InventoryManager.GetConsumableCount(InventoryManager.ComsumableType.Tili);
+            int tiliNum = InventoryManager.GetConsumableCount(InventoryManager.ComsumableType.Tili);
             //当体力条不满时计时自动恢复
-            if (tillNum < SYNONIAGameParameters.MaxTiLi)
+            if (tiliNum < SYNONIAGameParameters.MaxTiLi)
             {
                 remainTime = m_next - ConvertDateTimeInt(System.DateTime.Now);
 
@@ -373,7 +373,7 @@ public class LevelSelectPanel : MonoBehaviour
                 {
                     int due = 1 - remainTime / (secondsPerMinute * SYNONIAGameParameters.RecoverTiLiTime);
                     remainTime = secondsPerMinute * SYNONIAGameParameters.RecoverTiLiTime + remainTime % (secondsPerMinute * SYNONIAGameParameters.RecoverTiLiTime);
-                    int Num = InventoryManager.instance.AddItemCount(InventoryManager.ComsumableType.Tili, Mathf.Min(due, SYNONIAGameParameters.MaxTiLi - tillNum),
+                    int Num = InventoryManager.instance.AddItemCount(InventoryManager.ComsumableType.Tili, Mathf.Min(due, SYNONIAGameParameters.MaxTiLi - tiliNum),
                         InventoryManager.TransactionType.None, 0, string.Empty);
                     lblTili.text = Num.ToString() + "/" + SYNONIAGameParameters.MaxTiLi;
 
