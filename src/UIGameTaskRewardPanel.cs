@@ -25,7 +25,7 @@ public class UIGameTaskRewardPanel : MonoBehaviour {
 		if (nextLevelButton != null)
 		{
 			EventDelegate.Add(nextLevelButton.onClick, LoadScenes);
-			EventDelegate.Add(showNextInfoButton.onClick, ShwoNextlevelDropInfo);
+			EventDelegate.Add(showNextInfoButton.onClick, ShowNextLevelDropInfo);
 			EventDelegate.Add(skipThisLevelButton.onClick, SkipThisLevel);
 			EventDelegate.Add(RefarshLevelButton.onClick, ReLoadScenes);
 		}
@@ -69,7 +69,7 @@ public class UIGameTaskRewardPanel : MonoBehaviour {
         }
         else
         {
-            // The next-level button stays hidden until ShwoNextlevelDropInfo turns it on. From
+            // The next-level button stays hidden until ShowNextLevelDropInfo turns it on. From
             // here on, CurrentBattleInfo points at the next level, so the info view and the next
             // load act on it.
             nextLevelButton.gameObject.SetActive(false);
@@ -193,7 +193,7 @@ public class UIGameTaskRewardPanel : MonoBehaviour {
 	/// After a win, CurrentBattleInfo already holds the next level, so this shows that level's
 	/// task.
 	/// </summary>
-	public void ShwoNextlevelDropInfo () {
+	public void ShowNextLevelDropInfo () {
 		BattleSceneInfo m_battleinfo = Singleton<SceneManager>.GetInstance.CurrentBattleInfo;
 		LevelSelect (m_battleinfo.gateId,m_battleinfo.levelId,Singleton<SceneManager>.GetInstance.GetSceneTypeByMapIndex(m_battleinfo.gateId));
 	}
