@@ -116,10 +116,9 @@ public class UIGameTaskRewardPanel : MonoBehaviour {
 			BattleSceneInfo m_battleinfo = Singleton<SceneManager>.GetInstance.CurrentBattleInfo;
 			int m_gateId = m_battleinfo.gateId;
 			int m_levelId = m_battleinfo.levelId;
-			int [] gateId_levelId = new int[2]{m_gateId, m_levelId};
 			LevelTask taskTemp = Singleton<LevelTaskHolder>.GetInstance.GetTaskByGateAndLevel (m_gateId, m_levelId);
 			bool ifDropRewards = false;
-			LevelState temp_State = Singleton<LevelTaskHolder>.GetInstance.GetLevelState(gateId_levelId[0], gateId_levelId[1]);
+			LevelState temp_State = Singleton<LevelTaskHolder>.GetInstance.GetLevelState(m_gateId, m_levelId);
 			// The task reward is granted only while the level is still Open, so a level already
 			// marked Success pays nothing again.
 			if(temp_State == LevelState.Open && taskTemp != null){//如果奖励没领取
@@ -131,7 +130,7 @@ public class UIGameTaskRewardPanel : MonoBehaviour {
                 // The log label is 1-based, e.g. gateId 0 and levelId 4 give "1-5".
                 DataLogSDK.Instance.ChapterLevelLogFuncForSDK((Singleton<SceneManager>.GetInstance.CurrentBattleInfo.gateId+1)+"-"+(Singleton<SceneManager>.GetInstance.CurrentBattleInfo.levelId+1), ChapterLevelStatus.Complete,string.Empty);
             }
-			Singleton<LevelTaskHolder>.GetInstance.SetLevelState(gateId_levelId[0],gateId_levelId[1],LevelState.Success);
+			Singleton<LevelTaskHolder>.GetInstance.SetLevelState(m_gateId,m_levelId,LevelState.Success);
 			int[] nextGateId_LevelId = LevelSelectPanel.Instance.GetNextGateIdAndLevelId ();
 			// The next level is unlocked only when one exists.
 			if (nextGateId_LevelId[0] != -1 && nextGateId_LevelId[1] != -1) {
