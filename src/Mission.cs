@@ -84,7 +84,6 @@ public abstract class Mission : MonoBehaviour
     {
         if (KeychainPrefs.HasKey(M_PREFIX + Key + "_CurAmt"))
         {
-            int saved = KeychainPrefs.GetInt(M_PREFIX + Key + "_CurAmt");
             this.CurAmount = KeychainPrefs.GetInt(M_PREFIX + Key + "_CurAmt");
         }
     }
