@@ -66,7 +66,7 @@ public abstract class Mission : MonoBehaviour
         Hud.instance.UpdateTaskInfo(CurAmount,GoalAmount);
     }
     /// <summary>
-    /// Makes the finished.
+    /// Finishes the mission outright and marks it as bought.
     /// </summary>
     public virtual void MakeFinished()
     {
