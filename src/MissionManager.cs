@@ -662,8 +662,7 @@ public class MissionManager : MonoBehaviour
         }
 		if(possibleMissions.Count > 0)
 		{
-	        Mission chosenMission = possibleMissions[UnityEngine.Random.Range(0, possibleMissions.Count)];
-	        return chosenMission;
+	        return possibleMissions[UnityEngine.Random.Range(0, possibleMissions.Count)];
 		}
         // When the pool has no candidate, finished missions are recycled and reset (a mission
         // another slot holds keeps its progress and stays active), the first one holds this slot
