@@ -66,7 +66,7 @@ public abstract class Mission : MonoBehaviour
         Hud.instance.UpdateTaskInfo(CurAmount,GoalAmount);
     }
     /// <summary>
-    /// Makes the finished.
+    /// Finishes the mission outright and marks it as bought.
     /// </summary>
     public virtual void MakeFinished()
     {
@@ -84,7 +84,6 @@ public abstract class Mission : MonoBehaviour
     {
         if (KeychainPrefs.HasKey(M_PREFIX + Key + "_CurAmt"))
         {
-            int saved = KeychainPrefs.GetInt(M_PREFIX + Key + "_CurAmt");
             this.CurAmount = KeychainPrefs.GetInt(M_PREFIX + Key + "_CurAmt");
         }
     }
