@@ -19,23 +19,22 @@ public class UIViewport : MonoBehaviour
         {
             if (this.topLeft.gameObject.activeInHierarchy)
             {
-                Vector3 vector = this.sourceCamera.WorldToScreenPoint(this.topLeft.position);
-                Vector3 vector3;
-                vector3 = this.sourceCamera.WorldToScreenPoint(this.bottomRight.position);
+                Vector3 topLeftPoint = this.sourceCamera.WorldToScreenPoint(this.topLeft.position);
+                Vector3 bottomRightPoint = this.sourceCamera.WorldToScreenPoint(this.bottomRight.position);
                 // Converts the two screen points to a 0..1 viewport rect. Screen y grows upward,
                 // so bottomRight gives the rect's bottom. On 1000x500, points (100,400) and
                 // (300,100) give (0.1, 0.2, 0.2, 0.6).
-                Rect rect = new Rect(vector.x / ((float)Screen.width), vector3.y / ((float)Screen.height), (vector3.x - vector.x) / ((float)Screen.width), (vector.y - vector3.y) / ((float)Screen.height));
+                Rect rect = new Rect(topLeftPoint.x / Screen.width, bottomRightPoint.y / Screen.height, (bottomRightPoint.x - topLeftPoint.x) / Screen.width, (topLeftPoint.y - bottomRightPoint.y) / Screen.height);
                 // A frame as tall as the screen gives fullSize. A frame 0.6 high gives 0.6 *
                 // fullSize.
-                float num = this.fullSize * rect.height;
+                float size = this.fullSize * rect.height;
                 if (rect != this.mCam.rect)
                 {
                     this.mCam.rect = rect;
                 }
-                if (this.mCam.orthographicSize != num)
+                if (this.mCam.orthographicSize != size)
                 {
-                    this.mCam.orthographicSize = num;
+                    this.mCam.orthographicSize = size;
                 }
                 this.mCam.enabled = true;
             }
