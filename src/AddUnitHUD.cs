@@ -18,25 +18,25 @@ public class AddUnitHUD : MonoBehaviour
             if (camera != null)
             {
                 GameObject go = camera.gameObject;
-                UIAnchor component = go.GetComponent<UIAnchor>();
-                if (component != null)
+                UIAnchor anchor = go.GetComponent<UIAnchor>();
+                if (anchor != null)
                 {
-                    go = component.gameObject;
+                    go = anchor.gameObject;
                 }
-                Transform transform = (UnityEngine.Object.Instantiate(prefab) as GameObject).transform;
-                transform.parent = go.transform;
+                Transform hud = (UnityEngine.Object.Instantiate(prefab) as GameObject).transform;
+                hud.parent = go.transform;
                 // Resets the local transform so the HUD starts at the parent's origin at unit
                 // scale.
-                transform.localPosition = Vector3.zero;
-                transform.localRotation = Quaternion.identity;
-                transform.localScale = Vector3.one;
-                UnitHUD component2 = transform.GetComponent<UnitHUD>();
-                if (component2 != null)
+                hud.localPosition = Vector3.zero;
+                hud.localRotation = Quaternion.identity;
+                hud.localScale = Vector3.one;
+                UnitHUD unitHUD = hud.GetComponent<UnitHUD>();
+                if (unitHUD != null)
                 {
-                    component2.target = base.transform;
-                    component2.Activate(initActive);
+                    unitHUD.target = base.transform;
+                    unitHUD.Activate(initActive);
                 }
-                base.gameObject.SendMessage("SetUnitHUD", transform.gameObject, SendMessageOptions.DontRequireReceiver);
+                base.gameObject.SendMessage("SetUnitHUD", hud.gameObject, SendMessageOptions.DontRequireReceiver);
             }
             else
             {
