@@ -269,9 +269,9 @@ public class Menu : MonoBehaviour
 		}
 	}
 
-    public void ShowGameOver(bool neWin)
+    public void ShowGameOver(bool beWin)
     {
-        gaveOverPanel.Show(neWin);
+        gaveOverPanel.Show(beWin);
     }
 
     public void QuitClicked()
