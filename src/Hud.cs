@@ -112,7 +112,7 @@ public class Hud : MonoBehaviour
 	private List<HudPopup> xpPopups = new List<HudPopup>();
 	private List<HudPopup> textPopups = new List<HudPopup>();
 	private List<ComboPopup> comboPopups = new List<ComboPopup>();
-	private int hudPopupIdx = 0;
+	private int coinPopupIdx = 0;
 	private int bigCoinPopupIdx = 0;
 	private int xpPopupIdx = 0;
 	private int textPopupIdx = 0;
@@ -328,12 +328,12 @@ public class Hud : MonoBehaviour
 			return 0.0f;
 		}
 
-		float lifeTime = coinPopups[hudPopupIdx].PlayTweensFixedX( coins.ToString() );
+		float lifeTime = coinPopups[coinPopupIdx].PlayTweensFixedX( coins.ToString() );
 		// Round-robin over the coin pool. If more popups are requested than the pool holds, the
 		// oldest one is restarted with the new text.
-		hudPopupIdx++;
-		if(hudPopupIdx >= coinPopups.Count)
-			hudPopupIdx = 0;
+		coinPopupIdx++;
+		if(coinPopupIdx >= coinPopups.Count)
+			coinPopupIdx = 0;
 		
 		return lifeTime;
 	}
