@@ -17,11 +17,11 @@ public class AnimatedUVs : MonoBehaviour
         }
         // Holds y at the value read in Start, so the y part of m_v2UVRate never shows.
         this.m_v2UVOffset.y = this.l_v2OldOffsets.y;
-        base.renderer.materials[0].SetTextureOffset("_MainTex", this.m_v2UVOffset);
+        base.renderer.materials[m_iMaterialIndex].SetTextureOffset(m_strTextureName, this.m_v2UVOffset);
     }
 
     private void Start()
     {
-        this.l_v2OldOffsets = base.renderer.materials[0].GetTextureOffset("_MainTex");
+        this.l_v2OldOffsets = base.renderer.materials[m_iMaterialIndex].GetTextureOffset(m_strTextureName);
     }
 }
