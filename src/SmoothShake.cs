@@ -131,15 +131,15 @@ public class SmoothShake : MonoBehaviour
 				case AxisToShake.X:
 				// Angles are added to the initial rotation's Euler angles, so a shake is an offset
 				// from the rest pose.
-				propRotate ["rotation"] = (Vector3)(initRot.eulerAngles + new Vector3(shakeToAngle, 0f, 0f));
+				propRotate ["rotation"] = initRot.eulerAngles + new Vector3(shakeToAngle, 0f, 0f);
 					break;
 				
 				case AxisToShake.Y:
-				propRotate ["rotation"] = (Vector3)(initRot.eulerAngles + new Vector3(0f, shakeToAngle, 0f));
+				propRotate ["rotation"] = initRot.eulerAngles + new Vector3(0f, shakeToAngle, 0f);
 					break;
 					
 				case AxisToShake.Z:
-				propRotate ["rotation"] = (Vector3)(initRot.eulerAngles + new Vector3(0f,0f,shakeToAngle));
+				propRotate ["rotation"] = initRot.eulerAngles + new Vector3(0f,0f,shakeToAngle);
 					break;
 			}
 			
@@ -168,7 +168,7 @@ public class SmoothShake : MonoBehaviour
 			
 			// maxMoveAmount is divided by 100; with the default 8 the offset is at most 0.08 units
 			// in y.
-			propMove["position"] = (Vector3)(initialPosition + new Vector3(0f, yMovement/100f, 0f));
+			propMove["position"] = initialPosition + new Vector3(0f, yMovement/100f, 0f);
 			
 			propMove ["time"] = shakeSpeed;
 			
