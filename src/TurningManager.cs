@@ -185,7 +185,7 @@ public class TurningManager : MonoBehaviour {
 		isBending = true;
 		// Curve events fire only for sideways or combined bends; hills alone raise none.
 		if (type != 2 && type != 3) {
-			OnStartCurve(1, (EventArgs)null);
+			OnStartCurve(1, null);
 		}
 		extraBendYield = 0;
 
@@ -212,7 +212,7 @@ public class TurningManager : MonoBehaviour {
 		
 		if (type != 2 && type != 3)
 		{
-			OnEndCurve(1, (EventArgs)null);
+			OnEndCurve(1, null);
 		}
 
 		yield return new WaitForSeconds(2f);
@@ -223,7 +223,7 @@ public class TurningManager : MonoBehaviour {
 	{
 		isBending = true;
 		if (type != 2 && type != 3) {
-			OnStartCurve(-1, (EventArgs)null);
+			OnStartCurve(-1, null);
 		}
 		extraBendYield = 0;
 
@@ -250,7 +250,7 @@ public class TurningManager : MonoBehaviour {
 		
 		if (type != 2 && type != 3)
 		{
-			OnEndCurve(-1, (EventArgs)null);
+			OnEndCurve(-1, null);
 		}
 
 		yield return new WaitForSeconds(2f);
@@ -285,7 +285,7 @@ public class TurningManager : MonoBehaviour {
 	{
 		isBending = true;
 		if (type != 2 && type != 3) {
-			OnStartCurve(-1, (EventArgs)null);
+			OnStartCurve(-1, null);
 		}
 		extraBendYield = 0;
 		
@@ -333,7 +333,7 @@ public class TurningManager : MonoBehaviour {
 		
 		if (type != 2 && type != 3)
 		{
-			OnEndCurve(-1, (EventArgs)null);
+			OnEndCurve(-1, null);
 		}
 		
 		yield return new WaitForSeconds(2f);
