@@ -16,9 +16,9 @@ public abstract class Singleton<T> : CommonBehaviour where T : CommonBehaviour {
 	/// </summary>
 	public static T GetInstance {
 		get {
-			var name = typeof(T);
-			if (instances.ContainsKey(name)) {
-	       		return instances[name];
+			var type = typeof(T);
+			if (instances.ContainsKey(type)) {
+	       		return instances[type];
 			}	
 			
 			return null;
@@ -31,9 +31,9 @@ public abstract class Singleton<T> : CommonBehaviour where T : CommonBehaviour {
 	/// scene loads, and calling again from it returns false.
 	/// </summary>
 	protected bool SingletonFailure() {
-		var name = typeof(T);
-		if( (name) != (this.GetType()) ) {
-			PrintDebug("Singleton type (" + name + ") is wrong... try extending Singlton<" + this.GetType() + "> instead");
+		var type = typeof(T);
+		if( (type) != (this.GetType()) ) {
+			PrintDebug("Singleton type (" + type + ") is wrong... try extending Singlton<" + this.GetType() + "> instead");
 			return true;
 		}
 		PrintDebug("setting instances[" + this.GetType() + "] to"+ this.name + ">");
