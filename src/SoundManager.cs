@@ -349,7 +349,7 @@ public class SoundManager : MonoBehaviour
 
 		if(clip)
 		{
-			return clip.length*1.0f;
+			return clip.length;
 		}
 		else
 		{
