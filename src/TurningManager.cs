@@ -14,7 +14,7 @@ public class TurningManager : MonoBehaviour {
 
 	// Collections
 	private List<Material> BendList;
-	private List<Material> OfferList;
+	private List<Material> OffsetList;
 	public static event GenericDelegate OnStartCurve;
 	public static event GenericDelegate OnEndCurve;
 	public enum CurrentAction { Straight, Turn, Hill, TurnAndHill };
@@ -52,10 +52,10 @@ public class TurningManager : MonoBehaviour {
 			BendList.Add(mat);
 		}
 
-		// Init OfferList
-		OfferList = new List<Material>();
+		// Init OffsetList
+		OffsetList = new List<Material>();
 		foreach (Material mat in ExtraOffsetHill) {
-			OfferList.Add(mat);
+			OffsetList.Add(mat);
 		}
 		// The default shader; UseSurfaceShader replaces it on devices listed under the
 		// NeedSurfaceShader setting.
@@ -66,8 +66,8 @@ public class TurningManager : MonoBehaviour {
 	{
 		if (!BendList.Contains(mat))
 			BendList.Add(mat);
-		if (!OfferList.Contains(mat))
-			OfferList.Add(mat);
+		if (!OffsetList.Contains(mat))
+			OffsetList.Add(mat);
 
 		UpdateShader(mat);
 	}
@@ -76,8 +76,8 @@ public class TurningManager : MonoBehaviour {
 	{
 		if (BendList.Contains(mat))
 			BendList.Remove(mat);
-		if (OfferList.Contains(mat))
-			OfferList.Remove(mat);
+		if (OffsetList.Contains(mat))
+			OffsetList.Remove(mat);
 	}
 
 	private void OnDestroy ()
@@ -379,17 +379,17 @@ public class TurningManager : MonoBehaviour {
 	{
 		// Only 1 is tested; any other sign takes the downhill offset.
 		if (sign == 1) {
-			for(int i = 0; i < OfferList.Count; i++) {
-				if (OfferList[i] != null)
+			for(int i = 0; i < OffsetList.Count; i++) {
+				if (OffsetList[i] != null)
 				{
-					OfferList[i].SetFloat("_YBend", bend + extraOffset * sign * isign);
+					OffsetList[i].SetFloat("_YBend", bend + extraOffset * sign * isign);
 				}
 			}
 		}
 		else {
-			for(int i = 0; i < OfferList.Count; i++) {
-				if (OfferList[i] != null)
-					OfferList[i].SetFloat("_YBend", bend + extraOffsetDowngill * isign);
+			for(int i = 0; i < OffsetList.Count; i++) {
+				if (OffsetList[i] != null)
+					OffsetList[i].SetFloat("_YBend", bend + extraOffsetDowngill * isign);
 			}
 		}
 	}
