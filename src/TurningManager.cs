@@ -14,7 +14,7 @@ public class TurningManager : MonoBehaviour {
 
 	// Collections
 	private List<Material> BendList;
-	private List<Material> OfferList;
+	private List<Material> OffsetList;
 	public static event GenericDelegate OnStartCurve;
 	public static event GenericDelegate OnEndCurve;
 	public enum CurrentAction { Straight, Turn, Hill, TurnAndHill };
@@ -52,10 +52,10 @@ public class TurningManager : MonoBehaviour {
 			BendList.Add(mat);
 		}
 
-		// Init OfferList
-		OfferList = new List<Material>();
+		// Init OffsetList
+		OffsetList = new List<Material>();
 		foreach (Material mat in ExtraOffsetHill) {
-			OfferList.Add(mat);
+			OffsetList.Add(mat);
 		}
 		// The default shader; UseSurfaceShader replaces it on devices listed under the
 		// NeedSurfaceShader setting.
@@ -66,8 +66,8 @@ public class TurningManager : MonoBehaviour {
 	{
 		if (!BendList.Contains(mat))
 			BendList.Add(mat);
-		if (!OfferList.Contains(mat))
-			OfferList.Add(mat);
+		if (!OffsetList.Contains(mat))
+			OffsetList.Add(mat);
 
 		UpdateShader(mat);
 	}
@@ -76,8 +76,8 @@ public class TurningManager : MonoBehaviour {
 	{
 		if (BendList.Contains(mat))
 			BendList.Remove(mat);
-		if (OfferList.Contains(mat))
-			OfferList.Remove(mat);
+		if (OffsetList.Contains(mat))
+			OffsetList.Remove(mat);
 	}
 
 	private void OnDestroy ()
@@ -185,7 +185,7 @@ public class TurningManager : MonoBehaviour {
 		isBending = true;
 		// Curve events fire only for sideways or combined bends; hills alone raise none.
 		if (type != 2 && type != 3) {
-			OnStartCurve(1, (EventArgs)null);
+			OnStartCurve(1, null);
 		}
 		extraBendYield = 0;
 
@@ -212,7 +212,7 @@ public class TurningManager : MonoBehaviour {
 		
 		if (type != 2 && type != 3)
 		{
-			OnEndCurve(1, (EventArgs)null);
+			OnEndCurve(1, null);
 		}
 
 		yield return new WaitForSeconds(2f);
@@ -223,7 +223,7 @@ public class TurningManager : MonoBehaviour {
 	{
 		isBending = true;
 		if (type != 2 && type != 3) {
-			OnStartCurve(-1, (EventArgs)null);
+			OnStartCurve(-1, null);
 		}
 		extraBendYield = 0;
 
@@ -250,7 +250,7 @@ public class TurningManager : MonoBehaviour {
 		
 		if (type != 2 && type != 3)
 		{
-			OnEndCurve(-1, (EventArgs)null);
+			OnEndCurve(-1, null);
 		}
 
 		yield return new WaitForSeconds(2f);
@@ -285,7 +285,7 @@ public class TurningManager : MonoBehaviour {
 	{
 		isBending = true;
 		if (type != 2 && type != 3) {
-			OnStartCurve(-1, (EventArgs)null);
+			OnStartCurve(-1, null);
 		}
 		extraBendYield = 0;
 		
@@ -333,7 +333,7 @@ public class TurningManager : MonoBehaviour {
 		
 		if (type != 2 && type != 3)
 		{
-			OnEndCurve(-1, (EventArgs)null);
+			OnEndCurve(-1, null);
 		}
 		
 		yield return new WaitForSeconds(2f);
@@ -379,17 +379,17 @@ public class TurningManager : MonoBehaviour {
 	{
 		// Only 1 is tested; any other sign takes the downhill offset.
 		if (sign == 1) {
-			for(int i = 0; i < OfferList.Count; i++) {
-				if (OfferList[i] != null)
+			for(int i = 0; i < OffsetList.Count; i++) {
+				if (OffsetList[i] != null)
 				{
-					OfferList[i].SetFloat("_YBend", bend + extraOffset * sign * isign);
+					OffsetList[i].SetFloat("_YBend", bend + extraOffset * sign * isign);
 				}
 			}
 		}
 		else {
-			for(int i = 0; i < OfferList.Count; i++) {
-				if (OfferList[i] != null)
-					OfferList[i].SetFloat("_YBend", bend + extraOffsetDowngill * isign);
+			for(int i = 0; i < OffsetList.Count; i++) {
+				if (OffsetList[i] != null)
+					OffsetList[i].SetFloat("_YBend", bend + extraOffsetDowngill * isign);
 			}
 		}
 	}
