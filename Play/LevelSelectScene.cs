@@ -34,10 +34,10 @@ public static class LevelSelectScene
         p.btnEndlessStart = Button("EndlessStart", p.objEndlessPanel);
 
         GameObject gates = Obj("Gates", panel);
-        for (int gate = 0; gate < 10; gate++)
+        for (int gate = 0; gate < LevelTaskHolder.GateCount; gate++)
         {
             GameObject g = Obj("Gate" + (gate + 1), gates);
-            for (int level = 0; level < 10; level++)
+            for (int level = 0; level < LevelTaskHolder.LevelsPerGate; level++)
             {
                 LevelItem item = Add<LevelItem>(Message("Level" + (gate + 1) + "-" + (level + 1), g, panel, "LevelSelect"));
                 item.gateIndex = gate;
