@@ -22,7 +22,7 @@ public static class ChaseScene
         truck.skyRenderer = Add<MeshRenderer>("Sky", truckGo);
         truck.leftDamageParticles = Add<ParticleHelper>(Add<ParticleSystem>(Obj("LeftDamageSmoke", truckGo, false)).gameObject);
         truck.rightDamageParticles = Add<ParticleHelper>(Add<ParticleSystem>(Obj("RightDamageSmoke", truckGo, false)).gameObject);
-        truck.driverAnimation = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("Truck/Driver"))).GetComponent<Animation>();
+        truck.driverAnimation = Object.Instantiate(Resources.Load<GameObject>("Truck/Driver")).GetComponent<Animation>();
         truck.driverAnimation.transform.parent = truckGo.transform;
         Add<BoxCollider>(truckGo, c => { c.isTrigger = true; c.center = new Vector3(0f, 1f, 0f); c.size = new Vector3(5f, 2f, 2.4f); });
         Add<TurningManager>(truckGo, t =>
@@ -71,7 +71,7 @@ public static class ChaseScene
         Add<SaveGame>(game);
         CoinManager coins = Add<CoinManager>("CoinManager");
         GameObject coin = Resources.Load<GameObject>("Coins/Coin");
-        for (int i = 0; i < 21; i++) ((GameObject)Object.Instantiate(coin)).transform.parent = coins.transform;
+        for (int i = 0; i < 21; i++) Object.Instantiate(coin).transform.parent = coins.transform;
         Add<ExplosionManager>("ExplosionManager");
         Add<DecalPool>("DecalPool");
         GameObject grenades = Obj("GrenadeManager");

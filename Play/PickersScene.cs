@@ -15,7 +15,7 @@ public static class Pickers
     {
         GrenadeManager grenades = Object.FindObjectOfType<GrenadeManager>();
         foreach (string nuke in new[] { "Nuke", "BossNuke" })
-            ((GameObject)Object.Instantiate(Resources.Load<GameObject>("Powerups/" + nuke))).transform.parent = grenades.transform;
+            Object.Instantiate(Resources.Load<GameObject>("Powerups/" + nuke)).transform.parent = grenades.transform;
 
         GameObject hudGo = hud.gameObject;
         GameObject slots = Obj("Powerups", hudGo);

@@ -34,6 +34,6 @@ public static class WeaponsScene
     {
         foreach (GameObject prefab in Resources.LoadAll<GameObject>(folder))
             for (int i = 0; i < (prefab.name == big ? bigCopies : copies); i++)
-                ((GameObject)Object.Instantiate(prefab)).transform.parent = owner.transform;
+                Object.Instantiate(prefab).transform.parent = owner.transform;
     }
 }
