@@ -349,8 +349,8 @@ public class InventoryManager : MonoBehaviour
 		if (!KeychainPrefs.HasKey(PREFS_INITIALIZED_PREFIX + GameConstants.app_platform))
 		{
 			// 初始化玩家,赠送金币
-			AddItemCount(ComsumableType.Coins, 0, InventoryManager.TransactionType.FirstLogin, 0, string.Empty);
-			AddItemCount(ComsumableType.TNTs, 100, InventoryManager.TransactionType.FirstLogin, 0, string.Empty);
+			AddItemCount(ComsumableType.Coins, GameConstants.START_COINS_AMOUNT, InventoryManager.TransactionType.FirstLogin, 0, string.Empty);
+			AddItemCount(ComsumableType.TNTs, GameConstants.START_TNT_AMOUNT, InventoryManager.TransactionType.FirstLogin, 0, string.Empty);
 			KeychainPrefs.SetInt(PREFS_INITIALIZED_PREFIX + GameConstants.app_platform, 1);
 		}
 
