@@ -89,14 +89,12 @@ public class FetchPrices : FetchService {
 		
 		try
 		{		
-			string contentsLocal = contents;
-			
 			// Both collections are replaced before parsing, so a file that fails to parse leaves
 			// them empty rather than stale.
 			prodNameToPrice = new Dictionary<string, CloudProduct>();
 			sectionsWithSales = new List<string>();
 			
-	       	var dict = Json.Deserialize(contentsLocal) as Dictionary<string, object>;
+	       	var dict = Json.Deserialize(contents) as Dictionary<string, object>;
 			if (dict==null) {
 				UtilScript.LogError("Possible error parsing cloud prices file");
 				return;
