@@ -190,10 +190,10 @@ public class FetchPrices : FetchService {
 
 	
 	private void ParseAndAddProduct(string prodTypeKey, Dictionary<string, object> dict) {
-		Dictionary<string, object> softDict = dict[prodTypeKey] as Dictionary<string, object>;
-		foreach(string key in softDict.Keys) {
+		Dictionary<string, object> sectionDict = dict[prodTypeKey] as Dictionary<string, object>;
+		foreach(string key in sectionDict.Keys) {
 			
-			Dictionary<string, object> prodDict = softDict[key] as Dictionary<string, object>;
+			Dictionary<string, object> prodDict = sectionDict[key] as Dictionary<string, object>;
 			CloudProduct p = new CloudProduct();
 			
 			// A product with regPriceArray is levelled and uses the array fields; otherwise the
