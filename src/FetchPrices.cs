@@ -227,7 +227,7 @@ public class FetchPrices : FetchService {
 			p.isVisible = ParseJsonBool(prodDict, "isVisible", dflt: true);
 			
 			if (prodDict.ContainsKey("productsArray")) {
-				p.gems = ParseJsonInt(prodDict, "Coins");
+				p.coins = ParseJsonInt(prodDict, "Coins");
 				p.bucks = ParseJsonInt(prodDict, "Bucks");
 				p.awardCount = ParseJsonIntArray(prodDict, "productsCount");
 				p.awardKey = ParseJsonStringArray(prodDict, "productsArray");
@@ -469,7 +469,7 @@ public class FetchPrices : FetchService {
 		
 		public bool isVisible = true;
 		
-		public int gems = 0;
+		public int coins = 0;
 		public int bucks = 0;
 		public string[] awardKey;
 		public int[] awardCount;

@@ -156,7 +156,7 @@ public abstract class StoreManager : MonoBehaviour {
 		priceList = FetchPrices.GetProdNameToPrice;
 		if(priceList != null){
 			if(priceList.ContainsKey(bundle.productKey)){
-				bundle.softCurrencyAmount = priceList[bundle.productKey].gems;
+				bundle.softCurrencyAmount = priceList[bundle.productKey].coins;
 				bundle.premiumCurrencyAmount = priceList[bundle.productKey].bucks;
 				int i=0;
 				// Awards are rebuilt from the server entry each call, replacing whatever the asset
