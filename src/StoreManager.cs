@@ -315,8 +315,7 @@ public abstract class StoreManager : MonoBehaviour {
 	/// </summary>
 	public void purchaseAndEquipItem(StoreItem storeItem, InventoryManager.PurchaseType purchaseType){
 		if(storeItem is EquipableItem){
-			EquipableItem item = (EquipableItem)storeItem;
-			EquipAndSaveItem(item);
+			EquipAndSaveItem(storeItem);
 		}
         UpdateConsumableValues();
 	}
