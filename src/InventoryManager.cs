@@ -694,7 +694,7 @@ public class InventoryManager : MonoBehaviour
 	/// Core write: count may be negative to spend. Example: 30 saved plus count -20 stores 10 and
 	/// returns 10. No floor is applied here, so callers must check the balance first.
 	/// </summary>
-	int AddItemCount(ComsumableType inventoryItemType, int count, bool isConsumable, TransactionType Trtype,int vituralCurrency = 0,string StarLevel = "")
+	int AddItemCount(ComsumableType inventoryItemType, int count, bool isConsumable, TransactionType Trtype,int vituralCurrency = 0,string OtherStr = "")
 	{
 		int amount = GetItemCount(inventoryItemType);
 
@@ -704,7 +704,7 @@ public class InventoryManager : MonoBehaviour
 		{
 			// Logs the change amount, the new total and the paid price for analytics; a missing
 			// SDK only writes a debug message and the count is still saved.
-			DataLogSDK.Instance.LogFuncForSDK(inventoryItemType, Trtype, count, amount + count, vituralCurrency, StarLevel);
+			DataLogSDK.Instance.LogFuncForSDK(inventoryItemType, Trtype, count, amount + count, vituralCurrency, OtherStr);
 		}
 		else
 		{
