@@ -781,7 +781,7 @@ public class InventoryManager : MonoBehaviour
 		}
         else if (item is UpgradeItem)
         {
-            UpgradeItem upgradeableItem = (UpgradeItem)item;
+            // An upgrade's product key holds its level, so no owned flag is set.
         }
         else
         {
