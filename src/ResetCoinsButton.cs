@@ -9,9 +9,7 @@ public class ResetCoinsButton : MonoBehaviour {
     }
 
     void ResetCoins() {
-        // The coin balance is read by casting CurrencyType.Coins to ComsumableType, which assumes
-        // the two enums share a value.
-        int towerCoins = InventoryManager.instance.GetItemCount((InventoryManager.ComsumableType)InventoryManager.CurrencyType.Coins);
+        int towerCoins = InventoryManager.instance.GetItemCount(InventoryManager.CurrencyType.Coins);
 
         StoreItem towerCoin = GetProduct();
 
