@@ -9,16 +9,16 @@ public class ResetCoinsButton : MonoBehaviour {
     }
 
     void ResetCoins() {
-        int towerCoins = InventoryManager.instance.GetItemCount(InventoryManager.CurrencyType.Coins);
+        int coins = InventoryManager.instance.GetItemCount(InventoryManager.CurrencyType.Coins);
 
-        StoreItem towerCoin = GetProduct();
+        StoreItem resetProduct = GetProduct();
 
-        int origPrice = towerCoin.regularPrice;
+        int origPrice = resetProduct.regularPrice;
         // The debug product's price is set to the whole balance, so buying it costs every coin.
         // The original price is put back afterwards.
-        towerCoin.regularPrice = towerCoins;
-        StoreManager.instance.purchaseItem(towerCoin, InventoryManager.PurchaseType.InGameCurrency);
-        towerCoin.regularPrice = origPrice;
+        resetProduct.regularPrice = coins;
+        StoreManager.instance.purchaseItem(resetProduct, InventoryManager.PurchaseType.InGameCurrency);
+        resetProduct.regularPrice = origPrice;
 
         //clear out all consumables
         System.Array values = System.Enum.GetValues(typeof(InventoryManager.ComsumableType));
