@@ -86,10 +86,10 @@ public class PaymentHelper : MonoBehaviour {
     }
 
     // 显示黑色遮罩
-    private void ShowBGForWaitForPay(bool ShowOrFalse)
+    private void ShowBGForWaitForPay(bool show)
     {
 
-        PayWaiBg.SetActive(ShowOrFalse);
+        PayWaiBg.SetActive(show);
 
     }
 }
