@@ -127,9 +127,7 @@ public class GiftShopDataManager
 
     private bool DataInit = false;
 
-    public List<GiftShopData> GiftShopList = new List<GiftShopData>()
-
-    ;
+    public List<GiftShopData> GiftShopList = new List<GiftShopData>();
     #endregion
 
     //实例化
