@@ -9,10 +9,10 @@ public class TransactionAttribute : Attribute
 {
     public TransactionTemp TransactionIns = new TransactionTemp();
 
-    public TransactionAttribute(string _des,InventoryManager.TransactionType _tyep)
+    public TransactionAttribute(string _des,InventoryManager.TransactionType _type)
     {
         TransactionIns.DesriptionStr = _des;
-        TransactionIns.myTransType = _tyep;
+        TransactionIns.myTransType = _type;
     }
 }
 
