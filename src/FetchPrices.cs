@@ -89,14 +89,12 @@ public class FetchPrices : FetchService {
 		
 		try
 		{		
-			string contentsLocal = contents;
-			
 			// Both collections are replaced before parsing, so a file that fails to parse leaves
 			// them empty rather than stale.
 			prodNameToPrice = new Dictionary<string, CloudProduct>();
 			sectionsWithSales = new List<string>();
 			
-	       	var dict = Json.Deserialize(contentsLocal) as Dictionary<string, object>;
+	       	var dict = Json.Deserialize(contents) as Dictionary<string, object>;
 			if (dict==null) {
 				UtilScript.LogError("Possible error parsing cloud prices file");
 				return;
@@ -192,10 +190,10 @@ public class FetchPrices : FetchService {
 
 	
 	private void ParseAndAddProduct(string prodTypeKey, Dictionary<string, object> dict) {
-		Dictionary<string, object> softDict = dict[prodTypeKey] as Dictionary<string, object>;
-		foreach(string key in softDict.Keys) {
+		Dictionary<string, object> sectionDict = dict[prodTypeKey] as Dictionary<string, object>;
+		foreach(string key in sectionDict.Keys) {
 			
-			Dictionary<string, object> prodDict = softDict[key] as Dictionary<string, object>;
+			Dictionary<string, object> prodDict = sectionDict[key] as Dictionary<string, object>;
 			CloudProduct p = new CloudProduct();
 			
 			// A product with regPriceArray is levelled and uses the array fields; otherwise the
@@ -229,7 +227,7 @@ public class FetchPrices : FetchService {
 			p.isVisible = ParseJsonBool(prodDict, "isVisible", dflt: true);
 			
 			if (prodDict.ContainsKey("productsArray")) {
-				p.gems = ParseJsonInt(prodDict, "Coins");
+				p.coins = ParseJsonInt(prodDict, "Coins");
 				p.bucks = ParseJsonInt(prodDict, "Bucks");
 				p.awardCount = ParseJsonIntArray(prodDict, "productsCount");
 				p.awardKey = ParseJsonStringArray(prodDict, "productsArray");
@@ -471,7 +469,7 @@ public class FetchPrices : FetchService {
 		
 		public bool isVisible = true;
 		
-		public int gems = 0;
+		public int coins = 0;
 		public int bucks = 0;
 		public string[] awardKey;
 		public int[] awardCount;

@@ -349,8 +349,8 @@ public class InventoryManager : MonoBehaviour
 		if (!KeychainPrefs.HasKey(PREFS_INITIALIZED_PREFIX + GameConstants.app_platform))
 		{
 			// 初始化玩家,赠送金币
-			AddItemCount(ComsumableType.Coins, 0, InventoryManager.TransactionType.FirstLogin, 0, string.Empty);
-			AddItemCount(ComsumableType.TNTs, 100, InventoryManager.TransactionType.FirstLogin, 0, string.Empty);
+			AddItemCount(ComsumableType.Coins, GameConstants.START_COINS_AMOUNT, InventoryManager.TransactionType.FirstLogin, 0, string.Empty);
+			AddItemCount(ComsumableType.TNTs, GameConstants.START_TNT_AMOUNT, InventoryManager.TransactionType.FirstLogin, 0, string.Empty);
 			KeychainPrefs.SetInt(PREFS_INITIALIZED_PREFIX + GameConstants.app_platform, 1);
 		}
 
@@ -694,7 +694,7 @@ public class InventoryManager : MonoBehaviour
 	/// Core write: count may be negative to spend. Example: 30 saved plus count -20 stores 10 and
 	/// returns 10. No floor is applied here, so callers must check the balance first.
 	/// </summary>
-	int AddItemCount(ComsumableType inventoryItemType, int count, bool isConsumable, TransactionType Trtype,int vituralCurrency = 0,string StarLevel = "")
+	int AddItemCount(ComsumableType inventoryItemType, int count, bool isConsumable, TransactionType Trtype,int vituralCurrency = 0,string OtherStr = "")
 	{
 		int amount = GetItemCount(inventoryItemType);
 
@@ -704,7 +704,7 @@ public class InventoryManager : MonoBehaviour
 		{
 			// Logs the change amount, the new total and the paid price for analytics; a missing
 			// SDK only writes a debug message and the count is still saved.
-			DataLogSDK.Instance.LogFuncForSDK(inventoryItemType, Trtype, count, amount + count, vituralCurrency, StarLevel);
+			DataLogSDK.Instance.LogFuncForSDK(inventoryItemType, Trtype, count, amount + count, vituralCurrency, OtherStr);
 		}
 		else
 		{
@@ -781,7 +781,7 @@ public class InventoryManager : MonoBehaviour
 		}
         else if (item is UpgradeItem)
         {
-            UpgradeItem upgradeableItem = (UpgradeItem)item;
+            // An upgrade's product key holds its level, so no owned flag is set.
         }
         else
         {
